@@ -1,0 +1,9 @@
+namespace DAL
+{
+    /// <summary>
+    /// event logging message
+    /// </summary>
+    internal class EventLoggingMessage
+    {
+    }
+}

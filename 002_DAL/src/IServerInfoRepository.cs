@@ -1,0 +1,14 @@
+using EW.Errors;
+
+namespace DAL
+{
+    public interface IServerInfoRepository
+    {
+        ERROR SaveServerInfo(Models.ServerInfo serverInfo);
+        Models.ServerInfo GetServerInfo();
+        /// <summary>
+        /// Lets callers check for a saved server info file before loading.
+        /// </summary>
+        bool ServerInfoFileExists();
+    }
+}

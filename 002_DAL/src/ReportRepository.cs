@@ -1,0 +1,325 @@
+using DORLERO.Enums;
+using DORLERO.Errors;
+using DORLERO.Interfaces;
+using Model;
+using MySql.Data.MySqlClient;
+using System;
+using System.Collections.Generic;
+using System.Text;
+
+namespace DAL
+{
+    public class ReportRepository : IReportRepository
+    {
+        private MySqlConnection connection;
+
+        public ReportRepository()
+        { }
+
+        public bool AppendReportItems(List<EventReportItem> ReportItems)
+        {
+            if (ReportItems.Count < 1) return true;
+
+            bool retVal = false;
+
+            string connectionString = "server=localhost;user id=db_user;password=DB_PASSWORD_PLACEHOLDER;persistsecurityinfo=True;database=EW_ServerDB";
+            StringBuilder commandString = new StringBuilder("INSERT INTO event_log (TimeStamp, Type, Title, Message, Details, SourceNumber, SourceName, Error, Error_Code, Event, Severity, State) VALUES ");
+
+            MySqlConnection connection = new MySqlConnection(connectionString);
+
+            try
+            {
+                connection.Open();
+            }
+            catch (Exception ex)
+            {
+                if (connection != null)
+                {
+                    connection.Close();
+                    connection.Dispose();
+                }
+                return false;
+            }
+
+            MySqlCommand cmd = new MySqlCommand();
+            MySqlDataReader dataReader;
+
+            for (int i = 0; i < ReportItems.Count; i++)
+            {
+                try
+                {
+                    string n = i.ToString();
+
+                    cmd.Parameters.AddWithValue("@TimeStamp" + n, ReportItems[i].TimeStamp.ToString("yyyy-MM-dd HH:mm:ss.fff"));
+                    cmd.Parameters.AddWithValue("@Type" + n, ReportItems[i].Type.ToString());
+                    cmd.Parameters.AddWithValue("@Title" + n, ReportItems[i].Title ?? "");
+                    cmd.Parameters.AddWithValue("@Message" + n, ReportItems[i].Message ?? "");
+                    cmd.Parameters.AddWithValue("@Details" + n, ReportItems[i].Details ?? "");
+                    cmd.Parameters.AddWithValue("@SourceNumber" + n, ReportItems[i].SourceNumber.ToString());
+                    cmd.Parameters.AddWithValue("@SourceName" + n, ReportItems[i].SourceName ?? "");
+                    cmd.Parameters.AddWithValue("@Error" + n, ((int)ReportItems[i].Error).ToString());
+                    cmd.Parameters.AddWithValue("@ErrorCode" + n, ReportItems[i].ErrorCode.ToString());
+                    cmd.Parameters.AddWithValue("@Event" + n, ((int)ReportItems[i].Event).ToString());
+                    cmd.Parameters.AddWithValue("@Severity" + n, ((int)ReportItems[i].Severity).ToString());
+                    cmd.Parameters.AddWithValue("@State" + n, ((int)ReportItems[i].State).ToString());
+
+                    commandString.Append(" (" +
+                        "@TimeStamp" + n + ", " +
+                        "@Type" + n + ", " +
+                        "@Title" + n + ", " +
+                        "@Message" + n + ", " +
+                        "@Details" + n + ", " +
+                        "@SourceNumber" + n + ", " +
+                        "@SourceName" + n + ", " +
+                        "@Error" + n + ", " +
+                        "@ErrorCode" + n + ", " +
+                        "@Event" + n + ", " +
+                        "@Severity" + n + ", " +
+                        "@State" + n + ")");
+
+                    if (i < ReportItems.Count - 1) commandString.Append(", ");
+                    else commandString.Append(";");
+                }
+                catch (Exception ex)
+                {
+                    System.Console.Write(ex.Message);
+                }
+            }
+
+
+            try
+            {
+                cmd.Connection = connection;
+                cmd.CommandText = commandString.ToString();
+
+                dataReader = cmd.ExecuteReader();
+
+                retVal = true;
+
+            }
+            catch (Exception ex)
+            {
+                System.Console.Write(ex.Message);
+                retVal = false;
+            }
+
+            connection.Close();
+            connection.Dispose();
+
+            return retVal;
+        }
+
+        public List<EventReportItem> GetReportItems(DateTime from, DateTime to, REPORT_TYPE reportType)
+        {
+            List<EventReportItem> retList = new List<EventReportItem>();
+
+            string connectionString = "server=localhost;user id=db_user;password=DB_PASSWORD_PLACEHOLDER;persistsecurityinfo=True;database=EW_ServerDB";
+
+            MySqlConnection connection = new MySqlConnection(connectionString);
+
+            try
+            {
+                connection.Open();
+            }
+            catch (Exception ex)
+            {
+                if (connection != null)
+                {
+                    connection.Close();
+                    connection.Dispose();
+                }
+                return retList;
+            }
+
+            MySqlCommand cmd;
+            MySqlDataReader dataReader;
+            StringBuilder commandString;
+
+            commandString = new StringBuilder("SELECT * FROM `event_log` WHERE `TimeStamp` >= @from AND `TimeStamp` <= @to");
+
+            if (reportType == REPORT_TYPE.ALL)
+                commandString = new StringBuilder(commandString + ";");
+            else
+                commandString = new StringBuilder(commandString + " AND `Type` = @type;");
+
+            try
+            {
+                cmd = new MySqlCommand()
+                {
+                    Connection = connection,
+                    CommandText = commandString.ToString()
+                };
+
+                cmd.Parameters.AddWithValue("@from", from.ToString("yyyy-MM-dd"));
+                cmd.Parameters.AddWithValue("@to", to.ToString("yyyy-MM-dd 23:59:59"));
+                if (reportType != REPORT_TYPE.ALL)
+                    cmd.Parameters.AddWithValue("@type", ((int)reportType).ToString());
+
+                dataReader = cmd.ExecuteReader();
+
+                while (dataReader.Read())
+                {
+                    Object sqlTest;
+                    EventReportItem erp = new EventReportItem()
+                    {
+                        ID = (long)dataReader["ID"]
+                    };
+
+                    sqlTest = dataReader["Message"];
+
+                    if (sqlTest != null)
+                        erp.Message = (string)sqlTest;
+
+                    sqlTest = dataReader["Details"];
+                    if (sqlTest != null)
+                        erp.Details = (string)sqlTest;
+
+                    sqlTest = dataReader["Severity"];
+                    if (sqlTest != null)
+                    {
+                        SEVERITY sev_;
+                        Enum.TryParse((string)sqlTest, out sev_);
+
+                        erp.Severity = sev_;
+                    }
+
+                    sqlTest = dataReader["Event"];
+                    if (sqlTest != null)
+                    {
+                        EVENT evt_;
+                        Enum.TryParse((string)sqlTest, out evt_);
+                        erp.Event = evt_;
+                    }
+
+                    sqlTest = dataReader["Error"];
+                    if (sqlTest != null)
+                    {
+                        ERROR err_;
+                        Enum.TryParse((string)sqlTest, out err_);
+                        erp.Error = err_;
+                    }
+
+                    erp.ErrorCode = (int)dataReader["Error_Code"];
+
+                    sqlTest = dataReader["SourceName"];
+                    if (sqlTest != null)
+                        erp.SourceName = (string)sqlTest;
+
+                    erp.SourceNumber = (int)dataReader["SourceNumber"];
+
+                    sqlTest = dataReader["State"];
+                    if (sqlTest != null)
+                    {
+                        EVENT_STATE st_;
+                        Enum.TryParse((string)sqlTest, out st_);
+                        erp.State = st_;
+                    }
+
+                    erp.TimeStamp = (DateTime)dataReader["TimeStamp"];
+
+                    sqlTest = dataReader["Title"];
+                    if (sqlTest != null)
+                        erp.Title = (string)sqlTest;
+
+                    sqlTest = dataReader["Type"];
+                    if (sqlTest != null)
+                    {
+                        REPORT_TYPE rt;
+                        Enum.TryParse((string)sqlTest, out rt);
+
+                        erp.Type = rt;
+                    }
+
+                    retList.Add(erp);
+                }
+            }
+            catch (Exception ex)
+            {
+                System.Console.Write(ex.Message);
+            }
+
+            connection.Close();
+            connection.Dispose();
+
+            return retList;
+        }
+
+        public List<EventReportItem> GetAllReportItems(REPORT_TYPE reportType)
+        {
+            List<EventReportItem> retList = new List<EventReportItem>();
+
+            string connectionString = "server=localhost;user id=db_user;password=DB_PASSWORD_PLACEHOLDER;persistsecurityinfo=False;database=EW_ServerDB";
+
+            StringBuilder commandString = new StringBuilder("SElECT * FROM event_log");
+
+            connection = new MySqlConnection(connectionString);
+
+            try
+            {
+                connection.Open();
+            }
+            catch (Exception ex)
+            {
+                CloseConnection();
+                return retList;
+            }
+
+            MySqlCommand cmd;
+            MySqlDataReader dataReader;
+
+
+            try
+            {
+                cmd = new MySqlCommand()
+                {
+                    Connection = connection,
+                    CommandText = commandString.ToString()
+                };
+
+                dataReader = cmd.ExecuteReader();
+
+                while (dataReader.Read())
+                {
+                    EventReportItem erp = new EventReportItem()
+                    {
+                        ID = (int)dataReader["ID"],
+                        Message = (string)dataReader["Message"],
+                        Severity = (SEVERITY)dataReader["Severity"],
+                        SourceName = (string)dataReader["SourceName"],
+                        SourceNumber = (int)dataReader["SourceNumber"],
+                        State = (EVENT_STATE)dataReader["State"],
+                        TimeStamp = (DateTime)dataReader["TimeStamp"],
+                        Title = (string)dataReader["Title"],
+                        Type = (REPORT_TYPE)dataReader["Type"],
+                        ErrorCode = (int)dataReader["Error_Code"]
+                    };
+                    retList.Add(erp);
+                }
+            }
+            catch (Exception ex)
+            {
+                System.Console.Write(ex.Message);
+                CloseConnection();
+            }
+
+            CloseConnection();
+
+            return retList;
+        }
+
+        public void DeleteReportItems(DateTime From, DateTime To, REPORT_TYPE reportType)
+        { }
+
+        public void DeleteAllReportItems(REPORT_TYPE reportType)
+        { }
+
+        private void CloseConnection()
+        {
+            if (connection != null)
+            {
+                connection.Close();
+                connection.Dispose();
+            }
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using GalaSoft.MvvmLight.Messaging;
+using EW_Server.Messages.StatusMessages;
+using EW;
+using EW.Enums;
+using EW_Server.Messages.EventLoggingMessages;
+using Model;
+using EW.Errors;
+
+namespace EW_Server.Services.IOServices
+{
+    /// <summary>
+    /// Has only an empty constructor and holds no state.
+    /// </summary>
+    class GetPathService
+    {
+        public GetPathService()
+        {
+            
+        }
+    }
+}

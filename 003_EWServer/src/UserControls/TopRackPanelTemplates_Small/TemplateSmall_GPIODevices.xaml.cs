@@ -1,0 +1,18 @@
+using System.Windows;
+using System.Windows.Controls;
+using EW;
+using EW.Data;
+
+namespace EW_Server.UserControls.TopRackPanelTemplates_Small
+{
+    public partial class TemplateSmall_GPIODevices : UserControl
+    {
+        /// <summary>
+        /// Loads the title and settings button; the XAML attaches no Click handler to it.
+        /// </summary>
+        public TemplateSmall_GPIODevices()
+        {
+            this.InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,88 @@
+namespace EW_Server.ViewModels
+{
+    using DAL;
+    using EW.Enums;
+    using EW.Errors;
+    using EW_Server.Messages;
+    using EW_Server.Messages.EventLoggingMessages;
+    using GalaSoft.MvvmLight;
+    using GalaSoft.MvvmLight.Command;
+    using Model;
+    using Models;
+    using System;
+
+    public class SetupServerInfoViewModel : ViewModelBase
+    {
+        private ServerInfo serverInfo;
+
+
+
+        public SetupServerInfoViewModel()
+        {
+            this.serverInfo = new ServerInfo();
+            this.SaveCommand = new RelayCommand(() => this.SaveServerInfo());
+
+
+
+            // Assigned through the property so bindings get PropertyChanged; whatever the
+            // repository returns replaces the empty default.
+            this.ServerInfo = this.GetServerInfo();
+        }
+
+
+
+        public RelayCommand SaveCommand { get; private set; }
+
+
+
+        public ServerInfo ServerInfo
+        {
+            get
+            {
+                return this.serverInfo;
+            }
+            set
+            {
+                this.serverInfo = value;
+                // Raised only when the whole object is replaced; edits to its members do not pass
+                // through here.
+                this.RaisePropertyChanged(() => this.ServerInfo);
+            }
+        }
+
+
+
+        private void SaveServerInfo()
+        {
+            IServerInfoRepository _dataAccess = new ServerInfoRepository();
+            ERROR error = _dataAccess.SaveServerInfo(this.ServerInfo);
+
+            // A failed save is logged over the messenger but does not stop the update below.
+            if (error != ERROR.NONE)
+            {
+                string errorString = "Error saving 'Server Info' file.";
+                EventReportItem eventReportItem = new EventReportItem();
+                eventReportItem.TimeStamp = DateTime.Now;
+                eventReportItem.Type = REPORT_TYPE.ERROR_MESSAGE;
+                eventReportItem.Error = ERROR.CONFIG_READ_WRITE_ERROR;
+                eventReportItem.Details = errorString;
+                eventReportItem.Severity = SEVERITY.INFORMATIONAL;
+                EventLoggingMessage eventLoggingMessage = new EventLoggingMessage(eventReportItem);
+                GalaSoft.MvvmLight.Messaging.Messenger.Default.Send(eventLoggingMessage);
+            }
+
+            // Sent whether or not the save succeeded, so listeners receive the in-memory values
+            // either way.
+            UpdateServerInfoMessage message = new UpdateServerInfoMessage(this.ServerInfo);
+            GalaSoft.MvvmLight.Messaging.Messenger.Default.Send(message);
+        }
+
+
+
+        private ServerInfo GetServerInfo()
+        {
+            IServerInfoRepository _dataAccess = new ServerInfoRepository();
+            return _dataAccess.GetServerInfo();
+        }
+    }
+}

@@ -1,0 +1,32 @@
+using Model;
+using GalaSoft.MvvmLight.Ioc;
+using EW_Server.IOC;
+using EW_Server.Messages.Version;
+using GalaSoft.MvvmLight.Messaging;
+
+namespace EW_Server.ViewModels.SystemViewModels
+{
+    /// <summary>
+    /// View model for the About screen. AppConfig is get-only, so only the constructor can assign
+    /// it.
+    /// </summary>
+    public class AboutViewModel
+    {
+        #region Constructor
+        public AboutViewModel()
+        {
+            LoadModels();
+        }
+        #endregion
+
+        #region Models
+        public AppConfig AppConfig { get; }
+        #endregion
+
+        #region Load Functions
+        private void LoadModels()
+        {
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,18 @@
+using System.Windows;
+
+namespace EW_Server.Windows.Setup_Email
+{
+    /// <summary>
+    /// Interaction logic for Setup_MessagingRecipientAddWindow.xaml
+    /// </summary>
+    public partial class Setup_MessagingRecipientAddWindow : Window
+    {
+        #region Constructors
+        public Setup_MessagingRecipientAddWindow()
+        {
+            // Loads the XAML; its Grid is empty, so the window shows nothing.
+            InitializeComponent();
+        }
+        #endregion Constructors
+    }
+}
