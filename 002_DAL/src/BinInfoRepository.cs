@@ -3,8 +3,8 @@ namespace DAL
     using System;
     using System.Collections.Generic;
     using System.IO;
-    using EW.Enums;
-    using EW.Errors;
+    using static EW.Enums;
+    using static EW.Errors;
     using Model;
 
     /// <summary>

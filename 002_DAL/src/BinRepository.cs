@@ -8,8 +8,8 @@ namespace DAL
     using System.Runtime.Serialization.Formatters.Binary;
     using System.Xml;
     using System.Xml.Serialization;
-    using EW.Enums;
-    using EW.Errors;
+    using static EW.Enums;
+    using static EW.Errors;
     using Model;
 
     /// <summary>

@@ -3,8 +3,8 @@ namespace DAL
     using System;
     using System.IO;
     using System.Security.AccessControl;
-    using EW.Enums;
-    using EW.Errors;
+    using static EW.Enums;
+    using static EW.Errors;
     using Model;
 
     public class ClientSecurityRepository : IClientSecurityRepository

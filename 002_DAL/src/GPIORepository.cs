@@ -1,6 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
-using EW.Errors;
+using static EW.Errors;
 using Model;
 using System.Xml;
 

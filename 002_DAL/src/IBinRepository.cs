@@ -1,7 +1,7 @@
 using System.Collections.ObjectModel;
 using Model;
-using EW.Errors;
-using EW.Enums;
+using static EW.Errors;
+using static EW.Enums;
 
 namespace DAL
 {

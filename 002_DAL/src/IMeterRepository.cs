@@ -1,6 +1,6 @@
 using System.Collections.ObjectModel;
 using Model;
-using EW.Errors;
+using static EW.Errors;
 
 namespace DAL
 {

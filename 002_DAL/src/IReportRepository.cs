@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Model;
-using EW.Enums;
+using static EW.Enums;
 
 namespace DAL
 {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using Model;
-using EW.Errors;
+using static EW.Errors;
 
 namespace DAL
 {

@@ -1,4 +1,4 @@
-using EW.Errors;
+using static EW.Errors;
 
 namespace DAL
 {

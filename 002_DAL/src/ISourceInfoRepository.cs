@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Model;
-using EW.Errors;
+using static EW.Errors;
 
 namespace DAL
 {

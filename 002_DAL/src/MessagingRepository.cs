@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.IO;
-using EW.Enums;
+using static EW.Enums;
 using Model;
 
 namespace DAL

@@ -7,7 +7,7 @@ using System.Data.SqlClient;
 using System.ComponentModel;
 using Model;
 using EW;
-using EW.Errors;
+using static EW.Errors;
 
 namespace DAL
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Model;
 using MySql.Data.MySqlClient;
-using EW.Enums;
+using static EW.Enums;
 using System.Data.OleDb;
 using System.Xml.Serialization;
 using EW;

@@ -6,8 +6,8 @@ using System.Data.SqlClient;
 using System.Xml.Serialization;
 using System.IO;
 using EW;
-using EW.Enums;
-using EW.Errors;
+using static EW.Enums;
+using static EW.Errors;
 
 namespace DAL
 {

@@ -9,7 +9,7 @@ using UserControlsLib.Args;
 using CustomControlsLib;
 using System.Windows.Controls.Primitives;
 using Model;
-using EW.Enums;
+using static EW.Enums;
 using EW_Server.UserControls.WindowScrollViewerUserControl;
 using GalaSoft.MvvmLight.Messaging;
 using EW_Server.Messages;

@@ -1,7 +1,7 @@
 using DAL;
 using EmbeddedHardware_NorroTec;
 using EW;
-using EW.Errors;
+using static EW.Errors;
 using EW_Aux;
 using EW_Server.Commands;
 using EW_Server.CustomEventArgs;

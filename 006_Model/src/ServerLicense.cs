@@ -1,6 +1,6 @@
 using System;
 
-using EW.Enums;
+using static EW.Enums;
 
 using GalaSoft.MvvmLight;
 

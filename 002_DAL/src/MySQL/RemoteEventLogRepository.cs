@@ -1,4 +1,4 @@
-using EW.Enums;
+using static EW.Enums;
 using EW.Utility;
 using Model;
 using MySql.Data.MySqlClient;

@@ -3,9 +3,9 @@ using System.Xml;
 using System.Xml.Serialization;
 using System.IO;
 using Model;
-using EW.Errors;
+using static EW.Errors;
 using EW.Utility.SerializationHelpers;
-using EW.Enums;
+using static EW.Enums;
 using DAL;
 
 namespace DAL.SystemSettings

@@ -1,5 +1,5 @@
 using Model;
-using EW.Errors;
+using static EW.Errors;
 
 namespace DAL.SystemSettings
 {

@@ -6,7 +6,7 @@ using System.IO.Pipes;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Messaging;
 using EW_Server.Messages.RecordMessages;
-using EW.Enums;
+using static EW.Enums;
 
 namespace EW_Server.Pipes
 {

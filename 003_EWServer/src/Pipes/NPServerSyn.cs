@@ -9,7 +9,7 @@ using System.Threading.Tasks;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Messaging;
 using EW_Server.Messages.RecordMessages;
-using EW.Enums;
+using static EW.Enums;
 using System.Collections.ObjectModel;
 using Model;
 using EW_Server.Services.SourceServices;

@@ -1,5 +1,5 @@
 using DAL;
-using EW.Enums;
+using static EW.Enums;
 using EW_Server.IOC;
 using GalaSoft.MvvmLight.Ioc;
 using GalaSoft.MvvmLight.Messaging;

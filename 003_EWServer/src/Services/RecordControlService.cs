@@ -1,5 +1,5 @@
-using EW.Enums;
-using EW.Errors;
+using static EW.Enums;
+using static EW.Errors;
 using EW_Server.IOC;
 using EW_Server.Messages;
 using EW_Server.Messages.EventLoggingMessages;

@@ -11,7 +11,7 @@ using Model;
 using GalaSoft.MvvmLight.Ioc;
 using EW.Classes;
 using EW;
-using EW.Enums;
+using static EW.Enums;
 
 namespace EW_Server.Services_NAudio
 {

@@ -7,7 +7,7 @@ using EW_Server.Messages.RecordMessages;
 using EW_Server.Messages.PlaybackMessages;
 using GalaSoft.MvvmLight.Messaging;
 using System.Windows.Controls;
-using EW.Enums;
+using static EW.Enums;
 using Norrotec;
 using EW_Server.Messages.EventLoggingMessages;
 using EW_Server.Messages.GPIOMessages;

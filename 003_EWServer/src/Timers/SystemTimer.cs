@@ -1,6 +1,6 @@
 using DAL;
 using EW;
-using EW.Enums;
+using static EW.Enums;
 using EW_Server.IOC;
 using EW_Server.Messages;
 using EW_Server.Messages.EventLoggingMessages;

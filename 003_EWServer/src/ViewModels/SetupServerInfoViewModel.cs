@@ -1,8 +1,8 @@
 namespace EW_Server.ViewModels
 {
     using DAL;
-    using EW.Enums;
-    using EW.Errors;
+    using static EW.Enums;
+    using static EW.Errors;
     using EW_Server.Messages;
     using EW_Server.Messages.EventLoggingMessages;
     using GalaSoft.MvvmLight;

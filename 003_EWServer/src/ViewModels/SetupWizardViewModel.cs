@@ -1,4 +1,4 @@
-using EW.Enums;
+using static EW.Enums;
 using EW_Server.IOC;
 using EW_Server.Messages;
 using EW_Server.Messages.TopRackPanelMessages;

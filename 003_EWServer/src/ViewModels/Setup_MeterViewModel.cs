@@ -1,5 +1,5 @@
 using DAL;
-using EW.Enums;
+using static EW.Enums;
 using EW_Server.Commands;
 using EW_Server.IOC;
 using EW_Server.Messages;

@@ -1,4 +1,4 @@
-using EW.Enums;
+using static EW.Enums;
 
 namespace EW_Server.Messages.TopRackPanelMessages
 {

@@ -1,7 +1,7 @@
 using System.Net.Mail;
 using GalaSoft.MvvmLight.Messaging;
 using EW;
-using EW.Errors;
+using static EW.Errors;
 using EW_Server.Messages.EventLoggingMessages;
 using Model;
 

@@ -1,6 +1,6 @@
 using System.IO;
-using EW.Errors;
-using EW.Enums;
+using static EW.Errors;
+using static EW.Enums;
 using System.Threading.Tasks;
 using GalaSoft.MvvmLight.Messaging;
 using Model;

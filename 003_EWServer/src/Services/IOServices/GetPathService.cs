@@ -1,10 +1,10 @@
 using GalaSoft.MvvmLight.Messaging;
 using EW_Server.Messages.StatusMessages;
 using EW;
-using EW.Enums;
+using static EW.Enums;
 using EW_Server.Messages.EventLoggingMessages;
 using Model;
-using EW.Errors;
+using static EW.Errors;
 
 namespace EW_Server.Services.IOServices
 {

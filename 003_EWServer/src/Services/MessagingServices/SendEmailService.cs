@@ -7,7 +7,7 @@ using System;
 using System.Net.Mail;
 using System.Net;
 using EW;
-using EW.Enums;
+using static EW.Enums;
 using EW_Server.Messages.IOCMessages;
 using GalaSoft.MvvmLight.Ioc;
 using EW_Server.IOC;

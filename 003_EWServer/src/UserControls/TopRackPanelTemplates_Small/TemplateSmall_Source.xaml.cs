@@ -3,7 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using EW;
 using EW.Data;
-using EW.Enums;
+using static EW.Enums;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Messaging;
 using EW_Server.Messages.TopRackPanelMessages;

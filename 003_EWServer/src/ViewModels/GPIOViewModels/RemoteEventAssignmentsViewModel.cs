@@ -1,5 +1,5 @@
-using EW.Enums;
-using EW.Errors;
+using static EW.Enums;
+using static EW.Errors;
 using EW_Server.Messages.GPIOMessages;
 using EW_Server.Services;
 using EW_Server.Services.SourceServices;

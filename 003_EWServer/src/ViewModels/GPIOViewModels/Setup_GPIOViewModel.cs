@@ -8,13 +8,13 @@ using EW_Server.Messages.SetupMessages;
 using System.Windows;
 using System.Windows.Forms;
 using EW_Server.Messages;
-using EW.Enums;
+using static EW.Enums;
 using EW_Server.Services;
 using EW_Server.Messages.MainWindowMessages;
 using EW_Server.Messages.GPIOMessages;
 using EW_Server.Services.GPIO_Services;
 using DAL;
-using EW.Errors;
+using static EW.Errors;
 using Microsoft.WindowsAPICodePack.Dialogs;
 
 

@@ -1,6 +1,6 @@
 using EW_Server.Messages.ScheduledEventsMessages;
 using EW_Server.Services;
-using EW.Enums;
+using static EW.Enums;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using Model;

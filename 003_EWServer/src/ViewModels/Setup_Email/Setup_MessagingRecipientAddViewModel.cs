@@ -3,7 +3,7 @@ using System.Collections.ObjectModel;
 using DAL;
 using DAL.Unity;
 using EW;
-using EW.Enums;
+using static EW.Enums;
 using EW_Server.Messages;
 using EW_Server.Messages.MessagingMessages;
 using EW_Server.Models.MessagingModels;

@@ -1,5 +1,5 @@
 using EW;
-using EW.Enums;
+using static EW.Enums;
 using EW_Server.Services;
 using EW_Server.Services.SystemServices;
 using GalaSoft.MvvmLight;
