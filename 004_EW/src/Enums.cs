@@ -82,7 +82,7 @@ namespace EW
                             
                             [Description("File Created")] FILE_CREATED = 121,
                             [Description("Test")] TEST, 
-                            [Description("Error")] ERROR
+                            [Description("Error")] ERROR, SELF_CHECK_TOP
                           };
 
         public enum EVENT_STATE { [Description("")] None, [Description("Started")] Started, [Description("Shutdown By User")] ShutdownByUser, [Description("Stopped")] Stopped, [Description("With Errors")] WithErrors, [Description("Detected")] Detected, [Description("Alarm")] Alarm, [Description("Cleared")] Cleared, [Description("Successful")] Successful }
@@ -91,7 +91,7 @@ namespace EW
 
         #region GPIO_INTERFACE_DEVICE
 
-        public enum GPIO_TYPE { [Description("Text File")] TEXT_FILE, [Description("XML File")] XML_FILE, [Description("NexGen")] NEXGEN, [Description("Wheatnet-IP")] WHEATNET_IP, [Description("Norrotec")] NORROTEC  };
+        public enum GPIO_TYPE { [Description("Text File")] TEXT_FILE, [Description("XML File")] XML_FILE, [Description("NexGen")] NEXGEN, [Description("Wheatnet-IP")] WHEATNET_IP, [Description("Norrotec")] NORROTEC, USB_IN_WITH_ENHANCED_SERIAL_HEADER, USB_IN_WITHOUT_ENHANCED_SERIAL_HEADER, USB_OUT, MICROSOFT  };
 
         #endregion
 
@@ -124,7 +124,7 @@ namespace EW
         /// Values follow declaration order from 0, so reordering changes the number of any stored
         /// or compared choice.
         /// </summary>
-        public enum REPORT_TYPE { [Description("All Events")] REPORT_ALL, [Description("All Local Errors And Events")] REPORT_ALL_LOCAL, [Description("All Remote Events")] REPORT_ALL_REMOTE, [Description("Errors")] REPORT_ERROR, [Description("Events (Local Only)") ]REPORT_EVENT, [Description("Silence Alerts")] REPORT_SILENCE, [Description("System Events")] REPORT_SYSTEM };
+        public enum REPORT_TYPE { [Description("All Events")] REPORT_ALL, [Description("All Local Errors And Events")] REPORT_ALL_LOCAL, [Description("All Remote Events")] REPORT_ALL_REMOTE, [Description("Errors")] REPORT_ERROR, [Description("Events (Local Only)") ]REPORT_EVENT, [Description("Silence Alerts")] REPORT_SILENCE, [Description("System Events")] REPORT_SYSTEM, NONE };
 
         #endregion
 
@@ -137,11 +137,11 @@ namespace EW
         /// <summary>
         /// None is last here, so its value is 4 and not 0; a default RECORD_TYPE is Manual.
         /// </summary>
-        public enum RECORD_TYPE { [Description("Manual Record")] Manual, [Description("Log Record")] Log, [Description("Remote Record")] Remote, [Description("New Log Segment Started")] Log_NewSegment, [Description("")] None };
+        public enum RECORD_TYPE { [Description("Manual Record")] Manual, [Description("Log Record")] Log, [Description("Remote Record")] Remote, [Description("New Log Segment Started")] Log_NewSegment, [Description("")] None, CUSTOM, SPECTRUM };
 
         public enum SCHEDULED_EVENT_FREQUENCY { [Description("One Time Only")] ONE_TIME_ONLY, [Description("Daily")] DAILY, [Description("Hourly")] HOURLY };
 
-        public enum SCHEDULED_EVENT_STATUS { [Description("Active")] ACTIVE, [Description("Disabled")] DISABLED, [Description("Expired")] EXPIRED };
+        public enum SCHEDULED_EVENT_STATUS { [Description("Active")] ACTIVE, [Description("Disabled")] DISABLED, [Description("Expired")] EXPIRED, TESTING };
 
         #endregion
 
@@ -150,7 +150,7 @@ namespace EW
         /// <summary>
         /// TEXT is 0, so an unset EXPORT_OPTION means text export.
         /// </summary>
-        public enum EXPORT_OPTION { [Description("Text (.txt)")] TEXT, [Description("Comma Delimited (.csv)")] CSV };
+        public enum EXPORT_OPTION { [Description("Text (.txt)")] TEXT, [Description("Comma Delimited (.csv)")] CSV, NONE };
 
         public enum SERVER_STATE { Valid, Valid_Legacy, Not_Valid, Not_Valid_Legacy, Not_Running, Not_Running_Legacy, Not_Found, Permission_Denied };
 
@@ -160,7 +160,7 @@ namespace EW
 
         #region SYSTEM
 
-        public enum PANEL_TYPE { Sources, Meters, Bins, Soundcards, Inputs, Outputs, SourcePanel_Log, SourcePanel_Remote, SMTP, ServerInfo, System };
+        public enum PANEL_TYPE { Sources, Meters, Bins, Soundcards, Inputs, Outputs, SourcePanel_Log, SourcePanel_Remote, SMTP, ServerInfo, System, RECORD_BUTTON, METER_PANEL };
 
         #endregion
         #endregion

@@ -70,7 +70,9 @@ namespace EW
             IO_DELETE_FOLDER_ERROR = 256,
 
             [Description("Error connecting to database.")]
-            DB_CONNECION_ERROR = 300
+            DB_CONNECION_ERROR = 300,
+
+            SECURITY_LIC_ERR
         }
         #endregion
 
