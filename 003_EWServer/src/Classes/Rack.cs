@@ -16,7 +16,6 @@ using EW_Server.Messages.RackMessages;
 using EW_Server.Messages.RecordMessages;
 using EW_Server.Messages.SystemMessages;
 using EW_Server.Services;
-using EW_Server.Services.Admin;
 using EW_Server.Services.ClientInfoServices;
 using EW_Server.Services.EventLoggingServices;
 using EW_Server.Services.FaderServices;
@@ -24,25 +23,17 @@ using EW_Server.Services.GPIO_Services;
 using EW_Server.Services.IOServices;
 using EW_Server.Services.MeterServices;
 using EW_Server.Services.RecordButtonServices;
-using EW_Server.Services.RemoteEventCommandServices;
 using EW_Server.Services.SecurityServices;
 using EW_Server.Services.SoundcardServices;
-using EW_Server.Services.SourceFileServices;
-using EW_Server.Services.Start_Stop_StateServices;
 using EW_Server.Services.SystemServices;
-using EW_Server.Services.TimeServices;
 using EW_Server.Services.MessagingServices;
 using GalaSoft.MvvmLight.Messaging;
 using GalaSoft.MvvmLight.Ioc;
 using EW_Server.Timers;
 using EW_Server.IOC;
 using EW_Server.Services.EW_Services;
-using EW_Server.Services.NetworkServices;
 using System.Windows.Interop;
 using NAudio.Wave;
-using EW_Server.GenericNotifier;
-using EW_Server.Messages.InterfaceMessages;
-using EW_NorroTec;
 
 namespace EW_Server.Classes
 {
@@ -73,7 +64,7 @@ namespace EW_Server.Classes
 
 
 
-        public Models.ServerInfo serverInfo;
+        public Model.ServerInfo serverInfo;
         public ObservableCollection<Source> sources;
         public ObservableCollection<Source> sources_Right;
         public ObservableCollection<SourcePanel> sourcePanels;
@@ -130,7 +121,7 @@ namespace EW_Server.Classes
             if (processStateService.ProcessIsRunning("EW_Server") || processStateService.ProcessIsRunning("EW_Server (32 bit)"))
             {
                 MessageBox.Show("EW_Server is already running", "Error");
-                MessageItem msg = new MessageItem(Enums.MESSAGING_TYPE.Log_EW_ServerStopped);
+                MessageItem msg = new MessageItem(Enums.MESSAGING_TYPE.SYSTEM_SHUTDOWN);
                 SendMessageMessage sendMessageMessage = new SendMessageMessage(msg);
                 Messenger.Default.Send(sendMessageMessage);
                 App.Current.Shutdown();
@@ -138,7 +129,7 @@ namespace EW_Server.Classes
             if (processStateService.ProcessIsRunning("EchoWave Server.exe") || processStateService.ProcessIsRunning("EchoWave Server") || processStateService.ProcessIsRunning("EchoWaveServer"))
             {
                 MessageBox.Show("EchoWaveServer is already running", "Error");
-                MessageItem msg = new MessageItem(Enums.MESSAGING_TYPE.Log_EW_ServerStopped);
+                MessageItem msg = new MessageItem(Enums.MESSAGING_TYPE.SYSTEM_SHUTDOWN);
                 SendMessageMessage sendMessageMessage = new SendMessageMessage(msg);
                 Messenger.Default.Send(sendMessageMessage);
             }
@@ -147,8 +138,8 @@ namespace EW_Server.Classes
 
         /// <summary>
         /// Returns true only to ask the caller for another attempt. That happens when the status is
-        /// NotAuthenticated on attempt 0, 1 or 2. Closed or Closing returns false, which ends the
-        /// loop and lets startup continue. Any other status, or NotAuthenticated on attempt 3, logs
+        /// ERROR_DB_CONNECTION on attempt 0, 1 or 2. AUTHENTICATED or EXPIRED returns false, which ends the
+        /// loop and lets startup continue. Any other status, or ERROR_DB_CONNECTION on attempt 3, logs
         /// a licence failure, sends the stopped message and exits the process.
         /// </summary>
         private bool Authenticate(int retryAttempts)
@@ -163,11 +154,11 @@ namespace EW_Server.Classes
             ServerLicenseAuthenticationService serverLicenseAuthenticationService = new ServerLicenseAuthenticationService();
             ServerLicense = serverLicenseAuthenticationService.Authenticate(retry);
 
-            if (ServerLicense.AuthenticationStatus == Enums.LICENSE_AUTHENTICATION.Closed || ServerLicense.AuthenticationStatus == Enums.LICENSE_AUTHENTICATION.Closing)
+            if (ServerLicense.AuthenticationStatus == Enums.LICENSE_AUTHENTICATION.AUTHENTICATED || ServerLicense.AuthenticationStatus == Enums.LICENSE_AUTHENTICATION.EXPIRED)
                 return false;
             else
             {
-                if (ServerLicense.AuthenticationStatus == Enums.LICENSE_AUTHENTICATION.NotAuthenticated)
+                if (ServerLicense.AuthenticationStatus == Enums.LICENSE_AUTHENTICATION.ERROR_DB_CONNECTION)
                 {
                     if (retryAttempts < 3)
                     {
@@ -175,10 +166,10 @@ namespace EW_Server.Classes
                         return retry;
                     }
                 }
-                MessageItem msg = new MessageItem(Enums.MESSAGING_TYPE.Log_LicenseFailed);
+                MessageItem msg = new MessageItem(Enums.MESSAGING_TYPE.SYSTEM_LICENSE_ALARM);
                 SendMessageMessage sendMessageMessage = new SendMessageMessage(msg);
                 Messenger.Default.Send(sendMessageMessage);
-                msg = new MessageItem(Enums.MESSAGING_TYPE.Log_EW_ServerStopped);
+                msg = new MessageItem(Enums.MESSAGING_TYPE.SYSTEM_SHUTDOWN);
                 sendMessageMessage = new SendMessageMessage(msg);
                 Messenger.Default.Send(sendMessageMessage);
                 App.Current.Shutdown();
@@ -464,7 +455,7 @@ namespace EW_Server.Classes
                 string text = text1 + details;
                 MessageBox.Show(text, "Warning");
 
-                SetupMessage objSrc = new SetupMessage(System.Convert.ToInt32(num), Enums.PANEL_TYPE.Source);
+                SetupMessage objSrc = new SetupMessage(System.Convert.ToInt32(num), Enums.PANEL_TYPE.Sources);
                 Messenger.Default.Send(objSrc);
 
 
@@ -501,7 +492,7 @@ namespace EW_Server.Classes
                 {
                     // Left and right sources get the same request, built from each source's own
                     // dual mono and log channel settings.
-                    RecordStateChangedMessage recordStateChanged = new RecordStateChangedMessage(source.SourceID, Enums.RECORD_TYPE.Log, source.DualMonoMode, source.ChannelMode_Log, Enums.RECORD_ACTION.Start, false);
+                    RecordStateChangedMessage recordStateChanged = new RecordStateChangedMessage(source.SourceID, Enums.RECORD_TYPE.Log, source.DualMonoMode, source.ChannelMode_Log, Enums.RECORD_ACTION.START, false);
                     Messenger.Default.Send(recordStateChanged);
                 }
 
@@ -510,7 +501,7 @@ namespace EW_Server.Classes
             {
                 if (source.LogOnStartup)
                 {
-                    RecordStateChangedMessage recordStateChanged = new RecordStateChangedMessage(source.SourceID, Enums.RECORD_TYPE.Log, source.DualMonoMode, source.ChannelMode_Log, Enums.RECORD_ACTION.Start, false);
+                    RecordStateChangedMessage recordStateChanged = new RecordStateChangedMessage(source.SourceID, Enums.RECORD_TYPE.Log, source.DualMonoMode, source.ChannelMode_Log, Enums.RECORD_ACTION.START, false);
                     Messenger.Default.Send(recordStateChanged);
                 }
 
@@ -545,10 +536,10 @@ namespace EW_Server.Classes
                 EventReportItem item = new EventReportItem
                 {
                     TimeStamp = DateTime.Now,
-                    Type = Enums.REPORT_TYPE.Error_FileOperations,
-                    Error = Errors.ERROR.ModifyConfigFileAttempt,
+                    Type = Enums.REPORT_TYPE.REPORT_ERROR,
+                    Error = Errors.ERROR.IO_SAVE_FILE_ERROR,
                     Details = "Error saving AudioDevices.xml",
-                    Severity = Errors.SEVERITY.Critical
+                    Severity = Errors.SEVERITY.CRITICAL
 
                 };
 
@@ -574,15 +565,15 @@ namespace EW_Server.Classes
             UpdateBinInfoService updateBinInfoService = new UpdateBinInfoService();
             updateBinInfoService.UpdateBinInfo(allBins);
 
-            if (error != Errors.ERROR.NoError)
+            if (error != Errors.ERROR.NO_ERROR)
             {
                 EventReportItem item = new EventReportItem
                 {
                     TimeStamp = DateTime.Now,
-                    Type = Enums.REPORT_TYPE.Error_FileOperations,
-                    Error = Errors.ERROR.ModifyConfigFileAttempt,
+                    Type = Enums.REPORT_TYPE.REPORT_ERROR,
+                    Error = Errors.ERROR.IO_SAVE_FILE_ERROR,
                     Details = "Error saving Bins.xml",
-                    Severity = Errors.SEVERITY.Critical
+                    Severity = Errors.SEVERITY.CRITICAL
 
                 };
 
@@ -636,10 +627,10 @@ namespace EW_Server.Classes
                         EventReportItem item = new EventReportItem
                         {
                             TimeStamp = DateTime.Now,
-                            Type = Enums.REPORT_TYPE.Error_FileOperations,
-                            Error = Errors.ERROR.ModifyConfigFileAttempt,
+                            Type = Enums.REPORT_TYPE.REPORT_ERROR,
+                            Error = Errors.ERROR.IO_SAVE_FILE_ERROR,
                             Details = "Error updating Sources.xml",
-                            Severity = Errors.SEVERITY.Critical
+                            Severity = Errors.SEVERITY.CRITICAL
 
                         };
 
@@ -689,10 +680,10 @@ namespace EW_Server.Classes
                 EventReportItem item = new EventReportItem
                 {
                     TimeStamp = DateTime.Now,
-                    Type = Enums.REPORT_TYPE.Error_FileOperations,
-                    Error = Errors.ERROR.ModifyConfigFileAttempt,
+                    Type = Enums.REPORT_TYPE.REPORT_ERROR,
+                    Error = Errors.ERROR.IO_SAVE_FILE_ERROR,
                     Details = result,
-                    Severity = Errors.SEVERITY.Critical
+                    Severity = Errors.SEVERITY.CRITICAL
 
                 };
 
@@ -719,15 +710,15 @@ namespace EW_Server.Classes
             meters = meterRepository.GetMetersCopy(allMeters, true);
             Errors.ERROR error = meterRepository.SaveMeters(meters);
 
-            if (error != Errors.ERROR.NoError)
+            if (error != Errors.ERROR.NO_ERROR)
             {
                 EventReportItem item = new EventReportItem
                 {
                     TimeStamp = DateTime.Now,
-                    Type = Enums.REPORT_TYPE.Error_FileOperations,
-                    Error = Errors.ERROR.ModifyConfigFileAttempt,
+                    Type = Enums.REPORT_TYPE.REPORT_ERROR,
+                    Error = Errors.ERROR.IO_SAVE_FILE_ERROR,
                     Details = "Error saving Meters.xml",
-                    Severity = Errors.SEVERITY.Critical
+                    Severity = Errors.SEVERITY.CRITICAL
 
                 };
 
@@ -801,7 +792,7 @@ namespace EW_Server.Classes
         {
             ShutdownPending = true;
 
-            MessageItem msg3 = new MessageItem(Enums.MESSAGING_TYPE.Log_EW_ServerStopped);
+            MessageItem msg3 = new MessageItem(Enums.MESSAGING_TYPE.SYSTEM_SHUTDOWN);
             SendMessageMessage sendMessageMessage3 = new SendMessageMessage(msg3);
             Messenger.Default.Send(sendMessageMessage3);
 

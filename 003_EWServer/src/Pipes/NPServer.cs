@@ -10,8 +10,6 @@ using static EW.Enums;
 
 namespace EW_Server.Pipes
 {
-    public delegate void DelegateMessage(string Reply);
-
     /// <summary>
     /// Single-instance, inbound-only named pipe server that turns 8-byte messages into record state
     /// messages.
@@ -70,7 +68,7 @@ namespace EW_Server.Pipes
                 if (buffer[0] == 16)
                 {
                     //SEND MESSAGE TO RECORD CONTROLS
-                    RecordStateChangedMessage m = new RecordStateChangedMessage(buffer[2], (RECORD_TYPE)buffer[3], DUAL_MONO_MODE.Aggregate, CHANNEL_MODE.Unison, (RECORD_ACTION)buffer[4], true);
+                    RecordStateChangedMessage m = new RecordStateChangedMessage(buffer[2], (RECORD_TYPE)buffer[3], DUAL_MONO_MODE.DUAL_MONO_NONE, CHANNEL_MODE.STEREO, (RECORD_ACTION)buffer[4], true);
                     // The messenger delivers on this callback thread, not on the UI thread.
                     GalaSoft.MvvmLight.Messaging.Messenger.Default.Send<RecordStateChangedMessage>(m);
                 }

@@ -166,7 +166,7 @@ namespace EW_Server.Pipes
             Console.WriteLine("SENDSENDSENDSENDSEND");
 
             //SEND MESSAGE TO RECORD CONTROLS
-            RecordStateChangedMessage m = new RecordStateChangedMessage(buffer[0], (RECORD_TYPE)buffer[1], DUAL_MONO_MODE.Aggregate, CHANNEL_MODE.Unison, (RECORD_ACTION)buffer[2], true);
+            RecordStateChangedMessage m = new RecordStateChangedMessage(buffer[0], (RECORD_TYPE)buffer[1], DUAL_MONO_MODE.DUAL_MONO_NONE, CHANNEL_MODE.STEREO, (RECORD_ACTION)buffer[2], true);
             Messenger.Default.Send<RecordStateChangedMessage>(m);
         }
 

@@ -3,7 +3,6 @@ using EW_Server.IOC;
 using EW_Server.ViewModels;
 using GalaSoft.MvvmLight.Ioc;
 using Model;
-using Models;
 using System;
 using System.Collections.Generic;
 using EW_Server.Messages.SystemMessages;
@@ -30,7 +29,7 @@ namespace EW_Server.Services.SecurityServices
         /// <summary>
         /// Reads the serial number, then the MAC address, then asks the repository for a licence.
         /// An invalid serial number gets one forced prompt and one more lookup, no more. Any status
-        /// other than GOOD_TO_GO is shown to the user, and retry only changes the wording for a
+        /// other than AUTHENTICATED is shown to the user, and retry only changes the wording for a
         /// lost connection.
         /// </summary>
         public ServerLicense Authenticate(bool retry)
@@ -56,7 +55,7 @@ namespace EW_Server.Services.SecurityServices
             // Gets a license record based on the Server computer's NICs and server ID number from the database
             serverLicense = slr.GetServerLicense(serverInfo.SerialNumber, macAddresses);
 
-            if (serverLicense.AuthenticationStatus == Enums.LICENSE_AUTHENTICATION.INVALID_SERVER_SERIAL_NUMBER )
+            if (serverLicense.AuthenticationStatus == Enums.LICENSE_AUTHENTICATION.NOT_FOUND )
             {
                 // This is an invalid serial number, open the edit dialog and try again
                 PromptForNewSerialNumber = true;
@@ -65,7 +64,7 @@ namespace EW_Server.Services.SecurityServices
                 serverLicense = slr.GetServerLicense(serverInfo.SerialNumber, macAddresses);
             }
 
-            if ( serverLicense.AuthenticationStatus == Enums.LICENSE_AUTHENTICATION.GOOD_TO_GO)
+            if ( serverLicense.AuthenticationStatus == Enums.LICENSE_AUTHENTICATION.AUTHENTICATED)
             {
                 // the server is good to go
                 return serverLicense;
@@ -134,12 +133,12 @@ namespace EW_Server.Services.SecurityServices
             string message1 = "";
             string message2 = "";
 
-            if (serverLicense.AuthenticationStatus == Enums.LICENSE_AUTHENTICATION.GOOD_TO_GO)
+            if (serverLicense.AuthenticationStatus == Enums.LICENSE_AUTHENTICATION.AUTHENTICATED)
                 return;
 
             // An expired extension is only a warning and states the date after which the server
             // stops working.
-            if (serverLicense.AuthenticationStatus == Enums.LICENSE_AUTHENTICATION.EXTENSION_EXPIRED)
+            if (serverLicense.AuthenticationStatus == Enums.LICENSE_AUTHENTICATION.EXPIRED)
             {
                 DateTime Expire = serverLicense.ExtensionExpiration;
                 title = "Warning";
@@ -147,21 +146,21 @@ namespace EW_Server.Services.SecurityServices
                     + "\nThe server will no longer function after " + Expire.ToShortDateString() + ".";
                 message2 = "Please contact CalneVel Support." + "\n" + email;
             } 
-            else if (serverLicense.AuthenticationStatus == Enums.LICENSE_AUTHENTICATION.SOFTWARE_EXPIRED)
+            else if (serverLicense.AuthenticationStatus == Enums.LICENSE_AUTHENTICATION.SHUTDOWN)
             {
                 title = "Licensing Error";
                 message1 = "The CalneVel server license has expired." 
                     + "\nThe server will shut down";
                 message2 = "Please contact CalneVel Support." + "\n" + email;
             } 
-            else if (serverLicense.AuthenticationStatus == Enums.LICENSE_AUTHENTICATION.INVALID_NIC_ADDRESSES)
+            else if (serverLicense.AuthenticationStatus == Enums.LICENSE_AUTHENTICATION.INCORRECT_MAC_ADDRESS)
             {
                 title = "Licensing Error";
                 message1 = "The CalneVel server is registered with a different MAC address." 
                     + "\nThe server will shut down";
                 message2 = "Please contact CalneVel Support." + "\n" + email;
             }
-            else if (serverLicense.AuthenticationStatus == Enums.LICENSE_AUTHENTICATION.NO_CONNECTION)
+            else if (serverLicense.AuthenticationStatus == Enums.LICENSE_AUTHENTICATION.ERROR_DB_CONNECTION)
             {
                 title = "Connection Error";
                 // With retry set, the text leaves out the shutdown notice and the support contact.
