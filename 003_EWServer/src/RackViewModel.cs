@@ -431,6 +431,8 @@ namespace EW_Server
 
         private void LoadPipes()
         {
+            Pipes.NPServerSyn npServerSyn = new Pipes.NPServerSyn();
+            npServerSyn.StartServer("ew-pipe");
         }
         #endregion
 
