@@ -60,7 +60,7 @@ namespace Model
             SourceID = 0;
             ScheduleFrequency = SCHEDULED_EVENT_FREQUENCY.ONE_TIME_ONLY;
             Status = SCHEDULED_EVENT_STATUS.TESTING;
-            RecordType = RECORD_TYPE.UNKNOWN;
+            RecordType = RECORD_TYPE.None;
             Days = new ObservableCollection<bool>();
             Hours = new ObservableCollection<bool>();
         }
@@ -88,7 +88,7 @@ namespace Model
             SourceID = 0;
             ScheduleFrequency = SCHEDULED_EVENT_FREQUENCY.ONE_TIME_ONLY;
             Status = SCHEDULED_EVENT_STATUS.TESTING;
-            RecordType = RECORD_TYPE.UNKNOWN;
+            RecordType = RECORD_TYPE.None;
 
             Days = new ObservableCollection<bool>();
             for (int i = 0; i < 7; i++)

@@ -19,7 +19,7 @@ namespace Model
             this.ServerVersion = 0.0;
             this.ServerModel = "";
             this.NumberOfSources = 0;
-            this.AuthenticationStatus = LICENSE_AUTHENTICATION.UNAUTHENTICATED;
+            this.AuthenticationStatus = LICENSE_AUTHENTICATION.PENDING;
             this.SerialNumber = -1;
             this.Expiration = DateTime.Now.AddYears(-10);
             this.ExtensionExpiration = DateTime.Now.AddYears(-10);
