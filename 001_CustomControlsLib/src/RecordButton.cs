@@ -60,7 +60,7 @@ namespace CustomControlsLib
         /// </summary>
         protected void RaiseClickEvent()
         {
-            EW.Enums.CHANNEL_MODE channelMode = EW.Enums.CHANNEL_MODE.INPUT;
+            EW.Enums.CHANNEL_MODE channelMode = EW.Enums.CHANNEL_MODE.STEREO;
             if (!EW_Enabled || !EW_Available) return;            
             // If EW_Source is null or a handler throws, the exception is swallowed and the click
             // produces no further effect.
@@ -69,7 +69,7 @@ namespace CustomControlsLib
                 channelMode = EW_Source.ChannelMode_Log;
                 // The log channel mode applies to every record type except REMOTE, which uses the
                 // source's remote channel mode.
-                if (EW_RecordType == EW.Enums.RECORD_TYPE.REMOTE ) channelMode = EW_Source.ChannelMode_Remote;
+                if (EW_RecordType == EW.Enums.RECORD_TYPE.Remote ) channelMode = EW_Source.ChannelMode_Remote;
         
                 // The dual mono mode comes from EW_Source, not from the EW_DualMonoMode property.
                 RecordRoutedEventArgs args = new RecordRoutedEventArgs(ClickEvent, EW_Tag, EW_RecordType,
