@@ -1,4 +1,3 @@
-using EW_NorroTec;
 using Model;
 using NAudio.Wave;
 

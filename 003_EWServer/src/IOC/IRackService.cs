@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using Model;
-using Models;
 
 namespace EW_Server.IOC
 {

@@ -1,5 +1,4 @@
 using Model;
-using Models;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using EW_Server.Messages.IOCMessages;

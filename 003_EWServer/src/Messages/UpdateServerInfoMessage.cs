@@ -1,10 +1,7 @@
-using Models;
+using Model;
 
 namespace EW_Server.Messages
 {
-    /// <summary>
-    /// ServerInfo here comes from the Models namespace, not from Model.
-    /// </summary>
     class UpdateServerInfoMessage
     {
         public UpdateServerInfoMessage(ServerInfo serverInfo)

@@ -10,8 +10,6 @@ using static EW.Enums;
 
 namespace EW_Server.Pipes
 {
-    public delegate void DelegateMessage(string Reply);
-
     /// <summary>
     /// Single-instance, inbound-only named pipe server that turns 8-byte messages into record state
     /// messages.

@@ -61,7 +61,7 @@ namespace EW_Server.Timers
                 {
                     if(source.RemoteDelayQueue_Stop[0] < dtCurrentTime)
                     {
-                        recordStateChangedMessage = new RecordStateChangedMessage(source.SourceID, EW.Enums.RECORD_TYPE.EV, source.DualMonoMode, source.ChannelMode_Log, EW.Enums.RECORD_ACTION.Stop, false);
+                        recordStateChangedMessage = new RecordStateChangedMessage(source.SourceID, EW.Enums.RECORD_TYPE.Remote, source.DualMonoMode, source.ChannelMode_Log, EW.Enums.RECORD_ACTION.STOP, false);
                         Messenger.Default.Send(recordStateChangedMessage);
 
                        
@@ -72,7 +72,7 @@ namespace EW_Server.Timers
                 {
                     if (source.RemoteDelayQueue_Start[0] < dtCurrentTime)
                     {
-                        recordStateChangedMessage = new RecordStateChangedMessage(source.SourceID, EW.Enums.RECORD_TYPE.EV, source.DualMonoMode, source.ChannelMode_Log, EW.Enums.RECORD_ACTION.Start, false);
+                        recordStateChangedMessage = new RecordStateChangedMessage(source.SourceID, EW.Enums.RECORD_TYPE.Remote, source.DualMonoMode, source.ChannelMode_Log, EW.Enums.RECORD_ACTION.START, false);
                         Messenger.Default.Send(recordStateChangedMessage);
                        
                         source.RemoteDelayQueue_Start.RemoveAt(0);
@@ -86,7 +86,7 @@ namespace EW_Server.Timers
                 {
                     if (source.RemoteDelayQueue_Stop[0] < dtCurrentTime)
                     {
-                        recordStateChangedMessage = new RecordStateChangedMessage(source.SourceID, EW.Enums.RECORD_TYPE.EV, source.DualMonoMode, source.ChannelMode_Log, EW.Enums.RECORD_ACTION.Stop, false);
+                        recordStateChangedMessage = new RecordStateChangedMessage(source.SourceID, EW.Enums.RECORD_TYPE.Remote, source.DualMonoMode, source.ChannelMode_Log, EW.Enums.RECORD_ACTION.STOP, false);
                         Messenger.Default.Send(recordStateChangedMessage);
 
                         source.RemoteDelayQueue_Stop.RemoveAt(0);
@@ -96,7 +96,7 @@ namespace EW_Server.Timers
                 {
                     if (source.RemoteDelayQueue_Start[0] < dtCurrentTime)
                     {
-                        recordStateChangedMessage = new RecordStateChangedMessage(source.SourceID, EW.Enums.RECORD_TYPE.EV, source.DualMonoMode, source.ChannelMode_Log, EW.Enums.RECORD_ACTION.Start, false);
+                        recordStateChangedMessage = new RecordStateChangedMessage(source.SourceID, EW.Enums.RECORD_TYPE.Remote, source.DualMonoMode, source.ChannelMode_Log, EW.Enums.RECORD_ACTION.START, false);
                         Messenger.Default.Send(recordStateChangedMessage);
 
                         source.RemoteDelayQueue_Start.RemoveAt(0);
@@ -119,12 +119,12 @@ namespace EW_Server.Timers
             else
                 cursource = Sources[obj.RemoteDelayItem.SourceID];
 
-            // Delays are in milliseconds: a StartDelay of 2000 queues a start due two seconds from
-            // now. Any action other than Start is queued as a stop.
-            if (obj.RemoteDelayItem.ScheduleAction == EW.Enums.RECORD_ACTION.Start)
-                cursource.RemoteDelayQueue_Start.Add(System.DateTime.Now.AddMilliseconds(cursource.StartDelay));
+            // Delays are in seconds, as the setup picker sets them: a StartDelay of 2 queues a start
+            // due two seconds from now. Any action other than Start is queued as a stop.
+            if (obj.RemoteDelayItem.ScheduleAction == EW.Enums.RECORD_ACTION.START)
+                cursource.RemoteDelayQueue_Start.Add(System.DateTime.Now.AddSeconds(cursource.StartDelay));
             else
-                cursource.RemoteDelayQueue_Stop.Add(System.DateTime.Now.AddMilliseconds(cursource.StopDelay));
+                cursource.RemoteDelayQueue_Stop.Add(System.DateTime.Now.AddSeconds(cursource.StopDelay));
         }
 
         private void OnMessageReceived_ClearRemoteDelayQueue(ClearRemoteDelayQueueMessage obj)

@@ -5,7 +5,6 @@ using EW_Server.Messages;
 using EW_Server.Messages.EventLoggingMessages;
 using EW_Server.Messages.MessagingMessages;
 using EW_Server.Messages.RecordMessages;
-using EW_Server.Messages.RemoteRackAuthorizationMessages;
 using EW_Server.Messages.ScheduledEventsMessages;
 using EW_Server.Messages.SystemMessages;
 using EW_Server.Services.ScheduledEventServices;
@@ -127,7 +126,7 @@ namespace EW_Server.Timers
 
                 // Remote records take the source's remote channel mode. All other record types
                 // take its log channel mode.
-                if (scheduledItem.RecordType == RECORD_TYPE.REMOTE)
+                if (scheduledItem.RecordType == RECORD_TYPE.Remote)
                     recordStateChangedMessage = new RecordStateChangedMessage(scheduledItem.SourceID, scheduledItem.RecordType, SelectedSource.DualMonoMode, SelectedSource.ChannelMode_Remote, scheduledItem.ScheduleAction, false);
                 else
                     recordStateChangedMessage = new RecordStateChangedMessage(scheduledItem.SourceID, scheduledItem.RecordType, SelectedSource.DualMonoMode, SelectedSource.ChannelMode_Log, scheduledItem.ScheduleAction, false);
@@ -196,7 +195,7 @@ namespace EW_Server.Timers
                 if (source.dtNextRecord > dtCurrentTime)
                     continue;
 
-                recordStateChangedMessage = new RecordStateChangedMessage(source.SourceID, RECORD_TYPE.LOG, source.DualMonoMode, source.ChannelMode_Log, RECORD_ACTION.TIMED, false);
+                recordStateChangedMessage = new RecordStateChangedMessage(source.SourceID, RECORD_TYPE.Log_NewSegment, source.DualMonoMode, source.ChannelMode_Log, RECORD_ACTION.START, false);
                 Messenger.Default.Send<RecordStateChangedMessage>(recordStateChangedMessage);
             }
 
@@ -205,7 +204,7 @@ namespace EW_Server.Timers
                 if (source.dtNextRecord > dtCurrentTime)
                     continue;
 
-                recordStateChangedMessage = new RecordStateChangedMessage(source.SourceID, RECORD_TYPE.LOG, source.DualMonoMode, source.ChannelMode_Log, RECORD_ACTION.TIMED, false);
+                recordStateChangedMessage = new RecordStateChangedMessage(source.SourceID, RECORD_TYPE.Log_NewSegment, source.DualMonoMode, source.ChannelMode_Log, RECORD_ACTION.START, false);
                 Messenger.Default.Send<RecordStateChangedMessage>(recordStateChangedMessage);
             }
         }

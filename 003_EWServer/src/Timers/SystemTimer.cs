@@ -88,10 +88,10 @@ namespace EW_Server.Timers
             IClientSecurityRepository clientSecurityRepository = new ClientSecurityRepository();
             // A failure here is only logged. The rest of the daily job still runs.
             EW.Errors.ERROR error = clientSecurityRepository.CreateClientSecurityFile();
-            if (error != EW.Errors.ERROR.NONE)
+            if (error != EW.Errors.ERROR.NO_ERROR)
             {
                 string errorDetails = "Error saving 'Client Security' file.";
-                EventReportItem errorReportItem = new EventReportItem() { TimeStamp = DateTime.Now, Type = REPORT_TYPE.RACK, Error = EW.Errors.ERROR.CS_WRITE_FILE, Details = errorDetails, Severity = EW.Errors.SEVERITY.MEDIUM };
+                EventReportItem errorReportItem = new EventReportItem() { TimeStamp = DateTime.Now, Type = REPORT_TYPE.REPORT_SYSTEM, Error = EW.Errors.ERROR.IO_SAVE_FILE_ERROR, Details = errorDetails, Severity = EW.Errors.SEVERITY.WARNING };
                 EventLoggingMessage errorLoggingMsg = new EventLoggingMessage(errorReportItem);
                 Messenger.Default.Send<EventLoggingMessage>(errorLoggingMsg);
             }
@@ -109,14 +109,14 @@ namespace EW_Server.Timers
                 return;
 
             //SHOW CLIENT BEFORE FORCED SHUTDOWN
-            MessageItem messageItem = new MessageItem(MESSAGING_TYPE.SERVER_LICENSE_EXPIRED);
+            MessageItem messageItem = new MessageItem(MESSAGING_TYPE.SYSTEM_LICENSE_WARNING);
             SendMessageMessage sendMessageMessage = new SendMessageMessage(messageItem);
             Messenger.Default.Send<SendMessageMessage>(sendMessageMessage);
             ServerLicenseFailureCount++;
 
             //DISPATCH AUDIT
             string details = "Licensing Error - Expiration Date: " + serverLicense.Expiration.ToShortDateString();
-            EventReportItem eventReportItem = new EventReportItem() { TimeStamp = DateTime.Now, Type = REPORT_TYPE.RACK, Error = EW.Errors.ERROR.SECURITY_LIC_ERR, Details = details, Severity = EW.Errors.SEVERITY.MEDIUM };
+            EventReportItem eventReportItem = new EventReportItem() { TimeStamp = DateTime.Now, Type = REPORT_TYPE.REPORT_SYSTEM, Error = EW.Errors.ERROR.SECURITY_LIC_ERR, Details = details, Severity = EW.Errors.SEVERITY.WARNING };
             EventLoggingMessage evntLoggingMsg = new EventLoggingMessage(eventReportItem);
             Messenger.Default.Send<EventLoggingMessage>(evntLoggingMsg);
 

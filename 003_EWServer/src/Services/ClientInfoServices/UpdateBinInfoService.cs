@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Model;
 using System.Collections.ObjectModel;
 using DAL;
-using EW.Interfaces;
 using GalaSoft.MvvmLight.Messaging;
 
 namespace EW_Server.Services.ClientInfoServices
@@ -43,15 +42,15 @@ namespace EW_Server.Services.ClientInfoServices
             EW.Errors.ERROR error = repository.SaveBinInfo(binInfo);
 
             // A failed save is not thrown. It is reported as an error event through the messenger.
-            if (error != EW.Errors.ERROR.NONE)
+            if (error != EW.Errors.ERROR.NO_ERROR)
             {
                 //ERROR WRITING BIN INFO TO FILE
                 Model.EventReportItem item = new Model.EventReportItem();
                 item.TimeStamp = DateTime.Now;
-                item.Type = EW.Enums.REPORT_TYPE.System;
-                item.Error = EW.Errors.ERROR.ERROR_Connectivity_Failed_To_Save_BinInfo_File;
+                item.Type = EW.Enums.REPORT_TYPE.REPORT_SYSTEM;
+                item.Error = EW.Errors.ERROR.IO_SAVE_FILE_ERROR;
                 item.Details = "Error saving 'Bin Info' file.";
-                item.Severity = EW.Errors.SEVERITY.Error;
+                item.Severity = EW.Errors.SEVERITY.ERROR;
                 Messages.EventLoggingMessages.EventLoggingMessage m = new Messages.EventLoggingMessages.EventLoggingMessage(item);
                 GalaSoft.MvvmLight.Messaging.Messenger.Default.Send<Messages.EventLoggingMessages.EventLoggingMessage>(m);
             }

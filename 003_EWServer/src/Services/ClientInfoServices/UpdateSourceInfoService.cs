@@ -8,7 +8,6 @@ using GalaSoft.MvvmLight.Ioc;
 
 using DAL;
 
-using EW.Interfaces;
 using GalaSoft.MvvmLight.Messaging;
 
 namespace EW_Server.Services.ClientInfoServices
@@ -46,13 +45,13 @@ namespace EW_Server.Services.ClientInfoServices
                 if (source.SourceEnabled == false || source.SourceExists == false) continue;
 
                 // A source with both logging and remote enabled yields two records with the same
-                // ID and SourceID. They differ only in BinType and bin number: Audio uses
+                // ID and SourceID. They differ only in BinType and bin number: Logger uses
                 // LogBinNumber and Remote uses RemoteBinNumber.
                 if (source.LogEnabled == true)
                 {
                     SourceInfo info = new SourceInfo();
                     info.BinNumber = source.LogBinNumber;
-                    info.BinType = EW.Enums.BIN_TYPE.Audio;
+                    info.BinType = EW.Enums.BIN_TYPE.Logger;
                     info.Comment = source.Comment;
                     info.ID = source.SourceID;
                     info.IsCurrent = true;
@@ -85,16 +84,16 @@ namespace EW_Server.Services.ClientInfoServices
             EW.Errors.ERROR error = repository.SaveSourceInfo(srcInfo);
 
             // A failed save is not thrown. It is reported as an error event through the messenger.
-            if (error != EW.Errors.ERROR.NONE)
+            if (error != EW.Errors.ERROR.NO_ERROR)
             {
                 string message = "Error saving 'Source Info' file.";
                 //ERROR WRITING SOURCE INFO TO FILE
                 Model.EventReportItem item = new Model.EventReportItem();
                 item.TimeStamp = DateTime.Now;
-                item.Type = EW.Enums.REPORT_TYPE.System;
-                item.Error = EW.Errors.ERROR.ERROR_Connectivity_Failed_To_Save_BinInfo_File;
+                item.Type = EW.Enums.REPORT_TYPE.REPORT_SYSTEM;
+                item.Error = EW.Errors.ERROR.IO_SAVE_FILE_ERROR;
                 item.Details = message;
-                item.Severity = EW.Errors.SEVERITY.Error;
+                item.Severity = EW.Errors.SEVERITY.ERROR;
                 Messages.EventLoggingMessages.EventLoggingMessage m = new Messages.EventLoggingMessages.EventLoggingMessage(item);
                 GalaSoft.MvvmLight.Messaging.Messenger.Default.Send<Messages.EventLoggingMessages.EventLoggingMessage>(m);
             }

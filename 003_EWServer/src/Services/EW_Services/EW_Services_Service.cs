@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 
-using EW.Interfaces;
 using Norrotec;
 
 namespace EW_Server.Services.EW_Services
@@ -80,10 +79,10 @@ namespace EW_Server.Services.EW_Services
                     // A missing executable is reported as an error event through the messenger
                     // rather than thrown, and the caller gets false.
                     item.TimeStamp = DateTime.Now;
-                    item.Type = EW.Enums.REPORT_TYPE.System;
-                    item.Error = EW.Errors.ERROR.ERROR_Unable_To_Start_Service;
+                    item.Type = EW.Enums.REPORT_TYPE.REPORT_SYSTEM;
+                    item.Error = EW.Errors.ERROR.IO_FILE_NOT_FOUND_ERROR;
                     item.Details = "Could not start EchoWave Service";
-                    item.Severity = EW.Errors.SEVERITY.Error;
+                    item.Severity = EW.Errors.SEVERITY.ERROR;
                     Messages.EventLoggingMessages.EventLoggingMessage m = new Messages.EventLoggingMessages.EventLoggingMessage(item);
                     GalaSoft.MvvmLight.Messaging.Messenger.Default.Send<Messages.EventLoggingMessages.EventLoggingMessage>(m);
                     return false;

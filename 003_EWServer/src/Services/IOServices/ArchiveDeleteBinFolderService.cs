@@ -59,10 +59,10 @@ namespace EW_Server.Services.IOServices
             EventReportItem log = new  EventReportItem()
             {
                 TimeStamp = DateTime.Now,
-                Type = Enums.REPORT_TYPE.SYSTEM,
-                Event = Enums.EVENT.ARCHIVE_DELETE,
+                Type = Enums.REPORT_TYPE.REPORT_SYSTEM,
+                Event = Enums.EVENT.DISK_CLEANUP,
                 Details = "",
-                State = Enums.EVENT_STATE.NORMAL
+                State = Enums.EVENT_STATE.Started
             };
 
             eventLoggingMessage = new EventLoggingMessage(log);
@@ -78,9 +78,9 @@ namespace EW_Server.Services.IOServices
             // Disk info is persisted last, so it reflects space freed by all three passes above.
             Errors.ERROR error = repository.UpdateDiskInfo(obj.Bins);           // Update Bin Disk Info
 
-            if (error != Errors.ERROR.NONE)
+            if (error != Errors.ERROR.NO_ERROR)
             {
-                SendEventLoggingMessage_Error(Errors.ERROR.WRITE_FILE, -1, "", "Error updating Bin.xml", Errors.SEVERITY.ERROR, 10024);
+                SendEventLoggingMessage_Error(Errors.ERROR.IO_SAVE_FILE_ERROR, -1, "", "Error updating Bin.xml", Errors.SEVERITY.ERROR, 10024);
                 return;
             }
         }
@@ -97,13 +97,13 @@ namespace EW_Server.Services.IOServices
 
             foreach (Source s in sources)
             {                
-                if (s.ArchiveTask_Log == Enums.ARCHIVE_TASK.LEAVE_IN_PLACE)               
+                if (s.ArchiveTask_Log == Enums.ARCHIVE_TASK.DoNothing)               
                     continue;                                                     
                                
                 // ----- Bins 0-3 are reserved for Logs ----
                 if (s.LogBinNumber < 0 || s.LogBinNumber > bins.Count)
                 {
-                    SendEventLoggingMessage_Error(Errors.ERROR.FILE_NOT_FOUND, s.SourceID, s.SourceName, "Invalid Bin Number: " + s.LogBinNumber, Errors.SEVERITY.ERROR, 10025);
+                    SendEventLoggingMessage_Error(Errors.ERROR.IO_FILE_NOT_FOUND_ERROR, s.SourceID, s.SourceName, "Invalid Bin Number: " + s.LogBinNumber, Errors.SEVERITY.ERROR, 10025);
                     continue;
                 }
                 
@@ -111,13 +111,13 @@ namespace EW_Server.Services.IOServices
 
                 if (s.LogArchivePath == null || s.LogArchivePath == "" || binLocation == null || binLocation == "")
                 {
-                    SendEventLoggingMessage_Error(Errors.ERROR.FILE_NOT_FOUND, s.SourceID, s.SourceName, "Archive or delete failed, invalid path.", Errors.SEVERITY.ERROR, 10026);
+                    SendEventLoggingMessage_Error(Errors.ERROR.IO_FILE_NOT_FOUND_ERROR, s.SourceID, s.SourceName, "Archive or delete failed, invalid path.", Errors.SEVERITY.ERROR, 10026);
                     continue;
                 }
 
                 if (!Directory.Exists(binLocation))
                 {
-                    SendEventLoggingMessage_Error(Errors.ERROR.FILE_NOT_FOUND, s.SourceID, s.SourceName, "Archive or delete failed, invalid path.", Errors.SEVERITY.ERROR, 10026);
+                    SendEventLoggingMessage_Error(Errors.ERROR.IO_FILE_NOT_FOUND_ERROR, s.SourceID, s.SourceName, "Archive or delete failed, invalid path.", Errors.SEVERITY.ERROR, 10026);
                     continue;
                 }
                                 
@@ -132,7 +132,7 @@ namespace EW_Server.Services.IOServices
                     // CurDirectoryList stays null and the check below skips the source.
                     if (!Directory.Exists(binLocation))
                     {
-                        SendEventLoggingMessage_Error(Errors.ERROR.FILE_NOT_FOUND, s.SourceID, s.SourceName, "Archive or delete failed, invalid path.", Errors.SEVERITY.ERROR, 10026);
+                        SendEventLoggingMessage_Error(Errors.ERROR.IO_FILE_NOT_FOUND_ERROR, s.SourceID, s.SourceName, "Archive or delete failed, invalid path.", Errors.SEVERITY.ERROR, 10026);
                         continue;
                     }
                 }
@@ -149,7 +149,7 @@ namespace EW_Server.Services.IOServices
                     }
                     catch (Exception)
                     {
-                        SendEventLoggingMessage_Error(Errors.ERROR.FILE_NOT_FOUND, s.SourceID, s.SourceName, "Archive or delete failed, Subdirectory: " + fullPath, Errors.SEVERITY.WARNING, 10027);
+                        SendEventLoggingMessage_Error(Errors.ERROR.IO_FILE_NOT_FOUND_ERROR, s.SourceID, s.SourceName, "Archive or delete failed, Subdirectory: " + fullPath, Errors.SEVERITY.WARNING, 10027);
                         continue;
                     }
 
@@ -160,7 +160,7 @@ namespace EW_Server.Services.IOServices
                         continue;
 
                     //If we create/delete correctly...
-                    if (s.ArchiveTask_Log == Enums.ARCHIVE_TASK.TO_PROVIDED_PATH_AND_DELETE || s.ArchiveTask_Log == Enums.ARCHIVE_TASK.KEEP_CAME_FROM_TERMS)
+                    if (s.ArchiveTask_Log == Enums.ARCHIVE_TASK.ArchiveAndDelete || s.ArchiveTask_Log == Enums.ARCHIVE_TASK.ArchiveOnly)
                     {
                         try
                         {
@@ -169,7 +169,7 @@ namespace EW_Server.Services.IOServices
                         }
                         catch (Exception)
                         {
-                            SendEventLoggingMessage_Error(Errors.ERROR.CREATE_FILE, s.SourceID, s.SourceName,
+                            SendEventLoggingMessage_Error(Errors.ERROR.IO_COPY_FOLDER_ERROR, s.SourceID, s.SourceName,
                             "Archive or delete failed. Copy: " + dirInfo.FullName + " To: " + s.LogArchivePath + "\\" + s.SourceName, Errors.SEVERITY.WARNING, 10028);
                             continue;
                         }                        
@@ -178,7 +178,7 @@ namespace EW_Server.Services.IOServices
                         // happens only for the copy-and-delete task and only when copyResult is
                         // true. copyResult is true whenever CopyDirectory returns without
                         // throwing.
-                        if (s.ArchiveTask_Log == Enums.ARCHIVE_TASK.TO_PROVIDED_PATH_AND_DELETE && copyResult)
+                        if (s.ArchiveTask_Log == Enums.ARCHIVE_TASK.ArchiveAndDelete && copyResult)
                         {                           
                             try
                             {
@@ -186,11 +186,11 @@ namespace EW_Server.Services.IOServices
                             }
                             catch (Exception)
                             {
-                                SendEventLoggingMessage_Error(Errors.ERROR.DELETE_FILE, s.SourceID, s.SourceName, "Archive or delete failed. Delete: " + dirInfo.FullName, Errors.SEVERITY.WARNING, 10029);
+                                SendEventLoggingMessage_Error(Errors.ERROR.IO_DELETE_FOLDER_ERROR, s.SourceID, s.SourceName, "Archive or delete failed. Delete: " + dirInfo.FullName, Errors.SEVERITY.WARNING, 10029);
                             }
                         }
                     }
-                    else if (s.ArchiveTask_Log == Enums.ARCHIVE_TASK.DELETE_UNCONDITIONAL)
+                    else if (s.ArchiveTask_Log == Enums.ARCHIVE_TASK.DeleteOnly)
                     {
                         try
                         {
@@ -199,7 +199,7 @@ namespace EW_Server.Services.IOServices
                         }
                         catch (Exception)
                         {
-                            SendEventLoggingMessage_Error(Errors.ERROR.DELETE_FILE, s.SourceID, s.SourceName, "Archive or delete failed. Delete: " + dirInfo.FullName, Errors.SEVERITY.WARNING, 10030);
+                            SendEventLoggingMessage_Error(Errors.ERROR.IO_DELETE_FOLDER_ERROR, s.SourceID, s.SourceName, "Archive or delete failed. Delete: " + dirInfo.FullName, Errors.SEVERITY.WARNING, 10030);
                         }
                     }
                 }               
@@ -216,7 +216,7 @@ namespace EW_Server.Services.IOServices
 
             foreach (Source s in sources)
             {          
-                if(s.ArchiveTask_Remote == Enums.ARCHIVE_TASK.LEAVE_IN_PLACE)                
+                if(s.ArchiveTask_Remote == Enums.ARCHIVE_TASK.DoNothing)                
                     continue;
                 
                 if (s.RemoteBinNumber < 0 || s.RemoteBinNumber > bins.Count)
@@ -230,13 +230,13 @@ namespace EW_Server.Services.IOServices
 
                 if (s.RemoteArchivePath == null || s.RemoteArchivePath == "" || binLocation == null || binLocation == "")
                 {
-                    SendEventLoggingMessage_Error(Errors.ERROR.FILE_NOT_FOUND, s.SourceID, s.SourceName, "Archive or delete failed. Null path", Errors.SEVERITY.WARNING, 10031);
+                    SendEventLoggingMessage_Error(Errors.ERROR.IO_FILE_NOT_FOUND_ERROR, s.SourceID, s.SourceName, "Archive or delete failed. Null path", Errors.SEVERITY.WARNING, 10031);
                     continue;                    
                 }
 
                 if (!Directory.Exists(binLocation))
                 {                    
-                    SendEventLoggingMessage_Error(Errors.ERROR.FILE_NOT_FOUND, s.SourceID, s.SourceName, "Archive or delete failed, invalid path.", Errors.SEVERITY.ERROR, 10026);
+                    SendEventLoggingMessage_Error(Errors.ERROR.IO_FILE_NOT_FOUND_ERROR, s.SourceID, s.SourceName, "Archive or delete failed, invalid path.", Errors.SEVERITY.ERROR, 10026);
                     continue;                    
                 }
 
@@ -247,7 +247,7 @@ namespace EW_Server.Services.IOServices
                 }
                 catch (Exception)
                 {
-                    SendEventLoggingMessage_Error(Errors.ERROR.FILE_NOT_FOUND, s.SourceID, s.SourceName, "Archive or delete failed, invalid path.", Errors.SEVERITY.ERROR, 10026);
+                    SendEventLoggingMessage_Error(Errors.ERROR.IO_FILE_NOT_FOUND_ERROR, s.SourceID, s.SourceName, "Archive or delete failed, invalid path.", Errors.SEVERITY.ERROR, 10026);
                     continue;
                 }
 
@@ -260,7 +260,7 @@ namespace EW_Server.Services.IOServices
                     }
                     catch (Exception)
                     {
-                        SendEventLoggingMessage_Error(Errors.ERROR.READ_DIRECTORY, s.SourceID, s.SourceName, "Archive or delete failed. Create: " + fullPath, Errors.SEVERITY.WARNING, 10032);
+                        SendEventLoggingMessage_Error(Errors.ERROR.IO_READ_FOLDER_ERROR, s.SourceID, s.SourceName, "Archive or delete failed. Create: " + fullPath, Errors.SEVERITY.WARNING, 10032);
                         continue;
                     }
 
@@ -270,7 +270,7 @@ namespace EW_Server.Services.IOServices
                         continue;
 
                     //If we create/delete correctly...
-                    if (s.ArchiveTask_Remote == Enums.ARCHIVE_TASK.TO_PROVIDED_PATH_AND_DELETE || s.ArchiveTask_Remote == Enums.ARCHIVE_TASK.KEEP_CAME_FROM_TERMS)
+                    if (s.ArchiveTask_Remote == Enums.ARCHIVE_TASK.ArchiveAndDelete || s.ArchiveTask_Remote == Enums.ARCHIVE_TASK.ArchiveOnly)
                     {
                         try
                         {
@@ -279,12 +279,12 @@ namespace EW_Server.Services.IOServices
                         }
                         catch (Exception)
                         {
-                            SendEventLoggingMessage_Error(Errors.ERROR.COPY_FILE, s.SourceID, s.SourceName,
+                            SendEventLoggingMessage_Error(Errors.ERROR.IO_COPY_FOLDER_ERROR, s.SourceID, s.SourceName,
                                 "Archive or delete failed. Copy: " + dirInfo.FullName + " To: " + s.RemoteArchivePath + "\\" + s.SourceName, Errors.SEVERITY.WARNING, 10033);
                             continue;
                         }
                         
-                        if (s.ArchiveTask_Remote == Enums.ARCHIVE_TASK.TO_PROVIDED_PATH_AND_DELETE && copyResult)
+                        if (s.ArchiveTask_Remote == Enums.ARCHIVE_TASK.ArchiveAndDelete && copyResult)
                         {                            
                             try
                             {
@@ -292,11 +292,11 @@ namespace EW_Server.Services.IOServices
                             }
                             catch (Exception)
                             {
-                                SendEventLoggingMessage_Error(Errors.ERROR.DELETE_FILE, s.SourceID, s.SourceName, "Archive or delete failed. Delete: " + dirInfo.FullName, Errors.SEVERITY.WARNING, 10034);
+                                SendEventLoggingMessage_Error(Errors.ERROR.IO_DELETE_FOLDER_ERROR, s.SourceID, s.SourceName, "Archive or delete failed. Delete: " + dirInfo.FullName, Errors.SEVERITY.WARNING, 10034);
                             }
                         }
                     }
-                    else if(s.ArchiveTask_Remote == Enums.ARCHIVE_TASK.DELETE_UNCONDITIONAL)
+                    else if(s.ArchiveTask_Remote == Enums.ARCHIVE_TASK.DeleteOnly)
                     {
                         try
                         {
@@ -305,7 +305,7 @@ namespace EW_Server.Services.IOServices
                         }
                         catch (Exception)
                         {
-                            SendEventLoggingMessage_Error(Errors.ERROR.DELETE_FILE, s.SourceID, s.SourceName, "Archive or delete failed. Delete: " + dirInfo.FullName, Errors.SEVERITY.WARNING, 10035);
+                            SendEventLoggingMessage_Error(Errors.ERROR.IO_DELETE_FOLDER_ERROR, s.SourceID, s.SourceName, "Archive or delete failed. Delete: " + dirInfo.FullName, Errors.SEVERITY.WARNING, 10035);
                         }
                     }
                 }
@@ -325,7 +325,7 @@ namespace EW_Server.Services.IOServices
 
             if (!Directory.Exists(di_source.FullName))
             {
-                SendEventLoggingMessage_Error(Errors.ERROR.FILE_NOT_FOUND, sourceNumber, sourceName, "Archive failed.", Errors.SEVERITY.WARNING, 10036);
+                SendEventLoggingMessage_Error(Errors.ERROR.IO_FILE_NOT_FOUND_ERROR, sourceNumber, sourceName, "Archive failed.", Errors.SEVERITY.WARNING, 10036);
             }              
 
             try
@@ -335,7 +335,7 @@ namespace EW_Server.Services.IOServices
             }
             catch (Exception)
             {
-                SendEventLoggingMessage_Error(Errors.ERROR.FILE_NOT_FOUND, sourceNumber, sourceName, "Archive failed.", Errors.SEVERITY.WARNING, 10036);
+                SendEventLoggingMessage_Error(Errors.ERROR.IO_READ_FOLDER_ERROR, sourceNumber, sourceName, "Archive failed.", Errors.SEVERITY.WARNING, 10036);
             }
 
             foreach (FileInfo fi in fileInfo)
@@ -358,10 +358,10 @@ namespace EW_Server.Services.IOServices
                     EventReportItem log = new EventReportItem()
                     {
                         TimeStamp = DateTime.Now,
-                        Type = Enums.REPORT_TYPE.SYSTEM,
-                        Event = Enums.EVENT.ARCHIVE,
+                        Type = Enums.REPORT_TYPE.REPORT_SYSTEM,
+                        Event = Enums.EVENT.DIRECTORY_ARCHIVED,
                         Details = di_source.FullName,
-                        State = Enums.EVENT_STATE.CONTENT,
+                        State = Enums.EVENT_STATE.Successful,
                         SourceNumber = sourceNumber,
                         SourceName = sourceName
                     };
@@ -372,7 +372,7 @@ namespace EW_Server.Services.IOServices
                 {
                     // A failed file is reported and the remaining files are still copied. One
                     // unreadable file does not abort the folder.
-                    SendEventLoggingMessage_Error(Errors.ERROR.FILE_NOT_FOUND, sourceNumber, sourceName, "Archive failed. Copy: " + fi.FullName + " To: " + di_target.FullName + @"\" + fi.Name, Errors.SEVERITY.WARNING, 10036);                    
+                    SendEventLoggingMessage_Error(Errors.ERROR.IO_COPY_FOLDER_ERROR, sourceNumber, sourceName, "Archive failed. Copy: " + fi.FullName + " To: " + di_target.FullName + @"\" + fi.Name, Errors.SEVERITY.WARNING, 10036);                    
                 }
             }
             return true;
@@ -393,20 +393,21 @@ namespace EW_Server.Services.IOServices
                 EventReportItem log = new EventReportItem()
                 {
                     TimeStamp = DateTime.Now,
-                    Type = Enums.REPORT_TYPE.SYSTEM,
-                    Event = Enums.EVENT.DELETE,
+                    Type = Enums.REPORT_TYPE.REPORT_SYSTEM,
+                    Event = Enums.EVENT.DIRECTORY_DELETED,
                     Details = directoryToDelete,
-                    State = Enums.EVENT_STATE.CONTENT,
+                    State = Enums.EVENT_STATE.Successful,
                     SourceNumber = sourceNumber,
                     SourceName = sourceName
                 };
                 eventLoggingMessage = new EventLoggingMessage(log);
+                Messenger.Default.Send(eventLoggingMessage);
 
                 return true;
             }
             catch (Exception)
             {
-                SendEventLoggingMessage_Error(Errors.ERROR.DELETE_FILE, sourceNumber, sourceName, "Archive or delete failed. Delete: " + directoryToDelete, Errors.SEVERITY.WARNING, 10037);
+                SendEventLoggingMessage_Error(Errors.ERROR.IO_DELETE_FOLDER_ERROR, sourceNumber, sourceName, "Archive or delete failed. Delete: " + directoryToDelete, Errors.SEVERITY.WARNING, 10037);
                 return false;
             }
         }
@@ -491,7 +492,7 @@ namespace EW_Server.Services.IOServices
                         {
                             // A listing failure ends the scan early. The oldest folder found so
                             // far is still used.
-                            SendEventLoggingMessage_Error(Errors.ERROR.FILE_NOT_FOUND, -1, "", "Archive or delete failed.", Errors.SEVERITY.WARNING, 10124);
+                            SendEventLoggingMessage_Error(Errors.ERROR.IO_READ_FOLDER_ERROR, -1, "", "Archive or delete failed.", Errors.SEVERITY.WARNING, 10124);
                         }
                         
                         // Is there no room to create a new folder?
@@ -510,17 +511,17 @@ namespace EW_Server.Services.IOServices
                                     // Log
                                     if (oldestDI.FullName.Contains(bins[s.LogBinNumber].Location))
                                     {                                        
-                                        if (s.ArchiveTask_Log == Enums.ARCHIVE_TASK.TO_PROVIDED_PATH_AND_DELETE || s.ArchiveTask_Log == Enums.ARCHIVE_TASK.KEEP_CAME_FROM_TERMS)
+                                        if (s.ArchiveTask_Log == Enums.ARCHIVE_TASK.ArchiveAndDelete || s.ArchiveTask_Log == Enums.ARCHIVE_TASK.ArchiveOnly)
                                         {                                            
                                             CopyDirectory(oldestDI, s.LogArchivePath + "\\" + s.SourceName, s.SourceID, s.SourceName);
 
                                             EventReportItem log = new EventReportItem()
                                             {
                                                 TimeStamp = DateTime.Now,
-                                                Type = Enums.REPORT_TYPE.SYSTEM,
-                                                Event = Enums.EVENT.ARCHIVE,
+                                                Type = Enums.REPORT_TYPE.REPORT_SYSTEM,
+                                                Event = Enums.EVENT.DIRECTORY_ARCHIVED,
                                                 Details = oldestDI.FullName,
-                                                State = Enums.EVENT_STATE.CONTENT
+                                                State = Enums.EVENT_STATE.Successful
                                             };
                                            eventLoggingMessage = new EventLoggingMessage(log);
                                            Messenger.Default.Send(eventLoggingMessage);
@@ -530,17 +531,17 @@ namespace EW_Server.Services.IOServices
                                     // Remote
                                     if (oldestDI.FullName.Contains(bins[s.RemoteBinNumber].Location))
                                     {                                                                                
-                                        if (s.ArchiveTask_Remote == Enums.ARCHIVE_TASK.TO_PROVIDED_PATH_AND_DELETE || s.ArchiveTask_Remote == Enums.ARCHIVE_TASK.KEEP_CAME_FROM_TERMS)
+                                        if (s.ArchiveTask_Remote == Enums.ARCHIVE_TASK.ArchiveAndDelete || s.ArchiveTask_Remote == Enums.ARCHIVE_TASK.ArchiveOnly)
                                         {                                            
                                             CopyDirectory(oldestDI, s.RemoteArchivePath + "\\" + s.SourceName, s.SourceID, s.SourceName);
 
                                             EventReportItem log = new EventReportItem()
                                             {
                                                 TimeStamp = DateTime.Now,
-                                                Type = Enums.REPORT_TYPE.SYSTEM,
-                                                Event = Enums.EVENT.ARCHIVE,
+                                                Type = Enums.REPORT_TYPE.REPORT_SYSTEM,
+                                                Event = Enums.EVENT.DIRECTORY_ARCHIVED,
                                                 Details = oldestDI.FullName,
-                                                State = Enums.EVENT_STATE.CONTENT
+                                                State = Enums.EVENT_STATE.Successful
                                             };
                                             eventLoggingMessage = new EventLoggingMessage(log);
                                             Messenger.Default.Send(eventLoggingMessage);
@@ -551,7 +552,7 @@ namespace EW_Server.Services.IOServices
                             }
                             catch (Exception)
                             {
-                                SendEventLoggingMessage_Error(Errors.ERROR.FILE_NOT_FOUND, s.SourceID, s.SourceName, "Archive or delete failed.", Errors.SEVERITY.WARNING, 10126);
+                                SendEventLoggingMessage_Error(Errors.ERROR.IO_FILE_NOT_FOUND_ERROR, s.SourceID, s.SourceName, "Archive or delete failed.", Errors.SEVERITY.WARNING, 10126);
                                 continue;
                             }
                         }
@@ -566,7 +567,7 @@ namespace EW_Server.Services.IOServices
                         }
                         catch
                         {
-                            SendEventLoggingMessage_Error(Errors.ERROR.DELETE_FILE, -1, "", "Archive or delete failed", Errors.SEVERITY.WARNING, 10127);
+                            SendEventLoggingMessage_Error(Errors.ERROR.IO_DELETE_FOLDER_ERROR, -1, "", "Archive or delete failed", Errors.SEVERITY.WARNING, 10127);
                         }
 
                         try
@@ -593,7 +594,7 @@ namespace EW_Server.Services.IOServices
             EventReportItem log = new EventReportItem()
             {
                 TimeStamp = DateTime.Now,
-                Type = Enums.REPORT_TYPE.ERROR,
+                Type = Enums.REPORT_TYPE.REPORT_ERROR,
                 Error = error,
                 Details = details,
                 Severity = severity,

@@ -55,28 +55,28 @@ namespace EW_Server.Services.IOServices
 
                         EventReportItem eventReportItem = new EventReportItem();
                         eventReportItem.TimeStamp = DateTime.Now;
-                        eventReportItem.Type = REPORT_TYPE.EVENT;
-                        eventReportItem.Event = EVENT.CREATE_DIRECTIORY;                        
+                        eventReportItem.Type = REPORT_TYPE.REPORT_EVENT;
+                        eventReportItem.Event = EVENT.DIRECTORY_CREATED;                        
                         eventReportItem.Details = location;                        
-                        eventReportItem.State = EVENT_STATE.OTHER;
+                        eventReportItem.State = EVENT_STATE.Successful;
                         EventLoggingMessage eventLoggingMessage = new EventLoggingMessage(eventReportItem);
 
                         //Log to event                        
-                        Messenger.Default.Send<EventReportItem>(eventReportItem);
+                        Messenger.Default.Send<EventLoggingMessage>(eventLoggingMessage);
                     }
                     catch (Exception e)
                     {
                         //Log to event                        
                         EventReportItem eventReportItem = new EventReportItem();
                         eventReportItem.TimeStamp = DateTime.Now;
-                        eventReportItem.Type = REPORT_TYPE.ERROR;
-                        eventReportItem.Error = ERROR.DRIVE_NOT_FOUND;                        
+                        eventReportItem.Type = REPORT_TYPE.REPORT_ERROR;
+                        eventReportItem.Error = ERROR.IO_CREATE_FOLDER_ERROR;                        
                         eventReportItem.Details = location + " - " + e.Message.ToString();
-                        eventReportItem.Severity = SEVERITY.ALARM;
+                        eventReportItem.Severity = SEVERITY.SEVERE;
                         EventLoggingMessage eventLoggingMessage = new EventLoggingMessage(eventReportItem);                        
                         Messenger.Default.Send<EventLoggingMessage>(eventLoggingMessage);
 
-                        Error = ERROR.DRIVE_NOT_FOUND;
+                        Error = ERROR.IO_CREATE_FOLDER_ERROR;
                     }
 
                     // The file is written only if the directory step raised nothing outside the
@@ -102,14 +102,14 @@ namespace EW_Server.Services.IOServices
 
                             EventReportItem eventReportItem = new EventReportItem();
                             eventReportItem.TimeStamp = DateTime.Now;
-                            eventReportItem.Type = REPORT_TYPE.EVENT;
-                            eventReportItem.Event = EVENT.CREATE_FILE;                            
+                            eventReportItem.Type = REPORT_TYPE.REPORT_EVENT;
+                            eventReportItem.Event = EVENT.FILE_CREATED;                            
                             eventReportItem.Details = location;                            
-                            eventReportItem.State = EVENT_STATE.OTHER;
+                            eventReportItem.State = EVENT_STATE.Successful;
                             EventLoggingMessage eventLoggingMessage = new EventLoggingMessage(eventReportItem);
 
                             //Log to event                            
-                            Messenger.Default.Send<EventReportItem>(eventReportItem);
+                            Messenger.Default.Send<EventLoggingMessage>(eventLoggingMessage);
                         }
                         catch (Exception e)
                         {
@@ -119,14 +119,14 @@ namespace EW_Server.Services.IOServices
 
                             EventReportItem eventReportItem = new EventReportItem();
                             eventReportItem.TimeStamp = DateTime.Now;
-                            eventReportItem.Type = REPORT_TYPE.ERROR;
-                            eventReportItem.Error = ERROR.FILE_NOT_CREATED;                            
+                            eventReportItem.Type = REPORT_TYPE.REPORT_ERROR;
+                            eventReportItem.Error = ERROR.IO_CREATE_FILE_ERROR;                            
                             eventReportItem.Details = location + " - " + e.Message.ToString();
-                            eventReportItem.Severity = SEVERITY.ALARM;
+                            eventReportItem.Severity = SEVERITY.SEVERE;
                             EventLoggingMessage eventLoggingMessage = new EventLoggingMessage(eventReportItem);
                             Messenger.Default.Send<EventLoggingMessage>(eventLoggingMessage);
 
-                            Error = ERROR.FILE_NOT_CREATED;
+                            Error = ERROR.IO_CREATE_FILE_ERROR;
                         }
                         finally
                         {

@@ -51,8 +51,8 @@ namespace EW_Server.Services.IOServices
         {
             EventReportItem reportItem = new EventReportItem();
             reportItem.TimeStamp = DateTime.Now;
-            reportItem.Type = Enums.REPORT_TYPE.ERROR;
-            reportItem.Error = Errors.ERROR.CREATE_DIRECTORY;
+            reportItem.Type = Enums.REPORT_TYPE.REPORT_ERROR;
+            reportItem.Error = Errors.ERROR.IO_CREATE_FOLDER_ERROR;
             reportItem.Details = "The required file folder is not available! \n" + folderToCreate + "\n\n" + message;
             reportItem.Severity = Errors.SEVERITY.WARNING;
 

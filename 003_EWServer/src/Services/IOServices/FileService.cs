@@ -34,8 +34,8 @@ namespace EW_Server.Services.IOServices
                 Model.EventReportItem reportItem = new Model.EventReportItem()
                 {
                     TimeStamp = DateTime.Now,
-                    Type = Enums.REPORT_TYPE.ERROR,
-                    Error = Errors.ERROR.CREATE_FILE,
+                    Type = Enums.REPORT_TYPE.REPORT_ERROR,
+                    Error = Errors.ERROR.IO_CREATE_FILE_ERROR,
                     Details = details + " - " + e.Message,
                     Severity = Errors.SEVERITY.WARNING
                 };
@@ -66,8 +66,8 @@ namespace EW_Server.Services.IOServices
                 Model.EventReportItem reportItem = new Model.EventReportItem()
                 {
                     TimeStamp = DateTime.Now,
-                    Type = Enums.REPORT_TYPE.ERROR,
-                    Error = Errors.ERROR.RENAME_FILE_FAILURE,
+                    Type = Enums.REPORT_TYPE.REPORT_ERROR,
+                    Error = Errors.ERROR.IO_RENAME_FILE_ERROR,
                     Details = "Could not find file: " + strFolderPath,
                     Severity = Errors.SEVERITY.WARNING
                 };
@@ -86,8 +86,8 @@ namespace EW_Server.Services.IOServices
                 Model.EventReportItem reportItem = new Model.EventReportItem()
                 {
                     TimeStamp = DateTime.Now,
-                    Type = Enums.REPORT_TYPE.ERROR,
-                    Error = Errors.ERROR.RENAME_FILE_FAILURE,
+                    Type = Enums.REPORT_TYPE.REPORT_ERROR,
+                    Error = Errors.ERROR.IO_RENAME_FILE_ERROR,
                     Details = e.ToString(),
                     Severity = Errors.SEVERITY.WARNING
                 };

@@ -1,5 +1,4 @@
 using GalaSoft.MvvmLight.Messaging;
-using EW_Server.Messages.StatusMessages;
 using EW;
 using static EW.Enums;
 using EW_Server.Messages.EventLoggingMessages;

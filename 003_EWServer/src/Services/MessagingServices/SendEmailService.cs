@@ -69,10 +69,9 @@ namespace EW_Server.Services.MessagingServices
         }
 
         /// <summary>
-        /// Source messages go to recipients whose SourceIDs contain the message's SourceID. For
-        /// other messages the else-if chain checks only a recipient's first enabled flag, in the
-        /// order system warning, system alarm, disk warning, disk alarm, security. For example, a
-        /// recipient with both system warning and disk alarm flags gets no DISK_ALARM mail.
+        /// Source messages go to recipients whose SourceIDs contain the message's SourceID. Other
+        /// messages go to every recipient with a matching flag: system warning, system alarm, disk
+        /// warning, disk alarm, security.
         /// </summary>
         private void SendEmailTask(MessageItem message)
         {
@@ -88,7 +87,7 @@ namespace EW_Server.Services.MessagingServices
                 foreach (MessageRecipient messageRecipient in MessageRecipients)
                 {                
                     //Add the recipient for source related messages
-                    if(message.MessageType == MESSAGING_TYPE.SOURCE_ALL || message.MessageType == MESSAGING_TYPE.SOURCE_REDUNDANT)
+                    if(message.MessageType == MESSAGING_TYPE.SILENCE || message.MessageType == MESSAGING_TYPE.SILENCE_CLEARED)
                     {
                         foreach(int sourceID in messageRecipient.SourceIDs)
                             if (sourceID == message.SourceID)
@@ -98,32 +97,32 @@ namespace EW_Server.Services.MessagingServices
                     }
                     else if(messageRecipient.NotifyOn_SystemMessages_Warning)
                     {
-                        // SYSTEM_ALL reaches both system warning and system alarm subscribers.
-                        if(message.MessageType == MESSAGING_TYPE.SYSTEM_WARNING || message.MessageType == MESSAGING_TYPE.SYSTEM_ALL)
+                        // SYSTEM_SHUTDOWN reaches both system warning and system alarm subscribers.
+                        if(message.MessageType == MESSAGING_TYPE.SYSTEM_LICENSE_WARNING || message.MessageType == MESSAGING_TYPE.SYSTEM_SHUTDOWN)
                             mail.To.Add(messageRecipient.EmailAddress);
                         
                     }
-                    else if (messageRecipient.NotifyOn_SystemMessages_Alarm)
+                    if (messageRecipient.NotifyOn_SystemMessages_Alarm)
                     {
-                        if (message.MessageType == MESSAGING_TYPE.SYSTEM_ALARM || message.MessageType == MESSAGING_TYPE.SYSTEM_ALL)
+                        if (message.MessageType == MESSAGING_TYPE.SYSTEM_LICENSE_ALARM || message.MessageType == MESSAGING_TYPE.SYSTEM_SHUTDOWN)
                             mail.To.Add(messageRecipient.EmailAddress);
 
                     }
-                    else if (messageRecipient.NotifyOn_DiskMessages_Warning)
+                    if (messageRecipient.NotifyOn_DiskMessages_Warning)
                     {
-                        if (message.MessageType == MESSAGING_TYPE.DISK_WARNING)
+                        if (message.MessageType == MESSAGING_TYPE.SYSTEM_DISK_FULL_WARNING)
                             mail.To.Add(messageRecipient.EmailAddress);
 
                     }
-                    else if (messageRecipient.NotifyOn_DiskMessages_Alarm)
+                    if (messageRecipient.NotifyOn_DiskMessages_Alarm)
                     {
-                        if (message.MessageType == MESSAGING_TYPE.DISK_ALARM)
+                        if (message.MessageType == MESSAGING_TYPE.SYSTEM_DISK_FULL_ALARM)
                             mail.To.Add(messageRecipient.EmailAddress);
 
                     }
-                    else if (messageRecipient.NotifyOn_SecurityMessages)
+                    if (messageRecipient.NotifyOn_SecurityMessages)
                     {
-                        if (message.MessageType == MESSAGING_TYPE.SECURITY_FAILURE || message.MessageType == MESSAGING_TYPE.SECURITY_SUCCESS)
+                        if (message.MessageType == MESSAGING_TYPE.SECURITY_LOGIN_FAILURE || message.MessageType == MESSAGING_TYPE.SECURITY_LOGIN_SUCCESS)
                             mail.To.Add(messageRecipient.EmailAddress);                        
                     }
                     else

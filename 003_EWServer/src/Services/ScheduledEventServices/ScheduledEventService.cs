@@ -5,7 +5,6 @@ using EW_Server.Messages.EventLoggingMessages;
 using GalaSoft.MvvmLight.Ioc;
 using GalaSoft.MvvmLight.Messaging;
 using Model;
-using Models;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -29,7 +28,7 @@ namespace EW_Server.Services.ScheduledEventServices
         {
         }
         /// <summary>
-        /// Only events with status ON are used, and only the one-time, hourly and daily frequencies
+        /// Only events with status ACTIVE are used, and only the one-time, hourly and daily frequencies
         /// build items. Items are sorted by time and those already past are dropped, so a one-time
         /// event that has already started yields only its stop.
         /// </summary>
@@ -46,7 +45,7 @@ namespace EW_Server.Services.ScheduledEventServices
 
             foreach ( ScheduledEvent se in scheduledEvents)
             {
-                if (se.Status != Enums.EVENT_STATUS.ON)
+                if (se.Status != Enums.SCHEDULED_EVENT_STATUS.ACTIVE)
                     continue;
 
                 // Build a one time only event

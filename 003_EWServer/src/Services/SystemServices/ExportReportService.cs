@@ -4,7 +4,6 @@ using EW_Server.Messages.EventLoggingMessages;
 using GalaSoft.MvvmLight.Ioc;
 using GalaSoft.MvvmLight.Messaging;
 using Model;
-using Models;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -87,10 +86,10 @@ namespace EW_Server.Services.SystemServices
                 {
                     EventReportItem reportItem = new EventReportItem();
                     reportItem.TimeStamp = DateTime.Now;
-                    reportItem.Type = Enums.REPORT_TYPE.ERRORS;
-                    reportItem.Error = Errors.ERROR.ERROR_EXPORT_DATA_01;
+                    reportItem.Type = Enums.REPORT_TYPE.REPORT_ERROR;
+                    reportItem.Error = Errors.ERROR.IO_DELETE_FILE_ERROR;
                     reportItem.Details = "Could not delete existing file! \n" + filename + "\n\n" + ex.Message;
-                    reportItem.Severity = Errors.SEVERITY.MODERATE;
+                    reportItem.Severity = Errors.SEVERITY.WARNING;
                     EventLoggingMessage messege = new EventLoggingMessage(reportItem);
                     Messenger.Default.Send(messege);        // records in log and database and ports
                     // Returning here means the file is not opened. A failed create below still
@@ -125,11 +124,11 @@ namespace EW_Server.Services.SystemServices
                             Event_Error = "";
 
                             // Items that are neither errors nor events leave this column empty.
-                            if (reportItem.Type == Enums.REPORT_TYPE.ERRORS)
+                            if (reportItem.Type == Enums.REPORT_TYPE.REPORT_ERROR)
                             {
                                 Event_Error = Enums.GetEnumDescription(reportItem.Error) + Spacer;
                             }
-                            else if (reportItem.Type == Enums.REPORT_TYPE.EVENTS)
+                            else if (reportItem.Type == Enums.REPORT_TYPE.REPORT_EVENT)
                             {
                                 Event_Error = Enums.GetEnumDescription(reportItem.Event) + Spacer;
                             }
@@ -150,7 +149,7 @@ namespace EW_Server.Services.SystemServices
                             Severity = Enums.GetEnumDescription(reportItem.Severity);
                             // Minor severity is wrapped in parentheses to set it apart in the
                             // list.
-                            if (reportItem.Severity == Errors.SEVERITY.MINOR)
+                            if (reportItem.Severity == Errors.SEVERITY.INFORMATIONAL)
                                 Severity = "(" + Severity + ")";
 
                             sw.WriteLine(reportItem.TimeStamp
@@ -169,10 +168,10 @@ namespace EW_Server.Services.SystemServices
                 {
                     EventReportItem reportItem = new EventReportItem();
                     reportItem.TimeStamp = DateTime.Now;
-                    reportItem.Type = Enums.REPORT_TYPE.ERRORS;
-                    reportItem.Error = Errors.ERROR.ERROR_EXPORT_DATA_03;
+                    reportItem.Type = Enums.REPORT_TYPE.REPORT_ERROR;
+                    reportItem.Error = Errors.ERROR.IO_CREATE_FILE_ERROR;
                     reportItem.Details = "Could not create file! \n" + filename;
-                    reportItem.Severity = Errors.SEVERITY.MODERATE;
+                    reportItem.Severity = Errors.SEVERITY.WARNING;
                     EventLoggingMessage messege = new EventLoggingMessage(reportItem);
                     Messenger.Default.Send(messege);        // records in log and database and ports
                 }
