@@ -59,7 +59,7 @@ namespace DAL
             catch (Exception e)
             {
                 Console.Write(e.Message);
-                error = ERROR.UNABLE_TO_CREATE_DIRECTORY;
+                error = ERROR.IO_CREATE_FOLDER_ERROR;
                 return error;
             }
 
@@ -155,7 +155,7 @@ namespace DAL
             catch (Exception e)
             {
                 Console.Write(e.Message);
-                return ERROR.UNABLE_TO_CREATE_DRIVE_CONFIGURATION_FILE;
+                return ERROR.IO_SAVE_FILE_ERROR;
             }
 
             return ERROR.NO_ERROR;

@@ -58,7 +58,7 @@ namespace DAL
             if (!File.Exists(completePath))
             {
                 bins = GetBin_dat();
-                return tempBins;
+                return bins;
             }
 
             try
@@ -128,13 +128,13 @@ namespace DAL
             {
                 for (int i = 0; i < 4; i++)
                 {
-                    Bin bin = new Bin(i, BIN_TYPE.FIXED);
+                    Bin bin = new Bin(i, BIN_TYPE.Logger);
                     bins.Add(bin);
                 }
 
                 for (int i = 0; i < 4; i++)
                 {
-                    Bin bin = new Bin(i, BIN_TYPE.REMOVABLE);
+                    Bin bin = new Bin(i, BIN_TYPE.Remote);
                     bins.Add(bin);
                 }
             }
@@ -178,13 +178,13 @@ namespace DAL
             {
                 for (int i = 0; i < 4; i++)
                 {
-                    Bin tbin = new Bin(i, BIN_TYPE.FIXED);
+                    Bin tbin = new Bin(i, BIN_TYPE.Logger);
                     bins.Add(tbin);
                 }
 
                 for (int i = 0; i < 4; i++)
                 {
-                    Bin tbin = new Bin(i, BIN_TYPE.REMOVABLE);
+                    Bin tbin = new Bin(i, BIN_TYPE.Remote);
                     bins.Add(tbin);
                 }
             }
@@ -215,7 +215,7 @@ namespace DAL
                 catch (Exception e)
                 {
                     Console.Write(e.Message);
-                    return ERROR.UNABLE_TO_CREATE_DRIVE_CONFIGURATION_FILE;
+                    return ERROR.IO_CREATE_FOLDER_ERROR;
                 }
             }
 
@@ -236,7 +236,7 @@ namespace DAL
             catch (Exception exception)
             {
                 Console.Write(exception.Message);
-                return ERROR.UNABLE_TO_CREATE_DRIVE_CONFIGURATION_FILE;
+                return ERROR.IO_SAVE_FILE_ERROR;
             }
             finally
             {
@@ -268,7 +268,7 @@ namespace DAL
         {
             ERROR error = ERROR.NO_ERROR;
 
-            if (bins == null) return ERROR.UNABLE_TO_CREATE_DRIVE_CONFIGURATION_FILE;
+            if (bins == null) return ERROR.IO_GENERAL_ERROR;
 
             foreach (Bin bin in bins)
             {
@@ -284,7 +284,7 @@ namespace DAL
                     }
                     catch (Exception)
                     {
-                        error = ERROR.UNABLE_TO_CREATE_DRIVE_CONFIGURATION_FILE;
+                        error = ERROR.IO_GENERAL_ERROR;
                     }
                 }
                 else

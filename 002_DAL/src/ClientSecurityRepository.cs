@@ -25,7 +25,7 @@ namespace DAL
             calcKey *= DateTime.Now.Day;
 
             BinRepository binRepo = new BinRepository();
-            Bin bin = binRepo.GetBinBy_ID_Type(0, BIN_TYPE.FIXED);
+            Bin bin = binRepo.GetBinBy_ID_Type(0, BIN_TYPE.Logger);
 
             if (!Directory.Exists(bin.Location))
             {
@@ -66,7 +66,7 @@ namespace DAL
             try
             {
                 IServerInfoRepository rep = new ServerInfoRepository();
-                Models.ServerInfo settings = rep.GetServerInfo();
+                ServerInfo settings = rep.GetServerInfo();
 
                 int accessKey = DateTime.Now.Year;
                 accessKey *= DateTime.Now.Month;
@@ -78,7 +78,7 @@ namespace DAL
             catch (Exception exception)
             {
                 Console.Write(exception.Message);
-                returnError = ERROR.UNABLE_TO_CREATE_DRIVE_CONFIGURATION_FILE;
+                returnError = ERROR.IO_SAVE_FILE_ERROR;
                 return returnError;
             }
 

@@ -33,11 +33,11 @@ namespace DAL
         }
 
         /// <summary>
-        /// Always reports NO_ERRORS, whatever the write returned.
+        /// Always reports NO_ERROR, whatever the write returned.
         /// </summary>
         public ERROR SaveGPIODevices(ObservableCollection<GPIO> gpioDevices)
         {
-            ERROR error = ERROR.NO_ERRORS;
+            ERROR error = ERROR.NO_ERROR;
             SaveGPIODevices_xml(gpioDevices);
             return error;
         }
@@ -47,7 +47,7 @@ namespace DAL
         /// </summary>
         public ERROR SaveNewGPIODevice(GPIO gpioDevice)
         {
-            ERROR error = ERROR.NO_ERRORS;
+            ERROR error = ERROR.NO_ERROR;
 
             ObservableCollection<GPIO> gpioDevices = GetGPIODevices();
 
@@ -64,7 +64,7 @@ namespace DAL
         /// </summary>
         public ERROR UpdateExistingGPIODevice(GPIO gpioDevice)
         {
-            ERROR error = ERROR.NO_ERRORS;
+            ERROR error = ERROR.NO_ERROR;
 
             ObservableCollection<GPIO> gpioDevices = GetGPIODevices();
 
@@ -91,7 +91,7 @@ namespace DAL
         /// </summary>
         public ERROR UpdateDirtyGPIODevices(ObservableCollection<GPIO> gpioDevices)
         {
-            ERROR error = ERROR.NO_ERRORS;
+            ERROR error = ERROR.NO_ERROR;
 
             bool deviceFound = false;
 
@@ -202,7 +202,7 @@ namespace DAL
         /// </summary>
         public ERROR SaveRemoteEvent(RemoteEvent remoteEvent)
         {
-            ERROR error = ERROR.NO_ERRORS;
+            ERROR error = ERROR.NO_ERROR;
 
             ObservableCollection<RemoteEvent> remoteEvents = GetRemoteEvents();
 
@@ -220,7 +220,7 @@ namespace DAL
         /// </summary>
         public ERROR DeleteRemoteEvents(ObservableCollection<RemoteEvent> remoteEventsToDelete)
         {
-            ERROR error = ERROR.NO_ERRORS;
+            ERROR error = ERROR.NO_ERROR;
 
             ObservableCollection<RemoteEvent> remoteEvents = GetRemoteEvents();
 
@@ -312,7 +312,7 @@ namespace DAL
         /// </summary>
         public ERROR SaveRemoteCommand(RemoteCommand remoteCommand)
         {
-            ERROR error = ERROR.NO_ERRORS;
+            ERROR error = ERROR.NO_ERROR;
 
             ObservableCollection<RemoteCommand> remoteCommands = GetRemoteCommands();
 
@@ -328,7 +328,7 @@ namespace DAL
         /// </summary>
         public ERROR DeleteRemoteCommands(ObservableCollection<RemoteCommand> remoteCommandsToDelete)
         {
-            ERROR error = ERROR.NO_ERRORS;
+            ERROR error = ERROR.NO_ERROR;
 
             ObservableCollection<RemoteCommand> remoteCommands = GetRemoteCommands();
 
@@ -421,8 +421,8 @@ namespace DAL
         }
 
         /// <summary>
-        /// Creates the folder on first use. Every failure, including a serialize or write failure,
-        /// is reported as ERROR_CREATING_DIRECTORY.
+        /// Creates the folder on first use. A folder failure is reported as IO_CREATE_FOLDER_ERROR,
+        /// a serialize or write failure as IO_SAVE_FILE_ERROR.
         /// </summary>
         private ERROR SaveGPIODevices_xml(ObservableCollection<GPIO> gpioDevices)
         {
@@ -437,7 +437,7 @@ namespace DAL
                 catch (Exception exc)
                 {
                     Console.Write(exc.Message);
-                    return ERROR.ERROR_CREATING_DIRECTORY;
+                    return ERROR.IO_CREATE_FOLDER_ERROR;
                 }
             }
 
@@ -459,12 +459,12 @@ namespace DAL
 
                 doc.Save(path);
 
-                return ERROR.NO_ERRORS;
+                return ERROR.NO_ERROR;
             }
             catch (Exception exc)
             {
                 Console.Write(exc.Message);
-                return ERROR.ERROR_CREATING_DIRECTORY;
+                return ERROR.IO_SAVE_FILE_ERROR;
             }
             finally
             {
@@ -534,7 +534,7 @@ namespace DAL
                 catch (Exception exc)
                 {
                     Console.Write(exc.Message);
-                    return ERROR.ERROR_CREATING_DIRECTORY;
+                    return ERROR.IO_CREATE_FOLDER_ERROR;
                 }
             }
 
@@ -552,12 +552,12 @@ namespace DAL
 
                 doc.Save(path);
 
-                return ERROR.NO_ERRORS;
+                return ERROR.NO_ERROR;
             }
             catch (Exception exc)
             {
                 Console.Write(exc.Message);
-                return ERROR.ERROR_CREATING_DIRECTORY;
+                return ERROR.IO_SAVE_FILE_ERROR;
             }
             finally
             {
@@ -627,7 +627,7 @@ namespace DAL
                 catch (Exception exc)
                 {
                     Console.Write(exc.Message);
-                    return ERROR.ERROR_CREATING_DIRECTORY;
+                    return ERROR.IO_CREATE_FOLDER_ERROR;
                 }
             }
 
@@ -645,12 +645,12 @@ namespace DAL
 
                 doc.Save(path);
 
-                return ERROR.NO_ERRORS;
+                return ERROR.NO_ERROR;
             }
             catch (Exception exc)
             {
                 Console.Write(exc.Message);
-                return ERROR.ERROR_CREATING_DIRECTORY;
+                return ERROR.IO_SAVE_FILE_ERROR;
             }
             finally
             {

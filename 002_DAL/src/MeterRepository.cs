@@ -1,5 +1,4 @@
-using DORLERO.Errors;
-using DORLERO.Interfaces;
+using static EW.Errors;
 using Model;
 using System;
 using System.Collections.ObjectModel;
@@ -142,9 +141,9 @@ namespace DAL
             return newMeters;
         }
 
-        public DORLERO.Errors.ERROR SaveMeters(ObservableCollection<Meter> meters)
+        public ERROR SaveMeters(ObservableCollection<Meter> meters)
         {
-            ERROR retVal = DORLERO.Errors.ERROR.NONE;
+            ERROR retVal = ERROR.NO_ERROR;
 
             string sPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData);
 
@@ -157,7 +156,7 @@ namespace DAL
                 catch (Exception ex)
                 {
                     System.Console.Write(ex.Message);
-                    return DORLERO.Errors.ERROR.FILESOURCE_FILENOTFOUND;
+                    return ERROR.IO_CREATE_FOLDER_ERROR;
                 }
             }
 
@@ -179,12 +178,12 @@ namespace DAL
                 doc.Load(xmlStream);
                 // Saves doc
                 doc.Save(fullPath);
-                retVal = DORLERO.Errors.ERROR.NONE;
+                retVal = ERROR.NO_ERROR;
             }
             catch (Exception ex)
             {
                 System.Console.Write(ex.Message);
-                retVal = DORLERO.Errors.ERROR.FILESOURCE_FILENOTFOUND;
+                retVal = ERROR.IO_SAVE_FILE_ERROR;
             }
             finally
             {

@@ -1,7 +1,3 @@
-using DORLERO.Errors;
-using DORLERO.Interfaces;
-using DORLERO.Mapping;
-using DORLERO.Subscriptions;
 using Model;
 using System;
 using System.Collections.ObjectModel;

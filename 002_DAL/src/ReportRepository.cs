@@ -1,6 +1,5 @@
-using DORLERO.Enums;
-using DORLERO.Errors;
-using DORLERO.Interfaces;
+using static EW.Enums;
+using static EW.Errors;
 using Model;
 using MySql.Data.MySqlClient;
 using System;
@@ -22,7 +21,7 @@ namespace DAL
 
             bool retVal = false;
 
-            string connectionString = "server=localhost;user id=db_user;password=DB_PASSWORD_PLACEHOLDER;persistsecurityinfo=True;database=EW_ServerDB";
+            string connectionString = "server=localhost;user id=ew-srv-serveruser;password=<SERVER_USER_PASSWORD>;persistsecurityinfo=True;database=EW_ServerDB";
             StringBuilder commandString = new StringBuilder("INSERT INTO event_log (TimeStamp, Type, Title, Message, Details, SourceNumber, SourceName, Error, Error_Code, Event, Severity, State) VALUES ");
 
             MySqlConnection connection = new MySqlConnection(connectionString);
@@ -113,7 +112,7 @@ namespace DAL
         {
             List<EventReportItem> retList = new List<EventReportItem>();
 
-            string connectionString = "server=localhost;user id=db_user;password=DB_PASSWORD_PLACEHOLDER;persistsecurityinfo=True;database=EW_ServerDB";
+            string connectionString = "server=localhost;user id=ew-srv-serveruser;password=<SERVER_USER_PASSWORD>;persistsecurityinfo=True;database=EW_ServerDB";
 
             MySqlConnection connection = new MySqlConnection(connectionString);
 
@@ -137,7 +136,7 @@ namespace DAL
 
             commandString = new StringBuilder("SELECT * FROM `event_log` WHERE `TimeStamp` >= @from AND `TimeStamp` <= @to");
 
-            if (reportType == REPORT_TYPE.ALL)
+            if (reportType == REPORT_TYPE.REPORT_ALL)
                 commandString = new StringBuilder(commandString + ";");
             else
                 commandString = new StringBuilder(commandString + " AND `Type` = @type;");
@@ -152,8 +151,8 @@ namespace DAL
 
                 cmd.Parameters.AddWithValue("@from", from.ToString("yyyy-MM-dd"));
                 cmd.Parameters.AddWithValue("@to", to.ToString("yyyy-MM-dd 23:59:59"));
-                if (reportType != REPORT_TYPE.ALL)
-                    cmd.Parameters.AddWithValue("@type", ((int)reportType).ToString());
+                if (reportType != REPORT_TYPE.REPORT_ALL)
+                    cmd.Parameters.AddWithValue("@type", reportType.ToString());
 
                 dataReader = cmd.ExecuteReader();
 
@@ -248,7 +247,7 @@ namespace DAL
         {
             List<EventReportItem> retList = new List<EventReportItem>();
 
-            string connectionString = "server=localhost;user id=db_user;password=DB_PASSWORD_PLACEHOLDER;persistsecurityinfo=False;database=EW_ServerDB";
+            string connectionString = "server=localhost;user id=ew-srv-serveruser;password=<SERVER_USER_PASSWORD>;persistsecurityinfo=False;database=EW_ServerDB";
 
             StringBuilder commandString = new StringBuilder("SElECT * FROM event_log");
 
@@ -282,15 +281,15 @@ namespace DAL
                 {
                     EventReportItem erp = new EventReportItem()
                     {
-                        ID = (int)dataReader["ID"],
+                        ID = (long)dataReader["ID"],
                         Message = (string)dataReader["Message"],
-                        Severity = (SEVERITY)dataReader["Severity"],
+                        Severity = (SEVERITY)Enum.Parse(typeof(SEVERITY), (string)dataReader["Severity"]),
                         SourceName = (string)dataReader["SourceName"],
                         SourceNumber = (int)dataReader["SourceNumber"],
-                        State = (EVENT_STATE)dataReader["State"],
+                        State = (EVENT_STATE)Enum.Parse(typeof(EVENT_STATE), (string)dataReader["State"]),
                         TimeStamp = (DateTime)dataReader["TimeStamp"],
                         Title = (string)dataReader["Title"],
-                        Type = (REPORT_TYPE)dataReader["Type"],
+                        Type = (REPORT_TYPE)Enum.Parse(typeof(REPORT_TYPE), (string)dataReader["Type"]),
                         ErrorCode = (int)dataReader["Error_Code"]
                     };
                     retList.Add(erp);

@@ -1,7 +1,5 @@
-using DORLERO.Enums;
-using DORLERO.Errors;
-using DORLERO.Interfaces;
-using DORLERO.Subscriptions;
+using static EW.Enums;
+using static EW.Errors;
 using Model;
 using System;
 using System.Collections.Generic;
@@ -34,9 +32,9 @@ namespace DAL
             // Check for past Once Only events and mark as Complete if in past...
             foreach (ScheduledEvent se in scheduledEvents)
             {
-                if (se.ScheduleFrequency == SCHEDULED_EVENT_FREQUENCY.ONCEONLY)
+                if (se.ScheduleFrequency == SCHEDULED_EVENT_FREQUENCY.ONE_TIME_ONLY)
                     if (se.Stop_OneTimeOnly < DateTime.Now)
-                        se.Status = SCHEDULED_EVENT_STATUS.COMPLETE;
+                        se.Status = SCHEDULED_EVENT_STATUS.EXPIRED;
             }
 
             return scheduledEvents;
@@ -56,9 +54,9 @@ namespace DAL
             {
                 if(se.SourceID == SourceID)
                 {
-                    if (se.ScheduleFrequency == SCHEDULED_EVENT_FREQUENCY.ONCEONLY)
+                    if (se.ScheduleFrequency == SCHEDULED_EVENT_FREQUENCY.ONE_TIME_ONLY)
                         if (se.Stop_OneTimeOnly < DateTime.Now)
-                            se.Status = SCHEDULED_EVENT_STATUS.COMPLETE;
+                            se.Status = SCHEDULED_EVENT_STATUS.EXPIRED;
 
                     retCollection.Add(se);
                 }
@@ -81,9 +79,9 @@ namespace DAL
             return newScheduledEvents;
         }
 
-        public DORLERO.Errors.ERROR SaveScheduledEvent(ScheduledEvent scheduledEvent)
+        public ERROR SaveScheduledEvent(ScheduledEvent scheduledEvent)
         {
-            ERROR retVal = DORLERO.Errors.ERROR.NONE;
+            ERROR retVal = ERROR.NO_ERROR;
 
             // GetScheduledEvents(); with no parameters returns **ALL** events, not just the Events at the Index
             ObservableCollection<ScheduledEvent> scheduledEventsList = GetScheduledEvents();
@@ -112,7 +110,7 @@ namespace DAL
                 catch (Exception ex)
                 {
                     System.Console.Write(ex.Message);
-                    return DORLERO.Errors.ERROR.FILESOURCE_FILENOTFOUND;
+                    return ERROR.IO_CREATE_FOLDER_ERROR;
                 }
             }
             string fullPath = sysPath + "\\CalneVel\\Latitude\\Server\\ScheduledEvents.xml";
@@ -133,12 +131,12 @@ namespace DAL
                 doc.Load(xmlStream);
                 // Saves doc
                 doc.Save(fullPath);
-                return DORLERO.Errors.ERROR.NONE;
+                return ERROR.NO_ERROR;
             }
             catch (Exception ex)
             {
                 System.Console.Write(ex.Message);
-                return DORLERO.Errors.ERROR.FILESOURCE_FILENOTFOUND;
+                return ERROR.IO_SAVE_FILE_ERROR;
             }
             finally
             {
@@ -147,9 +145,9 @@ namespace DAL
             }
         }
 
-        public DORLERO.Errors.ERROR UpdateScheduledEvent(ScheduledEvent scheduledEvent)
+        public ERROR UpdateScheduledEvent(ScheduledEvent scheduledEvent)
         {
-            ERROR retVal = DORLERO.Errors.ERROR.NONE;
+            ERROR retVal = ERROR.NO_ERROR;
 
             int changedIndex = -1;
             bool foundID = false;
@@ -169,7 +167,7 @@ namespace DAL
             }
 
             // If not found, return an error
-            if (!foundID) return ERROR.FILESOURCE_FILENOTFOUND;
+            if (!foundID) return ERROR.IO_FILE_NOT_FOUND_ERROR;
 
             scheduledEvent = AdjustDisplayTimes(scheduledEvent);
 
@@ -183,7 +181,7 @@ namespace DAL
 
         private ScheduledEvent AdjustDisplayTimes(ScheduledEvent scheduledEvent)
         {
-            if (scheduledEvent.ScheduleFrequency == SCHEDULED_EVENT_FREQUENCY.ONCEONLY)
+            if (scheduledEvent.ScheduleFrequency == SCHEDULED_EVENT_FREQUENCY.ONE_TIME_ONLY)
             {
                 scheduledEvent.Start_Display = scheduledEvent.Start_OneTimeOnly.ToLongDateString() + "\n   "
                     + scheduledEvent.Start_OneTimeOnly.ToString("hh:mm:ss.fff tt");
@@ -206,7 +204,7 @@ namespace DAL
 
         public ObservableCollection<ScheduledEvent> DeleteScheduledEvents(List<ScheduledEvent> EventsToDelete, int SourceID)
         {
-            ERROR retVal = ERROR.NONE;
+            ERROR retVal = ERROR.NO_ERROR;
 
             // GetScheduledEvents(); with no parameters returns **ALL** events, not just the Events at the Index
             ObservableCollection<ScheduledEvent> scheduledEventsList = GetScheduledEvents();
@@ -242,7 +240,7 @@ namespace DAL
 
         public ObservableCollection<ScheduledEvent> MarkScheduledEventsAsActive(List<ScheduledEvent> EventsToMark, int SourceID, bool isActive)
         {
-            ERROR retVal = ERROR.NONE;
+            ERROR retVal = ERROR.NO_ERROR;
 
             // GetScheduledEvents(); with no parameters returns **ALL** events, not just the Events at the Index
             ObservableCollection<ScheduledEvent> scheduledEventsList = GetScheduledEvents();
@@ -255,7 +253,7 @@ namespace DAL
                     if (_se.ID == xse.ID)
                     {
                         if(isActive)
-                            xse.Status = SCHEDULED_EVENT_STATUS.ENABLED;
+                            xse.Status = SCHEDULED_EVENT_STATUS.ACTIVE;
                         else
                             xse.Status = SCHEDULED_EVENT_STATUS.DISABLED;
                         break;

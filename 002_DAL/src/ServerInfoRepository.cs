@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.IO;
-using Models;
 using System.Xml.Serialization;
 using System.Data.SqlClient;
 using System.ComponentModel;
@@ -52,12 +51,12 @@ namespace DAL
         }
         
         /// <summary>
-        /// Returns SERVER_INFO_FAILED_TO_SAVE_TO_DISK when the Client Services folder cannot be
+        /// Returns IO_CREATE_FOLDER_ERROR when the Client Services folder cannot be
         /// created, otherwise the result of the file write.
         /// </summary>
         public ERROR SaveServerInfo(ServerInfo serverInfo)
         {
-            ERROR m_nError = ERROR.NONE;
+            ERROR m_nError = ERROR.NO_ERROR;
 
             // Step 1 - Get path to save the ServerInfo.dat file to
             String m_basePath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData);
@@ -71,7 +70,7 @@ namespace DAL
                 catch (Exception ex)
                 {
                     Console.Write(ex.Message);
-                    return ERROR.SERVER_INFO_FAILED_TO_SAVE_TO_DISK; // Could Not Save Server Info To Disk Error
+                    return ERROR.IO_CREATE_FOLDER_ERROR; // Could Not Save Server Info To Disk Error
                 }
             }
             
@@ -231,11 +230,11 @@ namespace DAL
             catch (Exception ex)
             {
                 Console.Write("Exception - " + ex.Message);
-                return ERROR.OPEN_FILE_FAILED;
+                return ERROR.IO_SAVE_FILE_ERROR;
             }
 
             // Return
-            return ERROR.NONE;
+            return ERROR.NO_ERROR;
         }
     }
 }

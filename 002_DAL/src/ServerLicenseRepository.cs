@@ -17,8 +17,8 @@ namespace DAL
 
         /// <summary>
         /// Looks up the licence row by serial number and sets AuthenticationStatus. The outcomes
-        /// are NO_CONNECTION when the open or the query fails, NO_SERIAL when no row is found, and
-        /// otherwise MAC_MISSMATCH, EXPIRED, LICENSE_EXPIRED or AUTHENTICATED.
+        /// are ERROR_DB_CONNECTION when the open or the query fails, NOT_FOUND when no row is found,
+        /// and otherwise INCORRECT_MAC_ADDRESS, EXPIRED, SHUTDOWN or AUTHENTICATED.
         /// </summary>
         public ServerLicense GetServerLicense(Int64 serialNumber, List<String> macAddresses)
         {
@@ -40,7 +40,7 @@ namespace DAL
             catch (Exception e)
             {
                 System.Console.WriteLine("Exception" + e.Message);
-                sl.AuthenticationStatus = LICENSE_AUTHENTICATION.NO_CONNECTION;
+                sl.AuthenticationStatus = LICENSE_AUTHENTICATION.ERROR_DB_CONNECTION;
                 if (conn != null)
                 {
                     conn.Close();
@@ -76,7 +76,7 @@ namespace DAL
             }
             catch (Exception)
             {
-                sl.AuthenticationStatus = LICENSE_AUTHENTICATION.NO_CONNECTION;
+                sl.AuthenticationStatus = LICENSE_AUTHENTICATION.ERROR_DB_CONNECTION;
                 if (conn != null)
                 {
                     conn.Close();
@@ -87,7 +87,7 @@ namespace DAL
 
             if (iNum == 0)
             {
-                sl.AuthenticationStatus = LICENSE_AUTHENTICATION.NO_SERIAL;
+                sl.AuthenticationStatus = LICENSE_AUTHENTICATION.NOT_FOUND;
                 return sl;
             }
             else
@@ -108,19 +108,19 @@ namespace DAL
                             macMatch = true;
                     }
                     if (!macMatch)
-                        sl.AuthenticationStatus = LICENSE_AUTHENTICATION.MAC_MISSMATCH;
+                        sl.AuthenticationStatus = LICENSE_AUTHENTICATION.INCORRECT_MAC_ADDRESS;
                 }
 
                 if (macMatch)
                 {
                     // A past expiration gives EXPIRED while the extension date is still ahead, and
-                    // LICENSE_EXPIRED once both have passed. Example: expiration yesterday and
+                    // SHUTDOWN once both have passed. Example: expiration yesterday and
                     // extension next week gives EXPIRED.
                     if (sl.Expiration - DateTime.Now < TimeSpan.FromDays(0))
                     {
                         sl.AuthenticationStatus = LICENSE_AUTHENTICATION.EXPIRED;
                         if (sl.ExtensionExpiration - DateTime.Now < TimeSpan.FromDays(0))
-                            sl.AuthenticationStatus = LICENSE_AUTHENTICATION.LICENSE_EXPIRED;
+                            sl.AuthenticationStatus = LICENSE_AUTHENTICATION.SHUTDOWN;
                     }
                     else
                         sl.AuthenticationStatus = LICENSE_AUTHENTICATION.AUTHENTICATED;

@@ -47,7 +47,7 @@ namespace DAL
         /// </summary>
         public ERROR SaveSourceInfo(List<SourceInfo> sourceInfoList)
         {
-            ERROR m_nError = ERROR.NONE;
+            ERROR m_nError = ERROR.NO_ERROR;
 
             // Step 1 - Get path to save the SourceInfo.dat file to
             String m_basePath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData);
@@ -61,7 +61,7 @@ namespace DAL
                 catch (Exception ex)
                 {
                     Console.Write(ex.Message);
-                    return ERROR.OPEN_FILE_FAILED;
+                    return ERROR.IO_CREATE_FOLDER_ERROR;
                 }
             }
             
@@ -75,7 +75,7 @@ namespace DAL
                 catch (Exception ex)
                 {
                     Console.Write(ex.Message);
-                    return ERROR.OPEN_FILE_FAILED;
+                    return ERROR.IO_CREATE_FOLDER_ERROR;
                 }
             }
 
@@ -135,7 +135,7 @@ namespace DAL
         }
 
         /// <summary>
-        /// Deletes the old file first; if the delete fails it returns FILE_DELETE_ERROR and the old
+        /// Deletes the old file first; if the delete fails it returns IO_DELETE_FILE_ERROR and the old
         /// file stays. Each record is an Int32, two strings, an Int64, three Booleans, an Int32 and
         /// a string. An empty list gives an empty file.
         /// </summary>
@@ -151,7 +151,7 @@ namespace DAL
                 catch (Exception ex)
                 {
                     Console.Write("Exception - " + ex.Message);
-                    return ERROR.FILE_DELETE_ERROR;
+                    return ERROR.IO_DELETE_FILE_ERROR;
                 }
             }
 
@@ -165,7 +165,7 @@ namespace DAL
             }
             catch (Exception)
             {
-                return ERROR.OPEN_FILE_FAILED;
+                return ERROR.IO_OPEN_FILE_ERROR;
             }
             
             // Write Data to file stream
@@ -192,7 +192,7 @@ namespace DAL
                     objWriter.Close();
 
                     // Return
-                    return ERROR.OPEN_FILE_FAILED;
+                    return ERROR.IO_SAVE_FILE_ERROR;
                 }
             }
 
@@ -200,7 +200,7 @@ namespace DAL
             objWriter.Close();
 
             // Return
-            return ERROR.NONE;
+            return ERROR.NO_ERROR;
         }
 
         /// <summary>
@@ -218,7 +218,7 @@ namespace DAL
                 }
                 catch (Exception)
                 {
-                    return ERROR.FILE_DELETE_ERROR;
+                    return ERROR.IO_DELETE_FILE_ERROR;
                 }
             }
 
@@ -232,7 +232,7 @@ namespace DAL
             }
             catch (Exception)
             {
-                return ERROR.OPEN_FILE_FAILED;
+                return ERROR.IO_OPEN_FILE_ERROR;
             }
 
             // Write Data to file stream
@@ -258,7 +258,7 @@ namespace DAL
                     objWriter.Close();
 
                     // Return
-                    return ERROR.OPEN_FILE_FAILED;
+                    return ERROR.IO_SAVE_FILE_ERROR;
                 }
             }
 
@@ -266,7 +266,7 @@ namespace DAL
             objWriter.Close();
 
             // Return
-            return ERROR.NONE;
+            return ERROR.NO_ERROR;
         }
     }
 }

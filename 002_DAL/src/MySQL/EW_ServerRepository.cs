@@ -120,8 +120,9 @@ namespace DAL.MySQL
         }
 
         /// <summary>
-        /// Opens, runs and always closes the connection it is given, so each connection can be used
-        /// only once. Returns false on any failure instead of throwing.
+        /// Opens, runs and always closes the connection it is given. It closes without disposing,
+        /// because the callers run several statements on one connection and a disposed connection
+        /// cannot be opened again. Returns false on any failure instead of throwing.
         /// </summary>
         private bool Execute(MySqlConnection connection, StringBuilder NoQueryStringBuilder)
         {
@@ -137,7 +138,6 @@ namespace DAL.MySQL
                 if (connection != null)
                 {
                     connection.Close();
-                    connection.Dispose();
                 }
                 return false;
             }
@@ -163,7 +163,6 @@ namespace DAL.MySQL
                 if (connection != null)
                 {
                     connection.Close();
-                    connection.Dispose();
                 }
                 return false;
             }
@@ -172,7 +171,6 @@ namespace DAL.MySQL
             if (connection != null)
             {
                 connection.Close();
-                connection.Dispose();
             }
 
             return true;

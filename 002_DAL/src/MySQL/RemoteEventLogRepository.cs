@@ -1,5 +1,4 @@
 using static EW.Enums;
-using EW.Utility;
 using Model;
 using MySql.Data.MySqlClient;
 using System;

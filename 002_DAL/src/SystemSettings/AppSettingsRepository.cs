@@ -4,7 +4,6 @@ using System.Xml.Serialization;
 using System.IO;
 using Model;
 using static EW.Errors;
-using EW.Utility.SerializationHelpers;
 using static EW.Enums;
 using DAL;
 
@@ -47,9 +46,9 @@ namespace DAL.SystemSettings
                 catch (Exception e)
                 {
                     System.Console.Write(e.Message);
-                    // A failed directory creation is reported as CREATE_DIRECTORY rather than
-                    // thrown.
-                    return ERROR.CREATE_DIRECTORY;
+                    // A failed directory creation is reported as IO_CREATE_FOLDER_ERROR rather
+                    // than thrown.
+                    return ERROR.IO_CREATE_FOLDER_ERROR;
                 }
             }
             
@@ -75,9 +74,8 @@ namespace DAL.SystemSettings
             catch (Exception e)
             {
                 System.Console.Write(e.Message);
-                // Serialization and write failures are also returned as CREATE_DIRECTORY, so
-                // callers cannot tell them apart from a directory failure.
-                return ERROR.CREATE_DIRECTORY;
+                // Serialization and write failures are returned as IO_SAVE_FILE_ERROR.
+                return ERROR.IO_SAVE_FILE_ERROR;
             }
             finally
             {

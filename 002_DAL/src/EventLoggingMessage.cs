@@ -1,9 +1,0 @@
-namespace DAL
-{
-    /// <summary>
-    /// event logging message
-    /// </summary>
-    internal class EventLoggingMessage
-    {
-    }
-}
