@@ -529,7 +529,7 @@ namespace EW_Server.Services.IOServices
                                     }
 
                                     // Remote
-                                    if (oldestDI.FullName.Contains(bins[s.RemoteBinNumber].Location))
+                                    if (oldestDI.FullName.Contains(bins[s.RemoteBinNumber + 4].Location))
                                     {                                                                                
                                         if (s.ArchiveTask_Remote == Enums.ARCHIVE_TASK.ArchiveAndDelete || s.ArchiveTask_Remote == Enums.ARCHIVE_TASK.ArchiveOnly)
                                         {                                            
