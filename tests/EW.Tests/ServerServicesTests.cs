@@ -440,6 +440,22 @@ namespace EW.Tests
         }
 
         [Fact]
+        public void ActiveSources_AreTheExistingEnabledOnes_EachLeftBeforeItsRight()
+        {
+            ObservableCollection<Source> sources = Sources(0), right = Sources(100);
+            foreach (Source s in sources.Concat(right))
+                s.SourceExists = s.SourceEnabled = true;
+            sources[1].SourceEnabled = false;
+            right[0].SourceExists = false;
+            Rack().SetSources(sources, right);
+            if (!SimpleIoc.Default.IsRegistered<IAppConfigService>())
+                SimpleIoc.Default.Register<IAppConfigService, AppConfigService>();
+            SimpleIoc.Default.GetInstance<IAppConfigService>().SetAppConfig(new AppConfig { NumSources = 3 });
+
+            Assert.Equal(new[] { 0, 101, 2, 102 }, new EW_Server.Services.SourceServices.SourceService().GetAllActiveSources().Select(s => s.SourceID));
+        }
+
+        [Fact]
         public void CheckForSetupFiles_PassesOnceTheAudioDevicesTheBinsAndASourceAreSaved()
         {
             string server = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "/EchoWave/Latitude/Server/";
