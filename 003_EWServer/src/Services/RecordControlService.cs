@@ -167,9 +167,9 @@ namespace EW_Server.Services
                 intIndex = intIndex - 100;
             }
 
-            if (obj.Record_Type == RECORD_TYPE.NewSegment)
+            if (obj.Record_Type == RECORD_TYPE.Log_NewSegment)
             {
-                if (obj.Action == RECORD_ACTION.Start)
+                if (obj.Action == RECORD_ACTION.START)
                 {
                     // Passes the raw tag, because StartNewLoggingSegment applies the same
                     // minus-100 rule itself.
@@ -178,17 +178,17 @@ namespace EW_Server.Services
                     SendEventLoggingMessage_RecordStateChanged(intIndex, srcThis.SourceNumberAndName, obj.Record_Type, obj.Action);
                 }
             }
-            else if (obj.Record_Type == RECORD_TYPE.Logging || obj.Record_Type == RECORD_TYPE.Record)
+            else if (obj.Record_Type == RECORD_TYPE.Log || obj.Record_Type == RECORD_TYPE.Manual)
             {
-                ERROR output = ERROR.NONE;
-                if (obj.Action == RECORD_ACTION.Start)
+                ERROR output = ERROR.NO_ERROR;
+                if (obj.Action == RECORD_ACTION.START)
                 {
-                    if (obj.Record_Type == RECORD_TYPE.Logging)
+                    if (obj.Record_Type == RECORD_TYPE.Log)
                     {
-                        // Throughout this class, ForceDualMono_SE selects the right-side
+                        // Throughout this class, DUAL_MONO_RIGHT selects the right-side
                         // collections and the B recorders. Every other mode uses the left side and
                         // the A recorders.
-                        if (dualMonoMode == DUAL_MONO_MODE.ForceDualMono_SE)
+                        if (dualMonoMode == DUAL_MONO_MODE.DUAL_MONO_RIGHT)
                             Sources_Right[intIndex].dtNextRecord = getNextRecordService.GetNextRecord(Sources_Right[intIndex]);
                         else
                             Sources[intIndex].dtNextRecord = getNextRecordService.GetNextRecord(Sources[intIndex]);
@@ -198,11 +198,11 @@ namespace EW_Server.Services
                 }
                 else
                 {
-                    if (obj.Record_Type == RECORD_TYPE.Logging)
+                    if (obj.Record_Type == RECORD_TYPE.Log)
                     {
                         // A stopped log keeps a next-segment time 100 years ahead rather than an
                         // unset value.
-                        if (dualMonoMode == DUAL_MONO_MODE.ForceDualMono_SE)
+                        if (dualMonoMode == DUAL_MONO_MODE.DUAL_MONO_RIGHT)
                             Sources_Right[intIndex].dtNextRecord = System.DateTime.Now.AddYears(100);
                         else
                             Sources[intIndex].dtNextRecord = System.DateTime.Now.AddYears(100);
@@ -213,20 +213,20 @@ namespace EW_Server.Services
 
                 // Stopping never sets output, so only a failed start returns here. The button and
                 // the event log then stay as they were.
-                if (output != ERROR.NONE) return;
+                if (output != ERROR.NO_ERROR) return;
 
-                if (obj.Action == RECORD_ACTION.Start) IsOn = true;
+                if (obj.Action == RECORD_ACTION.START) IsOn = true;
 
-                if (dualMonoMode == DUAL_MONO_MODE.ForceDualMono_SE)
+                if (dualMonoMode == DUAL_MONO_MODE.DUAL_MONO_RIGHT)
                 {
-                    if (obj.Record_Type == RECORD_TYPE.Logging)
+                    if (obj.Record_Type == RECORD_TYPE.Log)
                         RecordButtonParams_Right[intIndex].IsOn_Log = IsOn;
                     else
                         RecordButtonParams_Right[intIndex].IsOn_Manual = IsOn;
                 }
                 else
                 {
-                    if (obj.Record_Type == RECORD_TYPE.Logging)
+                    if (obj.Record_Type == RECORD_TYPE.Log)
                         RecordButtonParams[intIndex].IsOn_Log = IsOn;
                     else
                         RecordButtonParams[intIndex].IsOn_Manual = IsOn;
@@ -236,9 +236,9 @@ namespace EW_Server.Services
             }
             else if (obj.Record_Type == RECORD_TYPE.Remote)
             {
-                ERROR output = ERROR.NONE;
+                ERROR output = ERROR.NO_ERROR;
 
-                if (obj.Action == RECORD_ACTION.Start)
+                if (obj.Action == RECORD_ACTION.START)
                 {
                     output = StartRecording_Remote(intIndex, dualMonoMode);
 
@@ -248,11 +248,11 @@ namespace EW_Server.Services
                     StopRecording_Remote(intIndex, dualMonoMode, channelMode);
                 }
 
-                if (output != ERROR.NONE) return;
+                if (output != ERROR.NO_ERROR) return;
 
-                if (obj.Action == RECORD_ACTION.Start) IsOn = true;
+                if (obj.Action == RECORD_ACTION.START) IsOn = true;
 
-                if (dualMonoMode == DUAL_MONO_MODE.ForceDualMono_SE)
+                if (dualMonoMode == DUAL_MONO_MODE.DUAL_MONO_RIGHT)
                     RecordButtonParams_Right[intIndex].IsOn_Remote = IsOn;
                 else
                     RecordButtonParams[intIndex].IsOn_Remote = IsOn;
@@ -282,11 +282,11 @@ namespace EW_Server.Services
                     intIndex = intIndex - 100;
                 }
 
-                // DualMonoLR_SumMono selects the A recorders; ForceDualMono_SE in the loop below
+                // DUAL_MONO_LEFT selects the A recorders; DUAL_MONO_RIGHT in the loop below
                 // selects the B logging recorder.
-                StopRecording_Log(intIndex, DUAL_MONO_MODE.DualMonoLR_SumMono, CHANNEL_MODE.Stereo);
+                StopRecording_Log(intIndex, DUAL_MONO_MODE.DUAL_MONO_LEFT, CHANNEL_MODE.STEREO);
 
-                StopRecording_Remote(intIndex, DUAL_MONO_MODE.DualMonoLR_SumMono, CHANNEL_MODE.Stereo);
+                StopRecording_Remote(intIndex, DUAL_MONO_MODE.DUAL_MONO_LEFT, CHANNEL_MODE.STEREO);
 
                 recordService_NAudio.ShutdownRecorder(intIndex);
             }
@@ -300,9 +300,9 @@ namespace EW_Server.Services
                     intIndex = intIndex - 100;
                 }
 
-                StopRecording_Log(intIndex, DUAL_MONO_MODE.ForceDualMono_SE, CHANNEL_MODE.DRight);
+                StopRecording_Log(intIndex, DUAL_MONO_MODE.DUAL_MONO_RIGHT, CHANNEL_MODE.MONO_R_TO_STEREO);
 
-                StopRecording_Remote(intIndex, DUAL_MONO_MODE.DualMonoLR_SumMono, CHANNEL_MODE.DRight);
+                StopRecording_Remote(intIndex, DUAL_MONO_MODE.DUAL_MONO_LEFT, CHANNEL_MODE.MONO_R_TO_STEREO);
 
                 recordService_NAudio.ShutdownRecorder(intIndex);
             }
@@ -326,7 +326,7 @@ namespace EW_Server.Services
 
             StopRecording_Log(intIndex, dualMonoMode, channelMode);
 
-            if (dualMonoMode == DUAL_MONO_MODE.ForceDualMono_SE)
+            if (dualMonoMode == DUAL_MONO_MODE.DUAL_MONO_RIGHT)
                 Sources_Right[intIndex].dtNextRecord = Sources_Right[intIndex].dtNextRecord + TimeSpan.FromMinutes(Sources_Right[intIndex].intRecordInterval);
             else
                 Sources[intIndex].dtNextRecord = Sources[intIndex].dtNextRecord + TimeSpan.FromMinutes(Sources[intIndex].intRecordInterval);
@@ -335,26 +335,26 @@ namespace EW_Server.Services
         }
 
         /// <summary>
-        /// Returns SOURCE_DISABLED when the source or its logging is off, and CREATE_FOLDER_FAILED
+        /// Returns SOURCE_NOT_ENABLED when the source or its logging is off, and IO_CREATE_FOLDER_ERROR
         /// when CreateFolder returns a non-empty string. The file goes to
         /// Bins[LogBinNumber].Location\SourceName\yyyyMMdd_dddd\~HH_mm_ss.ext. Only a start with
         /// restart false adds milliseconds, as in ~14_05_00_123.wav.
         /// </summary>
         private ERROR StartRecording_Log(int tag, DUAL_MONO_MODE dualMonoMode, bool restart)
         {
-            ERROR intError = ERROR.NONE;
+            ERROR intError = ERROR.NO_ERROR;
             string strFolderPath = "";
             // The dddd part is the day name in the current culture.
             string Month_Day = DateTime.Now.ToString("yyyyMMdd_dddd");
-            if (dualMonoMode == DUAL_MONO_MODE.ForceDualMono_SE)
+            if (dualMonoMode == DUAL_MONO_MODE.DUAL_MONO_RIGHT)
             {
-                if (!Sources_Right[tag].SourceEnabled || !Sources_Right[tag].LogEnabled) return ERROR.SOURCE_DISABLED; //Source is disabled
+                if (!Sources_Right[tag].SourceEnabled || !Sources_Right[tag].LogEnabled) return ERROR.SOURCE_NOT_ENABLED; //Source is disabled
 
                 strFolderPath = Bins[Sources_Right[tag].LogBinNumber].Location + "\\" +
                   Sources_Right[tag].SourceName + "\\" + Month_Day;
 
                 //create path if not exist
-                if (createFolderService.CreateFolder(strFolderPath) != "") return ERROR.CREATE_FOLDER_FAILED;
+                if (createFolderService.CreateFolder(strFolderPath) != "") return ERROR.IO_CREATE_FOLDER_ERROR;
 
                 string START = DateTime.Now.ToString("HH_mm_ss");
                 if (!restart) START = DateTime.Now.ToString("HH_mm_ss_fff");
@@ -376,17 +376,17 @@ namespace EW_Server.Services
 
                 // StopRecording_Log writes segment info from the recorder fields set above, so
                 // they must all be filled before Record is called.
-                intError = recordService_NAudio.Record(Recorders[tag], tag, RECORD_TYPE.Logging, restart);
+                intError = recordService_NAudio.Record(Recorders[tag], tag, RECORD_TYPE.Log, restart);
             }
             else
             {
-                if (!Sources[tag].SourceEnabled || !Sources[tag].LogEnabled) return ERROR.SOURCE_DISABLED; //Source is disabled
+                if (!Sources[tag].SourceEnabled || !Sources[tag].LogEnabled) return ERROR.SOURCE_NOT_ENABLED; //Source is disabled
 
                 strFolderPath = Bins[Sources[tag].LogBinNumber].Location + "\\" +
                     Sources[tag].SourceName + "\\" + Month_Day;
 
                 //create path if not exist
-                if (createFolderService.CreateFolder(strFolderPath) != "") return ERROR.CREATE_FOLDER_FAILED;
+                if (createFolderService.CreateFolder(strFolderPath) != "") return ERROR.IO_CREATE_FOLDER_ERROR;
 
                 string START = DateTime.Now.ToString("HH_mm_ss");
 
@@ -407,7 +407,7 @@ namespace EW_Server.Services
                 Recorders[tag].dual_mono_mode = dualMonoMode;
                 Recorders[tag].Recorder_Log_A.channel_mode = Sources[tag].ChannelMode_Log;
 
-                intError = recordService_NAudio.Record(Recorders[tag], tag, RECORD_TYPE.Logging, restart);
+                intError = recordService_NAudio.Record(Recorders[tag], tag, RECORD_TYPE.Log, restart);
             }
             return intError;
         }
@@ -419,14 +419,14 @@ namespace EW_Server.Services
         private void StopRecording_Log(int tag, DUAL_MONO_MODE dualMonoMode, CHANNEL_MODE channelMode)
         {
             int intError = 0;
-            if (dualMonoMode == DUAL_MONO_MODE.ForceDualMono_SE)
-                intError = recordService_NAudio.Stop_B(Recorders[tag], RECORD_TYPE.Logging, tag);
+            if (dualMonoMode == DUAL_MONO_MODE.DUAL_MONO_RIGHT)
+                intError = recordService_NAudio.Stop_B(Recorders[tag], RECORD_TYPE.Log, tag);
             else
-                intError = recordService_NAudio.Stop_A(Recorders[tag], RECORD_TYPE.Logging, tag);
+                intError = recordService_NAudio.Stop_A(Recorders[tag], RECORD_TYPE.Log, tag);
 
             if (intError > 0) return;
 
-            if (dualMonoMode == DUAL_MONO_MODE.ForceDualMono_SE)
+            if (dualMonoMode == DUAL_MONO_MODE.DUAL_MONO_RIGHT)
             {
                 segmentInfoService.CreateSegmentInfo(Recorders[tag].Recorder_Log_B);
             }
@@ -442,12 +442,12 @@ namespace EW_Server.Services
         /// </summary>
         private ERROR StartRecording_Remote(int tag, DUAL_MONO_MODE dualMonoMode)
         {
-            ERROR _output = ERROR.NONE;
+            ERROR _output = ERROR.NO_ERROR;
             string strFolderPath = "";
             string Month_Day = DateTime.Now.ToString("yyyyMMdd_dddd");
-            if (dualMonoMode == DUAL_MONO_MODE.ForceDualMono_SE)
+            if (dualMonoMode == DUAL_MONO_MODE.DUAL_MONO_RIGHT)
             {
-                if (!Sources_Right[tag].SourceEnabled || !Sources_Right[tag].RemoteEnabled) return ERROR.SOURCE_DISABLED; //Source is disabled
+                if (!Sources_Right[tag].SourceEnabled || !Sources_Right[tag].RemoteEnabled) return ERROR.SOURCE_NOT_ENABLED; //Source is disabled
 
                 // Remote recordings use the bin four places after RemoteBinNumber, so
                 // RemoteBinNumber 1 writes to Bins[5]. Bins needs at least RemoteBinNumber + 5
@@ -455,7 +455,7 @@ namespace EW_Server.Services
                 strFolderPath = Bins[Sources_Right[tag].RemoteBinNumber + 4].Location + "\\" +
                     Sources_Right[tag].SourceName + "\\" + Month_Day;
 
-                if (createFolderService.CreateFolder(strFolderPath) != "") return ERROR.CREATE_FOLDER_FAILED;
+                if (createFolderService.CreateFolder(strFolderPath) != "") return ERROR.IO_CREATE_FOLDER_ERROR;
 
                 // Remote file names always carry milliseconds, and Record is always called with
                 // restart false.
@@ -479,12 +479,12 @@ namespace EW_Server.Services
             }
             else
             {
-                if (!Sources[tag].SourceEnabled || !Sources[tag].RemoteEnabled) return ERROR.SOURCE_DISABLED; //Source is disabled
+                if (!Sources[tag].SourceEnabled || !Sources[tag].RemoteEnabled) return ERROR.SOURCE_NOT_ENABLED; //Source is disabled
 
                 strFolderPath = Bins[Sources[tag].RemoteBinNumber + 4].Location + "\\" +
                     Sources[tag].SourceName + "\\" + Month_Day;
 
-                if (createFolderService.CreateFolder(strFolderPath) != "") return ERROR.CREATE_FOLDER_FAILED;
+                if (createFolderService.CreateFolder(strFolderPath) != "") return ERROR.IO_CREATE_FOLDER_ERROR;
 
                 string START = DateTime.Now.ToString("HH_mm_ss_fff");
                 Recorders[tag].Recorder_Remote_A.strFileName = "~" + START + "." + Sources[tag].RemoteSaveExtension;
@@ -511,14 +511,14 @@ namespace EW_Server.Services
         {
             int intError = 0;
 
-            if (dualMonoMode == DUAL_MONO_MODE.ForceDualMono_SE)
+            if (dualMonoMode == DUAL_MONO_MODE.DUAL_MONO_RIGHT)
                 intError = recordService_NAudio.Stop_B(Recorders[tag], RECORD_TYPE.Remote, tag);
             else
                 intError = recordService_NAudio.Stop_A(Recorders[tag], RECORD_TYPE.Remote, tag);
 
             if (intError > 0) return;
 
-            if (dualMonoMode == DUAL_MONO_MODE.ForceDualMono_SE)
+            if (dualMonoMode == DUAL_MONO_MODE.DUAL_MONO_RIGHT)
             {
                 segmentInfoService.CreateSegmentInfo(Recorders[tag].Recorder_Remote_B);
             }
@@ -570,11 +570,11 @@ namespace EW_Server.Services
             EventReportItem newEvent = new EventReportItem()
             {
                 TimeStamp = DateTime.Now,
-                Type = REPORT_TYPE.SourceEvent,
-                Event = EW.Enums.EVENT.RecordStateChanged,
+                Type = REPORT_TYPE.REPORT_EVENT,
+                Event = recordType == RECORD_TYPE.Remote ? EW.Enums.EVENT.RemoteRecordStateChanged : EW.Enums.EVENT.LogRecordStateChanged,
                 SourceNumber = sourceNumber,
                 SourceName = sourceNumberAndName,
-                Details = recordType.GetEnumDescription() + " " + recordAction.GetEnumDescription(),
+                Details = EW.Enums.GetEnumDescription(recordType) + " " + EW.Enums.GetEnumDescription(recordAction),
                 RecordType = recordType,
                 RecordAction = recordAction
             };

@@ -9,7 +9,6 @@ using NAudio.CoreAudioApi;
 using NAudio.Wave;
 using Model;
 using GalaSoft.MvvmLight.Ioc;
-using EW.Classes;
 using EW;
 using static EW.Enums;
 
@@ -236,17 +235,17 @@ namespace EW_Server.Services_NAudio
                     // gains to total 1 instead of adding the channels at full level.
                     string outputA = "-af pan=\"stereo| c0=FL | c1=FR\"";
 
-                    if (DualMonoMode == DUAL_MONO_MODE.Left)
+                    if (DualMonoMode == DUAL_MONO_MODE.DUAL_MONO_LEFT)
                         outputA = "-af pan=\"stereo| c0=FL | c1=FL\"";
-                    else if (DualMonoMode == DUAL_MONO_MODE.Right)
+                    else if (DualMonoMode == DUAL_MONO_MODE.DUAL_MONO_RIGHT)
                         outputA = "-af pan=\"stereo| c0=FR | c1=FR\"";
-                    else if (DualMonoMode == DUAL_MONO_MODE.MonoMix)
+                    else if (DualMonoMode == DUAL_MONO_MODE.DUAL_MONO_NONE)
                     {
-                        if (ChannelMode == CHANNEL_MODE.Mix)
+                        if (ChannelMode == CHANNEL_MODE.MONO_L_PLUS_R)
                             outputA = "-af pan=\"stereo| c0<c0+c1 | c1<c0+c1\"";
-                        else if (ChannelMode == CHANNEL_MODE.Left)
+                        else if (ChannelMode == CHANNEL_MODE.MONO_L_TO_STEREO)
                             outputA = "-af pan=\"stereo| c0=FL | c1=FL\"";
-                        else if (ChannelMode == CHANNEL_MODE.Right)
+                        else if (ChannelMode == CHANNEL_MODE.MONO_R_TO_STEREO)
                             outputA = "-af pan=\"stereo| c0=FR | c1=FR\"";
                     }
 
@@ -337,17 +336,17 @@ namespace EW_Server.Services_NAudio
 
                     string outputA = "-af pan=\"stereo| c0=FL | c1=FR\"";
 
-                    if (DualMonoMode == DUAL_MONO_MODE.Left)
+                    if (DualMonoMode == DUAL_MONO_MODE.DUAL_MONO_LEFT)
                         outputA = "-af pan=\"stereo| c0=FL | c1=FL\"";
-                    else if (DualMonoMode == DUAL_MONO_MODE.Right)
+                    else if (DualMonoMode == DUAL_MONO_MODE.DUAL_MONO_RIGHT)
                         outputA = "-af pan=\"stereo| c0=FR | c1=FR\"";
-                    else if (DualMonoMode == DUAL_MONO_MODE.MonoMix)
+                    else if (DualMonoMode == DUAL_MONO_MODE.DUAL_MONO_NONE)
                     {
-                        if (ChannelMode == CHANNEL_MODE.Mix)
+                        if (ChannelMode == CHANNEL_MODE.MONO_L_PLUS_R)
                             outputA = "-af pan=\"stereo| c0<c0+c1 | c1<c0+c1\"";
-                        else if (ChannelMode == CHANNEL_MODE.Left)
+                        else if (ChannelMode == CHANNEL_MODE.MONO_L_TO_STEREO)
                             outputA = "-af pan=\"stereo| c0=FL | c1=FL\"";
-                        else if (ChannelMode == CHANNEL_MODE.Right)
+                        else if (ChannelMode == CHANNEL_MODE.MONO_R_TO_STEREO)
                             outputA = "-af pan=\"stereo| c0=FR | c1=FR\"";
                     }
 

@@ -1,4 +1,3 @@
-using EW_Server.Messages.InputRecordMessages;
 using EW_Server.Services.MonitorServices;
 using GalaSoft.MvvmLight.Messaging;
 using NAudio.CoreAudioApi;

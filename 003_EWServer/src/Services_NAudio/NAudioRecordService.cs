@@ -11,7 +11,7 @@ namespace EW_Server.Services_NAudio
 
     /// <summary>
     /// This class keeps two capture sets, A and B, indexed by recorder tag. Set B serves recorders
-    /// in RecordersWithSplit mode; set A serves all others.
+    /// in DUAL_MONO_RIGHT mode; set A serves all others.
     /// </summary>
     public class NAudioRecordService
     {
@@ -104,10 +104,10 @@ namespace EW_Server.Services_NAudio
         {
             // Zero is the success value, and every branch compares against it.
             EW.Errors.ERROR result = (EW.Errors.ERROR)0;
-            if (recordType == EW.Enums.RECORD_TYPE.LOG)
+            if (recordType == EW.Enums.RECORD_TYPE.Log)
             {
                 // In split mode only set B records this type; otherwise only set A does.
-                if (recorder.dual_mono_mode == EW.Enums.DUAL_MONO_MODE.RecordersWithSplit)
+                if (recorder.dual_mono_mode == EW.Enums.DUAL_MONO_MODE.DUAL_MONO_RIGHT)
                 {
                     result = StartRecorder_B(recorder, tag, recordType, restart);
                     if (result != (EW.Errors.ERROR)0)
@@ -121,10 +121,10 @@ namespace EW_Server.Services_NAudio
                         return result;
                 }
             }
-            // A record type other than LOG or REMOTE starts nothing and returns success.
-            if (recordType == EW.Enums.RECORD_TYPE.REMOTE)
+            // A record type other than Log or Remote starts nothing and returns success.
+            if (recordType == EW.Enums.RECORD_TYPE.Remote)
             {
-                if (recorder.dual_mono_mode == EW.Enums.DUAL_MONO_MODE.RecordersWithSplit)
+                if (recorder.dual_mono_mode == EW.Enums.DUAL_MONO_MODE.DUAL_MONO_RIGHT)
                 {
                     result = StartRecorder_B(recorder, tag, recordType, restart);
                     if (result != (EW.Errors.ERROR)0)
@@ -158,14 +158,14 @@ namespace EW_Server.Services_NAudio
                 // state is changed.
                 if (recorder.MMDevice == null)
                 {
-                    result = EW.Errors.ERROR.RECORDER_SELECTION_INVALID;
+                    result = EW.Errors.ERROR.RECORD_DEVICE_NOT_FOUND;
                     var eventReportItem = new EventReportItem()
                     {
                         TimeStamp = DateTime.Now,
-                        Type = EW.Enums.REPORT_TYPE.Event_Playback,
-                        Error = EW.Errors.ERROR.RECORDER_SELECTION_INVALID,
+                        Type = EW.Enums.REPORT_TYPE.REPORT_ERROR,
+                        Error = EW.Errors.ERROR.RECORD_DEVICE_NOT_FOUND,
                         Details = EW.Errors.GetErrorDescription(result),
-                        Severity = EW.Errors.SEVERITY.Critical
+                        Severity = EW.Errors.SEVERITY.CRITICAL
                     };
                     var eventLoggingMessage = new EW_Server.Messages.EventLoggingMessages.EventLoggingMessage(eventReportItem);
                     GalaSoft.MvvmLight.Messaging.Messenger.Default.Send(eventLoggingMessage);
@@ -173,7 +173,7 @@ namespace EW_Server.Services_NAudio
                 }
                 // All settings for the type are written before the IsRecording and
                 // StartNewRecording flags below are raised.
-                if (recordType == EW.Enums.RECORD_TYPE.LOG)
+                if (recordType == EW.Enums.RECORD_TYPE.Log)
                 {
                     _NAudioCaptures_A[tag].FilePath_Log = recorder.Recorder_Log_A.strFilePath;
                     _NAudioCaptures_A[tag].DualMonoMode = recorder.dual_mono_mode;
@@ -184,7 +184,7 @@ namespace EW_Server.Services_NAudio
                     _NAudioCaptures_A[tag].BitsPerSample = recorder.Recorder_Log_A.intBitsPerSample;
                 }
                 else
-                    if (recordType == EW.Enums.RECORD_TYPE.REMOTE)
+                    if (recordType == EW.Enums.RECORD_TYPE.Remote)
                     {
                         _NAudioCaptures_A[tag].FilePath_Remote = recorder.Recorder_Remote_A.strFilePath;
                         _NAudioCaptures_A[tag].DualMonoMode = recorder.dual_mono_mode;
@@ -194,13 +194,13 @@ namespace EW_Server.Services_NAudio
                         _NAudioCaptures_A[tag].SampleRate = recorder.Recorder_Remote_A.intSampleRate;
                         _NAudioCaptures_A[tag].BitsPerSample = recorder.Recorder_Remote_A.intBitsPerSample;
                     }
-                if (recordType == EW.Enums.RECORD_TYPE.LOG)
+                if (recordType == EW.Enums.RECORD_TYPE.Log)
                 {
                     _NAudioCaptures_A[tag].IsRecording_Log = true;
                     _NAudioCaptures_A[tag].StartNewRecording_Log = true;
                 }
                 else
-                    if (recordType == EW.Enums.RECORD_TYPE.REMOTE)
+                    if (recordType == EW.Enums.RECORD_TYPE.Remote)
                     {
                         _NAudioCaptures_A[tag].IsRecording_Remote = true;
                         _NAudioCaptures_A[tag].StartNewRecording_Remote = true;
@@ -211,14 +211,14 @@ namespace EW_Server.Services_NAudio
                 var eventReportItem = new EventReportItem()
                 {
                     TimeStamp = DateTime.Now,
-                    Type = EW.Enums.REPORT_TYPE.Event_Playback,
-                    Error = EW.Errors.ERROR.UNKNOWN_ERROR,
+                    Type = EW.Enums.REPORT_TYPE.REPORT_ERROR,
+                    Error = EW.Errors.ERROR.RECORD_GENERAL_ERROR,
                     Details = ex.Message,
-                    Severity = EW.Errors.SEVERITY.Critical
+                    Severity = EW.Errors.SEVERITY.CRITICAL
                 };
                 var eventLoggingMessage = new EW_Server.Messages.EventLoggingMessages.EventLoggingMessage(eventReportItem);
                 GalaSoft.MvvmLight.Messaging.Messenger.Default.Send(eventLoggingMessage);
-                return EW.Errors.ERROR.UNKNOWN_ERROR;
+                return EW.Errors.ERROR.RECORD_GENERAL_ERROR;
             }
             return result;
         }
@@ -238,23 +238,23 @@ namespace EW_Server.Services_NAudio
             {
                 if (recorder.MMDevice == null)
                 {
-                    result = EW.Errors.ERROR.RECORDER_SELECTION_INVALID;
+                    result = EW.Errors.ERROR.RECORD_DEVICE_NOT_FOUND;
                     string errorMessage = EW.Errors.GetErrorDescription(result);
-                    // The event reports UNKNOWN_ERROR, while the caller receives
-                    // RECORDER_SELECTION_INVALID.
+                    // The event reports RECORD_GENERAL_ERROR, while the caller receives
+                    // RECORD_DEVICE_NOT_FOUND.
                     var eventReportItem = new EventReportItem()
                     {
                         TimeStamp = DateTime.Now,
-                        Type = EW.Enums.REPORT_TYPE.Event_Playback,
-                        Error = EW.Errors.ERROR.UNKNOWN_ERROR,
+                        Type = EW.Enums.REPORT_TYPE.REPORT_ERROR,
+                        Error = EW.Errors.ERROR.RECORD_GENERAL_ERROR,
                         Details = EW.Errors.GetErrorDescription(result),
-                        Severity = EW.Errors.SEVERITY.Critical
+                        Severity = EW.Errors.SEVERITY.CRITICAL
                     };
                     var eventLoggingMessage = new EW_Server.Messages.EventLoggingMessages.EventLoggingMessage(eventReportItem);
                     GalaSoft.MvvmLight.Messaging.Messenger.Default.Send(eventLoggingMessage);
                     return result;
                 }
-                if (recordType == EW.Enums.RECORD_TYPE.LOG)
+                if (recordType == EW.Enums.RECORD_TYPE.Log)
                 {
                     _NAudioCaptures_B[tag].FilePath_Log = recorder.Recorder_Log_B.strFilePath;
                     _NAudioCaptures_B[tag].DualMonoMode = recorder.dual_mono_mode;
@@ -265,7 +265,7 @@ namespace EW_Server.Services_NAudio
                     _NAudioCaptures_B[tag].BitsPerSample = recorder.Recorder_Log_B.intBitsPerSample;
                 }
                 else
-                    if (recordType == EW.Enums.RECORD_TYPE.REMOTE)
+                    if (recordType == EW.Enums.RECORD_TYPE.Remote)
                     {
                         _NAudioCaptures_B[tag].FilePath_Remote = recorder.Recorder_Remote_B.strFilePath;
                         _NAudioCaptures_B[tag].DualMonoMode = recorder.dual_mono_mode;
@@ -277,7 +277,7 @@ namespace EW_Server.Services_NAudio
                     }
                 // When restart is true, the existing Capture and the format values already stored
                 // on the recorder are reused. If no Capture exists yet, the format assignment
-                // below throws, and the call returns UNKNOWN_ERROR.
+                // below throws, and the call returns RECORD_GENERAL_ERROR.
                 if (!restart)
                 {
                     _NAudioCaptures_B[tag].Capture = new WasapiCapture(recorder.MMDevice)
@@ -298,26 +298,26 @@ namespace EW_Server.Services_NAudio
                         recorder.intDeviceDefaultChannelCount);
                 // Unlike set A, set B raises only IsRecording_* here and does not set
                 // StartNewRecording_*.
-                if (recordType == EW.Enums.RECORD_TYPE.LOG)
+                if (recordType == EW.Enums.RECORD_TYPE.Log)
                     _NAudioCaptures_B[tag].IsRecording_Log = true; //new recorder creates can record
                 else
-                    if (recordType == EW.Enums.RECORD_TYPE.REMOTE)
+                    if (recordType == EW.Enums.RECORD_TYPE.Remote)
                         _NAudioCaptures_B[tag].IsRecording_Remote = true; //new recorder creates can record
             }
             catch (Exception ex)
             {
-                // The event reports RECORDER_ERROR, while the caller receives UNKNOWN_ERROR.
+                // The event and the caller both get RECORD_GENERAL_ERROR.
                 var eventReportItem = new EventReportItem()
                 {
                     TimeStamp = DateTime.Now,
-                    Type = EW.Enums.REPORT_TYPE.Event_Playback,
-                    Error = EW.Errors.ERROR.RECORDER_ERROR,
+                    Type = EW.Enums.REPORT_TYPE.REPORT_ERROR,
+                    Error = EW.Errors.ERROR.RECORD_GENERAL_ERROR,
                     Details = ex.Message,
-                    Severity = EW.Errors.SEVERITY.Critical
+                    Severity = EW.Errors.SEVERITY.CRITICAL
                 };
                 var eventLoggingMessage = new EW_Server.Messages.EventLoggingMessages.EventLoggingMessage(eventReportItem);
                 GalaSoft.MvvmLight.Messaging.Messenger.Default.Send(eventLoggingMessage);
-                result = EW.Errors.ERROR.UNKNOWN_ERROR;
+                result = EW.Errors.ERROR.RECORD_GENERAL_ERROR;
             }
             return result;
         }
@@ -335,9 +335,9 @@ namespace EW_Server.Services_NAudio
             // This returns 1 when set A never received a capture for this tag. Otherwise it
             // returns the capture's own stop result, or 0 for other record types.
             if (_NAudioCaptures_A[tag].Capture == null) return 1;
-            if (recordType == EW.Enums.RECORD_TYPE.LOG)
+            if (recordType == EW.Enums.RECORD_TYPE.Log)
                 return _NAudioCaptures_A[tag].StopCapture_Log();
-            if (recordType == EW.Enums.RECORD_TYPE.REMOTE)
+            if (recordType == EW.Enums.RECORD_TYPE.Remote)
                 return _NAudioCaptures_A[tag].StopCapture_Remote();
             return 0;
         }
@@ -355,9 +355,9 @@ namespace EW_Server.Services_NAudio
             // This returns 1 when set B never received a capture for this tag. Otherwise it
             // returns the capture's own stop result, or 0 for other record types.
             if (_NAudioCaptures_B[tag].Capture == null) return 1;
-            if (recordType == EW.Enums.RECORD_TYPE.LOG)
+            if (recordType == EW.Enums.RECORD_TYPE.Log)
                 return _NAudioCaptures_B[tag].StopCapture_Log();
-            if (recordType == EW.Enums.RECORD_TYPE.REMOTE)
+            if (recordType == EW.Enums.RECORD_TYPE.Remote)
                 return _NAudioCaptures_B[tag].StopCapture_Remote();
             return 0;
         }

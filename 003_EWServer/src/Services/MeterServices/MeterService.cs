@@ -142,16 +142,16 @@ namespace EW_Server.Services.MeterServices
                     // The reset event carries the time the silence started, not the time of the
                     // reset.
                     eventReportItem.TimeStamp = meter.SDTimeStamp_Left;
-                    eventReportItem.Type = EW.Enums.REPORT_TYPE.Source;
-                    eventReportItem.Event = EW.Enums.EVENT.SD_Alarm;
+                    eventReportItem.Type = EW.Enums.REPORT_TYPE.REPORT_SILENCE;
+                    eventReportItem.Event = EW.Enums.EVENT.SilenceStateChanged;
                     eventReportItem.SourceNumber = i;
                     eventReportItem.SourceName = "";
-                    eventReportItem.State = EW.Enums.EVENT_STATE.RESET;
+                    eventReportItem.State = EW.Enums.EVENT_STATE.Cleared;
                     eventLoggingMessage = new EventLoggingMessage(eventReportItem);
                     Messenger.Default.Send<EventLoggingMessage>(eventLoggingMessage);
-                    // In STONLY mode one source covers both channels, so no reset mail is sent
+                    // In DUAL_MONO_NONE mode one source covers both channels, so no reset mail is sent
                     // while the right channel is still in alarm.
-                    if (_sources[i].DualMonoMode == EW.Enums.DUAL_MONO_MODE.STONLY)
+                    if (_sources[i].DualMonoMode == EW.Enums.DUAL_MONO_MODE.DUAL_MONO_NONE)
                     {
                         if (meter.SDAlarm_Right == true)
                             return meter;
@@ -162,7 +162,7 @@ namespace EW_Server.Services.MeterServices
 
 
                     //Send the e-mail when the alarm is reset
-                    MessageItem messageItem = new MessageItem(EW.Enums.MESSAGING_TYPE.EVENT_RESET, _sources[i].SourceName, i); //SDAlarm_Reset
+                    MessageItem messageItem = new MessageItem(EW.Enums.MESSAGING_TYPE.SILENCE_CLEARED, _sources[i].SourceName, i); //SDAlarm_Reset
                     SendEmailService sendEmailService = new SendEmailService();
                     sendEmailService.SendEmail(messageItem);
                 }
@@ -189,23 +189,23 @@ namespace EW_Server.Services.MeterServices
                         meter.SDAlarm_LR = true;
                         EventReportItem eventReportItem = new EventReportItem();
                         eventReportItem.TimeStamp = meter.SDTimeStamp_Left;
-                        eventReportItem.Type = EW.Enums.REPORT_TYPE.Source;
-                        eventReportItem.Event = EW.Enums.EVENT.SD_Alarm;
+                        eventReportItem.Type = EW.Enums.REPORT_TYPE.REPORT_SILENCE;
+                        eventReportItem.Event = EW.Enums.EVENT.SilenceStateChanged;
                         eventReportItem.SourceNumber = i;
-                        eventReportItem.State = EW.Enums.EVENT_STATE.SET;
+                        eventReportItem.State = EW.Enums.EVENT_STATE.Detected;
 
                         //we create an event report and then we send it to data modifying action
                         eventLoggingMessage = new EventLoggingMessage(eventReportItem);
                         Messenger.Default.Send<EventLoggingMessage>(eventLoggingMessage);
-                        // In STONLY mode, if the right channel is already alarmed, this side sends
+                        // In DUAL_MONO_NONE mode, if the right channel is already alarmed, this side sends
                         // no second mail.
-                        if (_sources[i].DualMonoMode == EW.Enums.DUAL_MONO_MODE.STONLY)
+                        if (_sources[i].DualMonoMode == EW.Enums.DUAL_MONO_MODE.DUAL_MONO_NONE)
                         {
                             if (meter.SDAlarm_Right == true)
                                 return meter;
                         }
                         //This is the emailing part 
-                        MessageItem messageItem = new MessageItem(EW.Enums.MESSAGING_TYPE.EVENT_SET, _sources[i].SourceName, i);
+                        MessageItem messageItem = new MessageItem(EW.Enums.MESSAGING_TYPE.SILENCE, _sources[i].SourceName, i);
                         SendEmailService sendEmailService = new SendEmailService();
                         sendEmailService.SendEmail(messageItem);
                     }
@@ -215,7 +215,7 @@ namespace EW_Server.Services.MeterServices
         }
 
         /// <summary>
-        /// Mirrors SD_Left for the right channel. Outside STONLY mode, mails name the right-hand
+        /// Mirrors SD_Left for the right channel. Outside DUAL_MONO_NONE mode, mails name the right-hand
         /// source, add 100 to SourceID, and end the message with "R)".
         /// </summary>
         private Meter SD_Right(Meter meter, float level, int i)
@@ -239,15 +239,15 @@ namespace EW_Server.Services.MeterServices
 
                     EventReportItem eventReportItem = new EventReportItem();
                     eventReportItem.TimeStamp = meter.SDTimeStamp_Right;
-                    eventReportItem.Type = EW.Enums.REPORT_TYPE.Source;
-                    eventReportItem.Event = EW.Enums.EVENT.SD_Alarm;
+                    eventReportItem.Type = EW.Enums.REPORT_TYPE.REPORT_SILENCE;
+                    eventReportItem.Event = EW.Enums.EVENT.SilenceStateChanged;
                     eventReportItem.SourceNumber = i;
                     eventReportItem.SourceName = "";
-                    eventReportItem.State = EW.Enums.EVENT_STATE.RESET;
+                    eventReportItem.State = EW.Enums.EVENT_STATE.Cleared;
                     eventLoggingMessage = new EventLoggingMessage(eventReportItem);
                     Messenger.Default.Send<EventLoggingMessage>(eventLoggingMessage);
 
-                    if (_sources[i].DualMonoMode == EW.Enums.DUAL_MONO_MODE.STONLY)
+                    if (_sources[i].DualMonoMode == EW.Enums.DUAL_MONO_MODE.DUAL_MONO_NONE)
                     {
                         if (meter.SDAlarm_Left == true)
                             return meter;
@@ -256,11 +256,11 @@ namespace EW_Server.Services.MeterServices
                         meter.SDAlarm_LR = false;
 
                     MessageItem messageItem;
-                    messageItem = new MessageItem(EW.Enums.MESSAGING_TYPE.EVENT_RESET, _sources[i].SourceName, i); //SDAlarm_Reset
+                    messageItem = new MessageItem(EW.Enums.MESSAGING_TYPE.SILENCE_CLEARED, _sources[i].SourceName, i); //SDAlarm_Reset
                     
-                    if (_sources[i].DualMonoMode != EW.Enums.DUAL_MONO_MODE.STONLY)
+                    if (_sources[i].DualMonoMode != EW.Enums.DUAL_MONO_MODE.DUAL_MONO_NONE)
                     {
-                        messageItem = new MessageItem(EW.Enums.MESSAGING_TYPE.EVENT_RESET, _sources_Right[i].SourceName, i); //SDAlarm_Reset
+                        messageItem = new MessageItem(EW.Enums.MESSAGING_TYPE.SILENCE_CLEARED, _sources_Right[i].SourceName, i); //SDAlarm_Reset
                         // The offset keeps right-channel IDs apart from left ones. For example,
                         // source 3 becomes 103.
                         messageItem.SourceID += 100;
@@ -293,24 +293,24 @@ namespace EW_Server.Services.MeterServices
 
                         EventReportItem eventReportItem = new EventReportItem();
                         eventReportItem.TimeStamp = meter.SDTimeStamp_Right;
-                        eventReportItem.Type = EW.Enums.REPORT_TYPE.Source;
-                        eventReportItem.Event = EW.Enums.EVENT.SD_Alarm;
+                        eventReportItem.Type = EW.Enums.REPORT_TYPE.REPORT_SILENCE;
+                        eventReportItem.Event = EW.Enums.EVENT.SilenceStateChanged;
                         eventReportItem.SourceNumber = i;
-                        eventReportItem.State = EW.Enums.EVENT_STATE.SET;
+                        eventReportItem.State = EW.Enums.EVENT_STATE.Detected;
                         eventLoggingMessage = new EventLoggingMessage(eventReportItem);
                         Messenger.Default.Send<EventLoggingMessage>(eventLoggingMessage);
-                        if (_sources[i].DualMonoMode == EW.Enums.DUAL_MONO_MODE.STONLY)
+                        if (_sources[i].DualMonoMode == EW.Enums.DUAL_MONO_MODE.DUAL_MONO_NONE)
                         {
                             if (meter.SDAlarm_Left == true)
                                 return meter;
                         }
 
                         MessageItem messageItem;
-                        messageItem = new MessageItem(EW.Enums.MESSAGING_TYPE.EVENT_SET, _sources[i].SourceName, i);  //SDAlarm_Set
+                        messageItem = new MessageItem(EW.Enums.MESSAGING_TYPE.SILENCE, _sources[i].SourceName, i);  //SDAlarm_Set
                         
-                        if (_sources[i].DualMonoMode != EW.Enums.DUAL_MONO_MODE.STONLY)
+                        if (_sources[i].DualMonoMode != EW.Enums.DUAL_MONO_MODE.DUAL_MONO_NONE)
                         {
-                            messageItem = new MessageItem(EW.Enums.MESSAGING_TYPE.EVENT_SET, _sources_Right[i].SourceName, i);  //SDAlarm_Set
+                            messageItem = new MessageItem(EW.Enums.MESSAGING_TYPE.SILENCE, _sources_Right[i].SourceName, i);  //SDAlarm_Set
                             messageItem.SourceID += 100;
                             string str = messageItem.Message.TrimEnd(')');
                             messageItem.Message = str + "R)";

@@ -45,14 +45,14 @@ namespace EW_Server.Services.SoundcardServices
                 if (_sources_Right.Count <= s)
                     break;
 
-                if ( (_sources[s].DualMonoMode == Enums.DUAL_MONO_MODE.OFF)  &&  (!_sources[s].SourceExists) )
+                if ( (_sources[s].DualMonoMode == Enums.DUAL_MONO_MODE.DUAL_MONO_NONE)  &&  (!_sources[s].SourceExists) )
                 {
                     // this is an invalide source entry and cannot be used.
                     continue;
                 }
 
                 // In dual mono mode the card is still checked when only one side exists.
-                if ((_sources[s].DualMonoMode == Enums.DUAL_MONO_MODE.ON) && (!_sources[s].SourceExists && !_sources_Right[s].SourceExists))
+                if ((_sources[s].DualMonoMode == Enums.DUAL_MONO_MODE.DUAL_MONO_LEFT) && (!_sources[s].SourceExists && !_sources_Right[s].SourceExists))
                 {
                     // neither are valid sources
                     continue;
