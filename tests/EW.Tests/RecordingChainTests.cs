@@ -1,0 +1,187 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using EW_Server.IOC;
+using EW_Server.Messages.EventLoggingMessages;
+using EW_Server.Messages.RackMessages;
+using EW_Server.Messages.RecordMessages;
+using EW_Server.Services;
+using EW_Server.Services.MeterServices;
+using EW_Server.Services.SegmentInfoServices;
+using EW_Server.Timers;
+using GalaSoft.MvvmLight.Ioc;
+using GalaSoft.MvvmLight.Messaging;
+using Model;
+using Xunit;
+using static EW.Enums;
+using static EW.Errors;
+
+namespace EW.Tests
+{
+    /// <summary>
+    /// The recording chain below the sound card: one left and one right source, eight bins in a
+    /// temporary folder, recorders with no device (NAudio's WASAPI is Windows COM).
+    /// </summary>
+    public class RecordingChainTests : IDisposable
+    {
+        readonly string root = Path.Combine(Path.GetTempPath(), "ew7_" + Guid.NewGuid().ToString("N"));
+        readonly List<object> sent = new List<object>();
+        readonly ObservableCollection<Source> left = new ObservableCollection<Source> { new Source(0) };
+        readonly ObservableCollection<Source> right = new ObservableCollection<Source> { new Source(100) };
+        readonly ObservableCollection<Recorder> recorders = new ObservableCollection<Recorder> { new Recorder() };
+        readonly ObservableCollection<RecordButtonParam> buttons = new ObservableCollection<RecordButtonParam> { new RecordButtonParam() };
+        readonly ObservableCollection<RecordButtonParam> buttonsRight = new ObservableCollection<RecordButtonParam> { new RecordButtonParam() };
+        readonly RecordControlService control;
+
+        public RecordingChainTests()
+        {
+            if (!SimpleIoc.Default.IsRegistered<IAppConfigService>()) SimpleIoc.Default.Register<IAppConfigService, AppConfigService>();
+            if (!SimpleIoc.Default.IsRegistered<IRackService>()) SimpleIoc.Default.Register<IRackService, RackService>();
+            SimpleIoc.Default.GetInstance<IAppConfigService>().SetAppConfig(new AppConfig { NumSources = 1 });
+            IRackService rack = SimpleIoc.Default.GetInstance<IRackService>();
+            rack.SetAppSettings(new AppSettings());
+            rack.SetSources(left, right);
+            foreach (Source s in left.Concat(right))
+            {
+                s.SourceName = "Src" + s.SourceID;
+                s.SourceEnabled = s.LogEnabled = s.RemoteEnabled = true;
+                s.intRecordInterval = 15;
+                s.LogFileType = s.RemoteFileType = 1;
+            }
+            right[0].DualMonoMode = DUAL_MONO_MODE.DUAL_MONO_RIGHT;
+            var bins = new ObservableCollection<Bin>();
+            for (int i = 0; i < 8; i++) bins.Add(new Bin { Location = root });
+            control = new RecordControlService(left, right, recorders, new ObservableCollection<Fader>(), buttons, buttonsRight, bins);
+            Messenger.Default.Register<object>(this, true, m => { lock (sent) sent.Add(m); });
+        }
+
+        public void Dispose()
+        {
+            Messenger.Default.Unregister(this);
+            Messenger.Default.Unregister(control);
+            if (Directory.Exists(root)) Directory.Delete(root, true);
+        }
+
+        List<EventReportItem> Events()
+        {
+            lock (sent)
+                return sent.OfType<EventLoggingMessage>().Select(m => m.ReportItem).ToList();
+        }
+
+        static void Send(int tag, RECORD_TYPE type, DUAL_MONO_MODE mode, RECORD_ACTION action)
+        {
+            Messenger.Default.Send(new RecordStateChangedMessage(tag, type, mode, CHANNEL_MODE.STEREO, action, false));
+        }
+
+        string DayFolder(string sourceName)
+        {
+            return Path.Combine(root, sourceName, DateTime.Now.ToString("yyyyMMdd_dddd"));
+        }
+
+        [Fact]
+        public void Start_SourceOrModeNotEnabled_NothingHappens()
+        {
+            left[0].SourceEnabled = false;
+            Send(0, RECORD_TYPE.Log, DUAL_MONO_MODE.DUAL_MONO_NONE, RECORD_ACTION.START);
+            right[0].RemoteEnabled = false;
+            Send(100, RECORD_TYPE.Remote, DUAL_MONO_MODE.DUAL_MONO_RIGHT, RECORD_ACTION.START);
+
+            Assert.False(Directory.Exists(root));
+            Assert.Empty(Events());
+            Assert.False(buttons[0].IsOn_Log);
+            Assert.False(buttonsRight[0].IsOn_Remote);
+            Assert.True(left[0].dtNextRecord > DateTime.Now && left[0].dtNextRecord <= DateTime.Now.AddMinutes(15));
+        }
+
+        [Fact]
+        public void Start_WithoutDevice_FolderAndFileNamed_ErrorLogged_ButtonStaysOff()
+        {
+            Send(0, RECORD_TYPE.Manual, DUAL_MONO_MODE.DUAL_MONO_NONE, RECORD_ACTION.START);
+            Send(100, RECORD_TYPE.Remote, DUAL_MONO_MODE.DUAL_MONO_RIGHT, RECORD_ACTION.START);
+
+            RecorderDetails log = recorders[0].Recorder_Log_A, remote = recorders[0].Recorder_Remote_B;
+            Assert.Matches(@"^~\d\d_\d\d_\d\d_\d{3}\.mp3$", log.strFileName);
+            Assert.Matches(@"^~\d\d_\d\d_\d\d_\d{3}\.mp3$", remote.strFileName);
+            Assert.Equal(root + "\\Src0\\" + DateTime.Now.ToString("yyyyMMdd_dddd") + "\\" + log.strFileName, log.strFilePath);
+            Assert.True(Directory.Exists(DayFolder("Src0")));
+            Assert.True(Directory.Exists(DayFolder("Src100")));
+            // Set A reports the missing device as such, set B (the right source) as a general error.
+            Assert.Equal("RECORD_DEVICE_NOT_FOUND RECORD_GENERAL_ERROR", string.Join(" ", Events().Select(e => e.Error)));
+            Assert.All(Events(), e => Assert.Equal(SEVERITY.CRITICAL, e.Severity));
+            Assert.False(buttons[0].IsOn_Manual);
+            Assert.False(buttonsRight[0].IsOn_Remote);
+        }
+
+        [Fact]
+        public void Stop_TurnsButtonOff_LogsEvent_PushesNextSegmentAway()
+        {
+            buttons[0].IsOn_Log = true;
+            buttonsRight[0].IsOn_Remote = true;
+            Send(0, RECORD_TYPE.Log, DUAL_MONO_MODE.DUAL_MONO_NONE, RECORD_ACTION.STOP);
+            Send(100, RECORD_TYPE.Remote, DUAL_MONO_MODE.DUAL_MONO_RIGHT, RECORD_ACTION.STOP);
+
+            Assert.False(buttons[0].IsOn_Log);
+            Assert.False(buttonsRight[0].IsOn_Remote);
+            Assert.True(left[0].dtNextRecord > DateTime.Now.AddYears(99));
+            List<EventReportItem> events = Events();
+            Assert.Equal("LogRecordStateChanged RemoteRecordStateChanged", string.Join(" ", events.Select(e => e.Event)));
+            Assert.Equal(new[] { "Log Record Stop", "Remote Record Stop" }, events.Select(e => e.Details));
+            Assert.Equal(new[] { 0, 0 }, events.Select(e => e.SourceNumber));
+            Assert.All(events, e => Assert.Equal(REPORT_TYPE.REPORT_EVENT, e.Type));
+        }
+
+        [Fact]
+        public void LoggerTimer_RollsSegmentOver_AndSegmentInfoGoesBesideTheFile()
+        {
+            DateTime due = DateTime.Now.AddSeconds(-1);
+            left[0].dtNextRecord = due;
+            right[0].dtNextRecord = DateTime.Now.AddYears(100);
+            new LoggerRecordTimer(left, right);
+            for (int i = 0; i < 50 && left[0].dtNextRecord == due; i++) Thread.Sleep(100);
+            Thread.Sleep(300);
+
+            Assert.Equal(due.AddMinutes(15), left[0].dtNextRecord);
+            RecorderDetails log = recorders[0].Recorder_Log_A;
+            Assert.Matches(@"^~\d\d_\d\d_\d\d\.mp3$", log.strFileName);
+            EventReportItem segment = Events().Single(e => e.Event == EVENT.LogRecordStateChanged);
+            Assert.Equal("New Log Segment Started Start", segment.Details);
+
+            // What StopRecording_Log does once a device has recorded the segment.
+            new SegmentInfoService().CreateSegmentInfo(log);
+            string dat = Path.Combine(DayFolder("Src0"), log.strFileName.Substring(1, 8) + ".dat");
+            using (var reader = new BinaryReader(File.OpenRead(dat)))
+            {
+                Assert.Equal(log.TimeStamp_Record.Ticks, reader.ReadInt64());
+                Assert.Equal("", reader.ReadString());
+                Assert.Equal(log.intChannels, reader.ReadInt32());
+            }
+        }
+
+        [Fact]
+        public void Meter_SilenceLongerThanDelay_RaisesAlarmOnce()
+        {
+            var meters = new ObservableCollection<Meter> { new Meter { SDEnabled_Left = true, SDThreshold_Left = -60, SDDelay_Left = 0 } };
+            var meterService = new MeterService();
+            try
+            {
+                meterService.GetLevels(meters, recorders);
+                Assert.True(meters[0].SDAlarmPending_Left);
+                Assert.False(meters[0].SDAlarm_Left);
+                Thread.Sleep(20);
+                meterService.GetLevels(meters, recorders);
+                meterService.GetLevels(meters, recorders);
+            }
+            finally { Messenger.Default.Unregister(meterService); }
+
+            Assert.True(meters[0].SDAlarm_Left && meters[0].SDAlarm_LR);
+            Assert.False(meters[0].SDAlarm_Right || meters[0].SDAlarmPending_Right);
+            EventReportItem alarm = Events().Single();
+            Assert.Equal(new object[] { REPORT_TYPE.REPORT_SILENCE, EVENT.SilenceStateChanged, EVENT_STATE.Detected, 0 },
+                new object[] { alarm.Type, alarm.Event, alarm.State, alarm.SourceNumber });
+            lock (sent) Assert.True(sent.OfType<SDStatusChangedMessage>().Single().SDSummaryAlarm);
+        }
+    }
+}
