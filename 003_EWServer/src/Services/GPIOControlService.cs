@@ -47,14 +47,14 @@ namespace EW_Server.Services
         }
 
         /// <summary>
-        /// Only IP_Monitor and Nexgen_IE_AD devices get a network client; other device types are
+        /// Only WHEATNET_IP and NEXGEN devices get a network client; other device types are
         /// skipped. Each client is kept in a list so that a device update can shut it down.
         /// </summary>
         private void StartNetworkClients(ObservableCollection<GPIO> gpioDevices)
         {
             foreach (GPIO gpio in gpioDevices)
             {
-                if (gpio.GPIOType == GPIO_TYPE.IP_Monitor)
+                if (gpio.GPIOType == GPIO_TYPE.WHEATNET_IP)
                 {
                     IGPIORepository ioRepo = new GPIORepository();
                     // The remote events are read once per device here, and the client keeps this
@@ -65,7 +65,7 @@ namespace EW_Server.Services
                     WheatnetTCPClients.Add(tcpClient);
                 }
 
-                if (gpio.GPIOType == GPIO_TYPE.Nexgen_IE_AD)
+                if (gpio.GPIOType == GPIO_TYPE.NEXGEN)
                 {
                     NetworkClientLib.NexGenListener nexgenListener = new NetworkClientLib.NexGenListener();
                     nexgenListener.StartListener(gpio);
@@ -94,7 +94,7 @@ namespace EW_Server.Services
             List<RemoteEvent> lstAllRemoteEventsForAllSeaIODevices = new List<RemoteEvent>();
             foreach (GPIO gpio in gpioDevices)
             {
-                if (gpio.GPIOType == GPIO_TYPE.SeaIO)
+                if (gpio.GPIOType == GPIO_TYPE.NORROTEC)
                 {
                     IGPIORepository ioRepo = new GPIORepository();
                     List<RemoteEvent> lstRemoteEvents = new List<RemoteEvent>(ioRepo.GetRemoteEventsByGPIODeviceID(gpio.ID));
@@ -112,14 +112,14 @@ namespace EW_Server.Services
         }
         #region Messenger
         /// <summary>
-        /// Writes one bit on the board given by the message's device handle, using 8-bit port
+        /// Writes one bit on the board given by the message's device handle, with relative
         /// access.
         /// </summary>
         private void OnMessage_SeaIOSendRelay(EW_Server.Messages.GPIOMessages.SeaIO_SendRelayMessage obj)
         {
             SeaIOClassic.Error output = default(SeaIOClassic.Error);
 
-            output = Sea.WriteBit(obj.HDevice, obj.BitNumber, obj.State, SeaIOClassic.AccessMode.io_port_I8);
+            output = Sea.WriteBit(obj.HDevice, obj.BitNumber, obj.State, SeaIOClassic.AccessMode.Relative);
 
         }
         #endregion

@@ -19,6 +19,7 @@ namespace EW_Server.Timers
         public DataFileRetrievalTimer()
         {
             dataFileRetrievalService = new DataFileRetrievalService();
+            Messenger.Default.Register<SystemShutdownPendingMessage>(this, OnSystemShutdownPendingMessageReceived);
             StartTimer();
 
             dataFileRetrievalService.Retrieve();

@@ -4,7 +4,6 @@ using System.Timers;
 using System.Windows;
 using EW_Server.ViewModels;
 using EW_Server.Messages.RecordMessages;
-using EW_Server.Messages.PlaybackMessages;
 using GalaSoft.MvvmLight.Messaging;
 using System.Windows.Controls;
 using static EW.Enums;
@@ -28,7 +27,7 @@ namespace EW_Server.Timers
         List<Model.RemoteEvent> RemoteEvents = new List<Model.RemoteEvent>();
         List<Model.GPIO> GPIODevices = new List<Model.GPIO>();
 
-        SeaIOClassic.Error seaError = SeaIOClassic.Error.SUCCESS;
+        SeaIOClassic.Error seaError = SeaIOClassic.Error.None;
 
         byte portData = 0;
         byte portData_read = 0;
@@ -68,7 +67,7 @@ namespace EW_Server.Timers
             uint K = 0;
 
             // Reads address 0 through the first device's handle.
-            seaError = Sea.ReadByte(GPIODevices[i].hDevice, K, out portData_read, SeaIOClassic.AccessMode.WORD);
+            seaError = Sea.ReadByte(GPIODevices[i].hDevice, K, ref portData_read, SeaIOClassic.AccessMode.Relative);
 
             // portData starts at 0, so on the first tick every input that is on counts as a change
             // from 0 to 1.
@@ -91,27 +90,27 @@ namespace EW_Server.Timers
                             if(Int32.Parse(revent.SLIO) == DEV)
                             {
                                 // SeaIO Input Control Start
-                                if (opto_read == 1 && (revent.Action == REMOTE_EVENT_ACTION.Start || revent.Action == REMOTE_EVENT_ACTION.Remote_Start_Local_Stop))
+                                if (opto_read == 1 && (revent.Action == REMOTE_EVENT_ACTION.START || revent.Action == REMOTE_EVENT_ACTION.START_STOP))
                                 {
-                                    recordStateChangedMessage = new RecordStateChangedMessage(revent.SourceID, RECORD_TYPE.EV, DUAL_MONO_MODE.Normal, CHANNEL_MODE.Normal, RECORD_ACTION.Start, true);
+                                    recordStateChangedMessage = new RecordStateChangedMessage(revent.SourceID, RECORD_TYPE.Remote, DUAL_MONO_MODE.DUAL_MONO_NONE, CHANNEL_MODE.STEREO, RECORD_ACTION.START, true);
                                     Messenger.Default.Send(recordStateChangedMessage);
                                 }
                                 // SeaIO Input Trigger
-                                else if (opto_read == 1 && revent.Action == REMOTE_EVENT_ACTION.Trigger)
+                                else if (opto_read == 1 && revent.Action == REMOTE_EVENT_ACTION.LOG_ONLY)
                                 {
-                                    recordStateChangedMessage = new RecordStateChangedMessage(revent.SourceID, RECORD_TYPE.EV, DUAL_MONO_MODE.Normal, CHANNEL_MODE.Normal, RECORD_ACTION.Beep, true);
+                                    recordStateChangedMessage = new RecordStateChangedMessage(revent.SourceID, RECORD_TYPE.Remote, DUAL_MONO_MODE.DUAL_MONO_NONE, CHANNEL_MODE.STEREO, RECORD_ACTION.NONE, true);
                                     Messenger.Default.Send(recordStateChangedMessage);
                                 }
                                 // SeaIO Input Control Stop
-                                else if (opto_read == 0 && (revent.Action == REMOTE_EVENT_ACTION.Stop || revent.Action == REMOTE_EVENT_ACTION.Remote_Start_Local_Stop))
+                                else if (opto_read == 0 && (revent.Action == REMOTE_EVENT_ACTION.STOP || revent.Action == REMOTE_EVENT_ACTION.START_STOP))
                                 {
-                                    recordStateChangedMessage = new RecordStateChangedMessage(revent.SourceID, RECORD_TYPE.EV, DUAL_MONO_MODE.Normal, CHANNEL_MODE.Normal, RECORD_ACTION.Stop, true);
+                                    recordStateChangedMessage = new RecordStateChangedMessage(revent.SourceID, RECORD_TYPE.Remote, DUAL_MONO_MODE.DUAL_MONO_NONE, CHANNEL_MODE.STEREO, RECORD_ACTION.STOP, true);
                                     Messenger.Default.Send(recordStateChangedMessage);
                                 }
                                 // SeaIO Input Toggle
-                                else if (opto_read == 0 && revent.Action == REMOTE_EVENT_ACTION.Toggle)
+                                else if (opto_read == 0 && revent.Action == REMOTE_EVENT_ACTION.START_STOP_INVERT)
                                 {
-                                    recordStateChangedMessage = new RecordStateChangedMessage(revent.SourceID, RECORD_TYPE.EV, DUAL_MONO_MODE.Normal, CHANNEL_MODE.Normal, RECORD_ACTION.Start, true);
+                                    recordStateChangedMessage = new RecordStateChangedMessage(revent.SourceID, RECORD_TYPE.Remote, DUAL_MONO_MODE.DUAL_MONO_NONE, CHANNEL_MODE.STEREO, RECORD_ACTION.START, true);
                                     Messenger.Default.Send(recordStateChangedMessage);
                                 }
 

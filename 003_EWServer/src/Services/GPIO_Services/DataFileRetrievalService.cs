@@ -27,7 +27,7 @@ namespace EW_Server.Services.GPIO_Services
             {
                 // Only enabled devices of the file-based types are polled. Other GPIO types are
                 // ignored here.
-                if ((g.GPIOType == Enums.GPIO_TYPE.TEXT || g.GPIOType == Enums.GPIO_TYPE.XML) && g.Status)
+                if ((g.GPIOType == Enums.GPIO_TYPE.TEXT_FILE || g.GPIOType == Enums.GPIO_TYPE.XML_FILE) && g.Status)
                     Retrieve(g);
             }
         }
@@ -58,12 +58,12 @@ namespace EW_Server.Services.GPIO_Services
                     File.Move(activeFilePath, tempFilePath);
                 }
 
-                if (gpioDevice.GPIOType == Enums.GPIO_TYPE.TEXT)
+                if (gpioDevice.GPIOType == Enums.GPIO_TYPE.TEXT_FILE)
                 {
                     dataRead = RetrieveData_Text(tempFilePath);
                     WriteToDB(gpioDevice, dataRead);
                 }
-                else if (gpioDevice.GPIOType == Enums.GPIO_TYPE.XML)
+                else if (gpioDevice.GPIOType == Enums.GPIO_TYPE.XML_FILE)
                 {
                     reportItemsRead = RetrieveData_xml(tempFilePath);
                     WriteToDB(gpioDevice, reportItemsRead);
@@ -240,9 +240,6 @@ namespace EW_Server.Services.GPIO_Services
                     if (eachTerm[4].Contains("<Title>"))
                     {
                         string title = eachTerm[4].Replace("<Title>", "");
-                        // Single quotes are doubled, the form an embedded quote takes in a SQL
-                        // string literal.
-                        title = title.Replace("'", "''");
                         reportItem.Title = title;
                     }
                 }
@@ -252,7 +249,6 @@ namespace EW_Server.Services.GPIO_Services
                     if (eachTerm[5].Contains("<Artist>"))
                     {
                         string artist = eachTerm[5].Replace("<Artist>", "");
-                        artist = artist.Replace("'", "''");
                         reportItem.Artist = artist;
                     }
                 }

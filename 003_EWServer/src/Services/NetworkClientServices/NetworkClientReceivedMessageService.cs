@@ -16,7 +16,7 @@ namespace EW_Server.Services.NetworkClientServices
 {
     /// <summary>
     /// Turns network client messages into remote record commands and event log entries. WheatNet IP
-    /// contact changes can start or stop recordings; messages from Microsoft-type devices are only
+    /// contact changes can start or stop recordings; messages from NexGen devices are only
     /// logged as now-playing notices.
     /// </summary>
     public class NetworkClientReceivedMessageService
@@ -41,7 +41,7 @@ namespace EW_Server.Services.NetworkClientServices
         private void OnCustomMessage_MessageReceived(NetworkClientLib.Messages.NetworkClientReceivedMessage msg)
         {
             // Devices of any other GPIO type are ignored and nothing is logged for them.
-            if (msg.GPIODevice.GPIOType == GPIO_TYPE.IP_WHEATNET)
+            if (msg.GPIODevice.GPIOType == GPIO_TYPE.WHEATNET_IP)
             {
                 RemoteEventReportItem reh = new RemoteEventReportItem();
                 reh.DateTimeStamp = DateTime.Now;
@@ -66,7 +66,7 @@ namespace EW_Server.Services.NetworkClientServices
                     Messenger.Default.Send<RemoteEventLoggingMessage>(remoteevent);
                 }
             }
-            else if (msg.GPIODevice.GPIOType == GPIO_TYPE.MICROSOFT)
+            else if (msg.GPIODevice.GPIOType == GPIO_TYPE.NEXGEN)
             {
                 RemoteEventReportItem reh = new RemoteEventReportItem();
                 reh = new RemoteEventReportItem();
@@ -117,31 +117,31 @@ namespace EW_Server.Services.NetworkClientServices
                 {
                     if (remoteEvent.EventReceived == iono) //EventReceived matches
                     {
-                        // Level 1 records on START or TOGGLE and stops on REVERSE. Level 0 stops
-                        // on STOP or TOGGLE and records on REVERSE. Any other pairing, such as
+                        // Level 1 records on START or START_STOP and stops on START_STOP_INVERT.
+                        // Level 0 stops on STOP or START_STOP and records on START_STOP_INVERT. Any other pairing, such as
                         // START on level 0, sends nothing but still sets Source and Event below.
-                        if (startRecord && (remoteEvent.Action == REMOTE_EVENT_ACTION.START || remoteEvent.Action == REMOTE_EVENT_ACTION.TOGGLE))
+                        if (startRecord && (remoteEvent.Action == REMOTE_EVENT_ACTION.START || remoteEvent.Action == REMOTE_EVENT_ACTION.START_STOP))
                         {
                             System.Console.WriteLine("REMOTE Record on Source: " + remoteEvent.SourceID.ToString());
-                            recordStateChangedMessage = new RecordStateChangedMessage(remoteEvent.SourceID, RECORD_TYPE.REMOTE, DUAL_MONO_MODE.ALL_60, CHANNEL_MODE.MONO, RECORD_ACTION.RECORD, true);
+                            recordStateChangedMessage = new RecordStateChangedMessage(remoteEvent.SourceID, RECORD_TYPE.Remote, DUAL_MONO_MODE.DUAL_MONO_NONE, CHANNEL_MODE.MONO_L_PLUS_R, RECORD_ACTION.START, true);
                             Messenger.Default.Send<RecordStateChangedMessage>(recordStateChangedMessage);
                         }
-                        else if (startRecord && remoteEvent.Action == REMOTE_EVENT_ACTION.REVERSE)
+                        else if (startRecord && remoteEvent.Action == REMOTE_EVENT_ACTION.START_STOP_INVERT)
                         {
                             System.Console.WriteLine("STOP (Invert) REMOTE Record on Source: " + remoteEvent.SourceID.ToString());
-                            recordStateChangedMessage = new RecordStateChangedMessage(remoteEvent.SourceID, RECORD_TYPE.REMOTE, DUAL_MONO_MODE.ALL_60, CHANNEL_MODE.MONO, RECORD_ACTION.STOP, true);
+                            recordStateChangedMessage = new RecordStateChangedMessage(remoteEvent.SourceID, RECORD_TYPE.Remote, DUAL_MONO_MODE.DUAL_MONO_NONE, CHANNEL_MODE.MONO_L_PLUS_R, RECORD_ACTION.STOP, true);
                             Messenger.Default.Send<RecordStateChangedMessage>(recordStateChangedMessage);
                         }
-                        else if (!startRecord && (remoteEvent.Action == REMOTE_EVENT_ACTION.STOP || remoteEvent.Action == REMOTE_EVENT_ACTION.TOGGLE))
+                        else if (!startRecord && (remoteEvent.Action == REMOTE_EVENT_ACTION.STOP || remoteEvent.Action == REMOTE_EVENT_ACTION.START_STOP))
                         {
                             System.Console.WriteLine("STOP REMOTE Record on Source: " + remoteEvent.SourceID.ToString());
-                            recordStateChangedMessage = new RecordStateChangedMessage(remoteEvent.SourceID, RECORD_TYPE.REMOTE, DUAL_MONO_MODE.ALL_60, CHANNEL_MODE.MONO, RECORD_ACTION.STOP, true);
+                            recordStateChangedMessage = new RecordStateChangedMessage(remoteEvent.SourceID, RECORD_TYPE.Remote, DUAL_MONO_MODE.DUAL_MONO_NONE, CHANNEL_MODE.MONO_L_PLUS_R, RECORD_ACTION.STOP, true);
                             Messenger.Default.Send<RecordStateChangedMessage>(recordStateChangedMessage);
                         }
-                        else if (!startRecord && remoteEvent.Action == REMOTE_EVENT_ACTION.REVERSE)
+                        else if (!startRecord && remoteEvent.Action == REMOTE_EVENT_ACTION.START_STOP_INVERT)
                         {
                             System.Console.WriteLine("REMOTE (Invert) Record on Source: " + remoteEvent.SourceID.ToString());
-                            recordStateChangedMessage = new RecordStateChangedMessage(remoteEvent.SourceID, RECORD_TYPE.REMOTE, DUAL_MONO_MODE.ALL_60, CHANNEL_MODE.MONO, RECORD_ACTION.RECORD, true);
+                            recordStateChangedMessage = new RecordStateChangedMessage(remoteEvent.SourceID, RECORD_TYPE.Remote, DUAL_MONO_MODE.DUAL_MONO_NONE, CHANNEL_MODE.MONO_L_PLUS_R, RECORD_ACTION.START, true);
                             Messenger.Default.Send<RecordStateChangedMessage>(recordStateChangedMessage);
                         }
 
