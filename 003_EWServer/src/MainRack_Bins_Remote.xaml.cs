@@ -5,7 +5,6 @@ using System.IO.Ports;
 using Model;
 using EW_Server.UserControls.TopRack;
 using GalaSoft.MvvmLight;
-using EW_Server.Messages.AppMessages;
 using GalaSoft.MvvmLight.Messaging;
 using EW_Server.Commands;
 using System.Windows.Threading;

@@ -61,7 +61,7 @@ namespace EW_Server
             // DataContext must already be a SourcePanel here, or Panel is null and this throws.
             // CH1 shows only the left channel and CH2 only the right one. Any other mode shows
             // both.
-            if (Panel.Source.DualMonoMode == DUAL_MONO_MODE.CH1)
+            if (Panel.Source.DualMonoMode == DUAL_MONO_MODE.DUAL_MONO_LEFT)
             {
                 VU_Vert MeterControlLeft = new VU_Vert();
                 Binding valueProperty_MeterControlLeft = new Binding()
@@ -71,7 +71,7 @@ namespace EW_Server
                 MeterControlLeft.SetBinding(VU_Vert.EW_ValueProperty, valueProperty_MeterControlLeft);
                 MeterLeft.Children.Add(MeterControlLeft);
             }
-            else if (Panel.Source.DualMonoMode == DUAL_MONO_MODE.CH2)
+            else if (Panel.Source.DualMonoMode == DUAL_MONO_MODE.DUAL_MONO_RIGHT)
             {
                 // In CH2 mode the right-channel meter goes into the MeterLeft slot, so a single
                 // meter always sits on the left.
@@ -159,7 +159,7 @@ namespace EW_Server
             };
 
             // Every mode except CH2 gets a left fader.
-            if(Panel.Source.DualMonoMode != DUAL_MONO_MODE.CH2)
+            if(Panel.Source.DualMonoMode != DUAL_MONO_MODE.DUAL_MONO_RIGHT)
             {
                 leftFader = new Fader_Vertical()
                 {
@@ -176,7 +176,7 @@ namespace EW_Server
             }
 
             // Every mode except CH1 gets a right fader.
-            if (Panel.Source.DualMonoMode != DUAL_MONO_MODE.CH1)
+            if (Panel.Source.DualMonoMode != DUAL_MONO_MODE.DUAL_MONO_LEFT)
             {
                 rightFader = new Fader_Vertical()
                 {
@@ -191,11 +191,11 @@ namespace EW_Server
                 rightFader.SetBinding(Fader_Vertical.EW_ChannelProperty, faderRightChannelProperty);
                 rightFader.ValueChanged += Fader_ValueChanged;
 
-                // CH2 places its only fader in the left slot. The fader is attached only for CH2
-                // or DUAL_MONO, so any other mode builds it but never shows it.
-                if (Panel.Source.DualMonoMode == DUAL_MONO_MODE.CH2)
+                // CH2 places its only fader in the left slot; a source that is not split shows it
+                // in the right slot, next to the left fader.
+                if (Panel.Source.DualMonoMode == DUAL_MONO_MODE.DUAL_MONO_RIGHT)
                     Fader_NAudio_Left.Children.Add(rightFader);
-                else if (Panel.Source.DualMonoMode == DUAL_MONO_MODE.DUAL_MONO)
+                else if (Panel.Source.DualMonoMode == DUAL_MONO_MODE.DUAL_MONO_NONE)
                     Fader_NAudio_Right.Children.Add(rightFader);
             }
 
@@ -212,26 +212,24 @@ namespace EW_Server
             RECORD_ACTION buttonTag = RECORD_ACTION.STOP;
 
             if (e.State)
-                buttonTag = RECORD_ACTION.RECORD;
+                buttonTag = RECORD_ACTION.START;
 
-            if (e.Record_Type == RECORD_TYPE.REMOTE && ((e.State && e.RemoteDelay_Start) || (!e.State && e.RemoteDelay_Stop)))
+            if (e.Record_Type == RECORD_TYPE.Remote && ((e.State && e.RemoteDelay_Start) || (!e.State && e.RemoteDelay_Stop)))
             {
                 ScheduleItem scheduleItem = new ScheduleItem
                 {
-                    RecordType = RECORD_TYPE.REMOTE,
+                    RecordType = RECORD_TYPE.Remote,
                     ScheduledTime = DateTime.Now,
                     SourceID = e.Tag
                 };
                 if (e.State)
-                    scheduleItem.ScheduleAction = RECORD_ACTION.RECORD;
+                    scheduleItem.ScheduleAction = RECORD_ACTION.START;
                 else
                     scheduleItem.ScheduleAction = RECORD_ACTION.STOP;
 
                 AddToRemoteDelayQueueMessage doAddToQueueMessage = new AddToRemoteDelayQueueMessage(scheduleItem);
 
-                // The item itself is sent, so receivers must listen for ScheduleItem, not for the
-                // queue message built above.
-                Messenger.Default.Send<ScheduleItem>(scheduleItem);
+                Messenger.Default.Send(doAddToQueueMessage);
             }
             else
             {

@@ -1,4 +1,3 @@
-using EW_Server.Messages.AppMessages;
 using GalaSoft.MvvmLight.Messaging;
 using System;
 using System.Windows;

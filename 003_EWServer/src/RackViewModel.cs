@@ -1,10 +1,7 @@
 using DAL;
-using EmbeddedHardware_NorroTec;
 using EW;
 using static EW.Errors;
-using EW_Aux;
 using EW_Server.Commands;
-using EW_Server.CustomEventArgs;
 using EW_Server.IOC;
 using EW_Server.Messages;
 using EW_Server.Messages.EventLoggingMessages;
@@ -51,7 +48,7 @@ namespace EW_Server
         private ObservableCollection<RecordButtonParam> _recordButtonParams;
         private ObservableCollection<RecordButtonParam> _recordButtonParams_Right;
 
-        private EW.Enums.PANEL_TYPE selectedTopPanel = EW.Enums.PANEL_TYPE.METER;
+        private EW.Enums.PANEL_TYPE selectedTopPanel = EW.Enums.PANEL_TYPE.Meters;
         /// <summary>
         /// The Log template starts visible and the other three start hidden, so the one-visible
         /// rule holds before any scroll command runs.
@@ -81,11 +78,11 @@ namespace EW_Server
             LoadModels();
             LoadPipes();
 
-            EventReportItem reportItem = new EventReportItem() { TimeStamp = startTime, Type = EW.Enums.REPORT_TYPE.EVENT, Event = EW.Enums.EVENT.START_APPLICATION, State = EW.Enums.EVENT_STATE.STARTED_FINISHED };
+            EventReportItem reportItem = new EventReportItem() { TimeStamp = startTime, Type = EW.Enums.REPORT_TYPE.REPORT_EVENT, Event = EW.Enums.EVENT.ApplicationStartComplete, State = EW.Enums.EVENT_STATE.Started };
             eventLoggingMessage = new EventLoggingMessage(reportItem);
             Messenger.Default.Send(eventLoggingMessage);
 
-            reportItem = new EventReportItem() { TimeStamp = DateTime.Now, Type = EW.Enums.REPORT_TYPE.EVENT, Event = EW.Enums.EVENT.SELF_CHECK_TOP, State = EW.Enums.EVENT_STATE.NEW_EVENT };
+            reportItem = new EventReportItem() { TimeStamp = DateTime.Now, Type = EW.Enums.REPORT_TYPE.REPORT_EVENT, Event = EW.Enums.EVENT.SELF_CHECK_TOP, State = EW.Enums.EVENT_STATE.None };
             eventLoggingMessage = new EventLoggingMessage(reportItem);
             Messenger.Default.Send(eventLoggingMessage);
 
@@ -410,12 +407,12 @@ namespace EW_Server
             IBinRepository binRepo = new BinRepository();
             ERROR err = binRepo.UpdateDiskInfo(_bins);
 
-            // Any result other than ERROR.NONE is logged as INVALID_FILE_TYPE against Bin.xml at
+            // Any result other than ERROR.NO_ERROR is logged as IO_SAVE_FILE_ERROR against Bin.xml at
             // the first severity level. The specific code returned is not passed on.
-            if (err != ERROR.NONE)
+            if (err != ERROR.NO_ERROR)
             {
-                EventReportItem eventItem = new EventReportItem{TimeStamp = DateTime.Now, Type = EW.Enums.REPORT_TYPE.ERROR, 
-                    Error = ERROR.INVALID_FILE_TYPE, Details = "Bin.xml", Severity = SEVERITY.FIRST_LEVEL};
+                EventReportItem eventItem = new EventReportItem{TimeStamp = DateTime.Now, Type = EW.Enums.REPORT_TYPE.REPORT_ERROR, 
+                    Error = ERROR.IO_SAVE_FILE_ERROR, Details = "Bin.xml", Severity = SEVERITY.INFORMATIONAL};
                 EventLoggingMessage eventLoggingMessage = new EventLoggingMessage(eventItem);
                 Messenger.Default.Send(eventLoggingMessage);
             }
@@ -547,7 +544,7 @@ namespace EW_Server
             {
                 // The remote case is routed as a SetupMessage and handled by the REMOTE branch of
                 // OnMessageReceived_OpenSetup. The log case opens its window directly.
-                var msg = new SetupMessage(Convert.ToInt32(setupButton.Tag), EW.Enums.PANEL_TYPE.REMOTE);
+                var msg = new SetupMessage(Convert.ToInt32(setupButton.Tag), EW.Enums.PANEL_TYPE.SourcePanel_Remote);
                 Messenger.Default.Send(msg);
             }
             
@@ -568,7 +565,7 @@ namespace EW_Server
             {
                 // The messaging window is opened through a SetupMessage with tag 0 and the EMAIL
                 // panel type.
-                var msg = new SetupMessage(0, EW.Enums.PANEL_TYPE.EMAIL);
+                var msg = new SetupMessage(0, EW.Enums.PANEL_TYPE.SMTP);
                 Messenger.Default.Send(msg);
             }
             
@@ -736,18 +733,18 @@ namespace EW_Server
         /// </summary>
         void OnMessageReceived_OpenSetup(SetupMessage obj)
         {
-            if (obj.PanelType == EW.Enums.PANEL_TYPE.SERVER)
+            if (obj.PanelType == EW.Enums.PANEL_TYPE.ServerInfo)
             {
                 var msg = new OpenWindowDialogMessage("SetupServerInfo");
                 Messenger.Default.Send(msg);
             }
-            else if(obj.PanelType == EW.Enums.PANEL_TYPE.SOURCE_PANEL)
+            else if(obj.PanelType == EW.Enums.PANEL_TYPE.Sources)
             {
                 // Both source lists are passed so the dialog can reach either side with the tag.
                 var msg = new OpenWindowDialogMessage("SetupSource", this._sources, this._sources_Right,obj.EW_Tag);
                 Messenger.Default.Send(msg);
             }
-            else if(obj.PanelType == EW.Enums.PANEL_TYPE.BIN_PANEL)
+            else if(obj.PanelType == EW.Enums.PANEL_TYPE.Bins)
             {
                 var msg = new OpenWindowDialogMessage("SetupBin", this._bins, obj.EW_Tag);
                 Messenger.Default.Send(msg);
@@ -760,18 +757,18 @@ namespace EW_Server
             {
                 return;
             }
-            else if(obj.PanelType == EW.Enums.PANEL_TYPE.SOUNDCARD)
+            else if(obj.PanelType == EW.Enums.PANEL_TYPE.Soundcards)
             {
                 // Only the left-hand Sources are passed here and in the METER branch.
                 var msg = new OpenWindowDialogMessage("SetupSoundcard", this._soundcards_selected, this.Sources,obj.EW_Tag);
                 Messenger.Default.Send(msg);
             }
-            else if(obj.PanelType == EW.Enums.PANEL_TYPE.METER)
+            else if(obj.PanelType == EW.Enums.PANEL_TYPE.Meters)
             {
                 var msg = new OpenWindowDialogMessage("SetupMeter", this.Meters, this.Sources, obj.EW_Tag);
                 Messenger.Default.Send(msg);
             }
-            else if (obj.PanelType == EW.Enums.PANEL_TYPE.LOG)
+            else if (obj.PanelType == EW.Enums.PANEL_TYPE.SourcePanel_Log)
             {
                 Source source = new Source();
                 // The same tag rule as the schedule command applies: 100 and up maps to
@@ -784,7 +781,7 @@ namespace EW_Server
                 var msg = new OpenWindowDialogMessage("SetupLogWindow", source, obj.EW_Tag);
                 Messenger.Default.Send(msg);
             }
-            else if(obj.PanelType == EW.Enums.PANEL_TYPE.REMOTE)
+            else if(obj.PanelType == EW.Enums.PANEL_TYPE.SourcePanel_Remote)
             {
                 Source source = new Source();
                 // The tag is split the same way as in the LOG branch, so one tag value names the
@@ -796,7 +793,7 @@ namespace EW_Server
                 var msg = new OpenWindowDialogMessage("SetupRemoteWindow", source, obj.EW_Tag);
                 Messenger.Default.Send(msg);
             }
-            else if(obj.PanelType == EW.Enums.PANEL_TYPE.EMAIL)
+            else if(obj.PanelType == EW.Enums.PANEL_TYPE.SMTP)
             {
                 var msg = new OpenWindowDialogMessage("SetupEmailWindow");
                 Messenger.Default.Send(msg);

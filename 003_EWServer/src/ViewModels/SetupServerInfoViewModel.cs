@@ -58,13 +58,13 @@ namespace EW_Server.ViewModels
             ERROR error = _dataAccess.SaveServerInfo(this.ServerInfo);
 
             // A failed save is logged over the messenger but does not stop the update below.
-            if (error != ERROR.NONE)
+            if (error != ERROR.NO_ERROR)
             {
                 string errorString = "Error saving 'Server Info' file.";
                 EventReportItem eventReportItem = new EventReportItem();
                 eventReportItem.TimeStamp = DateTime.Now;
-                eventReportItem.Type = REPORT_TYPE.ERROR_MESSAGE;
-                eventReportItem.Error = ERROR.CONFIG_READ_WRITE_ERROR;
+                eventReportItem.Type = REPORT_TYPE.REPORT_ERROR;
+                eventReportItem.Error = ERROR.IO_SAVE_FILE_ERROR;
                 eventReportItem.Details = errorString;
                 eventReportItem.Severity = SEVERITY.INFORMATIONAL;
                 EventLoggingMessage eventLoggingMessage = new EventLoggingMessage(eventReportItem);

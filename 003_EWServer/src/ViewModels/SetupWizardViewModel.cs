@@ -141,27 +141,27 @@ namespace EW_Server.ViewModels
             if (ViewToShow.Contains("Server Info"))
             {
                 // Every panel request uses id 0; only the PANEL_TYPE varies.
-                var message = new SetupMessage(0, PANEL_TYPE.SERVER_CONFIG);
+                var message = new SetupMessage(0, PANEL_TYPE.ServerInfo);
                 Messenger.Default.Send<SetupMessage>(message);
             }
             if (ViewToShow.Contains("Soundcard"))
             {
-                var message = new SetupMessage(0, PANEL_TYPE.AUDIO_DEVICES);
+                var message = new SetupMessage(0, PANEL_TYPE.Soundcards);
                 Messenger.Default.Send<SetupMessage>(message);
             }
             if (ViewToShow.Contains("Sources"))
             {
-                var message = new SetupMessage(0, PANEL_TYPE.SOURCE);
+                var message = new SetupMessage(0, PANEL_TYPE.Sources);
                 Messenger.Default.Send<SetupMessage>(message);
             }
             if (ViewToShow.Contains("Bin"))
             {
-                var message = new SetupMessage(0, PANEL_TYPE.BIN);
+                var message = new SetupMessage(0, PANEL_TYPE.Bins);
                 Messenger.Default.Send<SetupMessage>(message);
             }
             if (ViewToShow.Contains("SMTP"))
             {
-                var message = new SetupMessage(0, PANEL_TYPE.SMTP_CONFIG);
+                var message = new SetupMessage(0, PANEL_TYPE.SMTP);
                 Messenger.Default.Send<SetupMessage>(message);
             }
         }

@@ -83,7 +83,7 @@ namespace EW_Server.ViewModels
         public Setup_BinViewModel()
         {
             _id = 0;
-            _type = BIN_TYPE.LOGGER;
+            _type = BIN_TYPE.Logger;
 
             BinTitle = "Logger Bin 1";
             // Overwrites the title set just above with the same "Logger Bin 1".

@@ -318,7 +318,7 @@ namespace EW_Server.ViewModels
         private void UpdateSD_LRParams()
         {
             // In dual mono MODE1 or MODE2, the combined _LR values are left as they are.
-            if ((Source != null) && ((Source.DualMonoMode == DUAL_MONO_MODE.MODE1) || (Source.DualMonoMode == DUAL_MONO_MODE.MODE2))) return;
+            if ((Source != null) && ((Source.DualMonoMode == DUAL_MONO_MODE.DUAL_MONO_LEFT) || (Source.DualMonoMode == DUAL_MONO_MODE.DUAL_MONO_RIGHT))) return;
             // Both Meter and Source must be present; without a Source nothing is refreshed.
             if ((Meter != null) && (Source != null))
             {

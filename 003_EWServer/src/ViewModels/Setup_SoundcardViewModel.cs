@@ -2,7 +2,6 @@ using DAL;
 using EW_Server.IOC;
 using EW_Server.Messages;
 using EW_Server.Messages.TopRackPanelMessages;
-using EW_Server.Models;
 using EW_Server.Services.SoundcardServices;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Ioc;

@@ -375,19 +375,19 @@ namespace EW_Server.ViewModels
                 }
                 // Defaults are reset on every save, so a source whose ModeSelector is no longer 2
                 // returns to Normal and MonoLeft.
-                source.DualMonoMode = EW.Enums.DUAL_MONO_MODE.Normal;
-                source.ChannelMode_Log = EW.Enums.CHANNEL_MODE.MonoLeft;
-                source.ChannelMode_Remote = EW.Enums.CHANNEL_MODE.MonoLeft;
+                source.DualMonoMode = EW.Enums.DUAL_MONO_MODE.DUAL_MONO_NONE;
+                source.ChannelMode_Log = EW.Enums.CHANNEL_MODE.MONO_L_TO_STEREO;
+                source.ChannelMode_Remote = EW.Enums.CHANNEL_MODE.MONO_L_TO_STEREO;
 
                 // The right partner is found by SourceID, not by loop position. sources_Right must
                 // therefore be ordered so that SourceID is its index: SourceID 4 takes the name of
                 // sources_Right[4].
                 if (source.ModeSelector == 2 && source.SourceID < 99)
                 {
-                    source.DualMonoMode = EW.Enums.DUAL_MONO_MODE.MasterSource;
+                    source.DualMonoMode = EW.Enums.DUAL_MONO_MODE.DUAL_MONO_LEFT;
                     source.SourceName_RightPartner = sources_Right[source.SourceID].SourceName;
-                    source.ChannelMode_Log = EW.Enums.CHANNEL_MODE.StereoBalanced;
-                    source.ChannelMode_Remote = EW.Enums.CHANNEL_MODE.StereoBalanced;
+                    source.ChannelMode_Log = EW.Enums.CHANNEL_MODE.STEREO;
+                    source.ChannelMode_Remote = EW.Enums.CHANNEL_MODE.STEREO;
                 }
             }
 
@@ -405,9 +405,9 @@ namespace EW_Server.ViewModels
                 } 
                 // Every right entry is marked as a slave on the right mono channel, whatever its
                 // left partner's mode.
-                source.DualMonoMode = EW.Enums.DUAL_MONO_MODE.SlaveSource;
-                source.ChannelMode_Log = EW.Enums.CHANNEL_MODE.MonoRight;
-                source.ChannelMode_Remote = EW.Enums.CHANNEL_MODE.MonoRight;
+                source.DualMonoMode = EW.Enums.DUAL_MONO_MODE.DUAL_MONO_RIGHT;
+                source.ChannelMode_Log = EW.Enums.CHANNEL_MODE.MONO_R_TO_STEREO;
+                source.ChannelMode_Remote = EW.Enums.CHANNEL_MODE.MONO_R_TO_STEREO;
             }
 
             updateSourcesMessage = new UpdateSourcesMessage(sources, sources_Right);

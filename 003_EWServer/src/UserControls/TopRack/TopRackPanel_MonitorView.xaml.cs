@@ -5,9 +5,6 @@ using System.Windows.Threading;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using EW;
-using EW_Server.ViewModels.RackPanelVMs;
-using EW_Server.Managers.AudioControlWriter;
-using EW_Server.Managers.DataAccessManager;
 using EW_Server.Messages.TopRackPanelMessages;
 
 namespace EW_Server.UserControls.TopRack

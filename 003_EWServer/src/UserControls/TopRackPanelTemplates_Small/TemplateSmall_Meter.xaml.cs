@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using EW;
-using EW.Data;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Messaging;
 using EW_Server.Messages.TopRackPanelMessages;
@@ -22,7 +21,7 @@ namespace EW_Server.UserControls.TopRackPanelTemplates_Small
         /// </summary>
         private void btnEdit_Click(object sender, RoutedEventArgs e)
         {
-            SetupMessage s = new SetupMessage(Convert.ToInt32(this.Tag), EW.Enums.PANEL_TYPE.METER);
+            SetupMessage s = new SetupMessage(Convert.ToInt32(this.Tag), EW.Enums.PANEL_TYPE.Meters);
             Messenger.Default.Send(s);
         }
 

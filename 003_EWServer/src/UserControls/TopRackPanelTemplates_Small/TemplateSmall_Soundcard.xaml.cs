@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using EW;
-using EW.Data;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Messaging;
 using EW_Server.Messages.TopRackPanelMessages;
@@ -20,7 +19,7 @@ namespace EW_Server.UserControls.TopRackPanelTemplates_Small
         {
             // Tag carries this sound card's number for the setup dialog. A null Tag sends 0, and
             // non-numeric text throws.
-            SetupMessage s = new SetupMessage(Convert.ToInt32(this.Tag), EW.Enums.PANEL_TYPE.SOUNDCARD);
+            SetupMessage s = new SetupMessage(Convert.ToInt32(this.Tag), EW.Enums.PANEL_TYPE.Soundcards);
             Messenger.Default.Send(s);
         }
     }

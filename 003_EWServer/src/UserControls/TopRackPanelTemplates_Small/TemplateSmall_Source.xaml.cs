@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using EW;
-using EW.Data;
 using static EW.Enums;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Messaging;
@@ -21,7 +20,7 @@ namespace EW_Server.UserControls.TopRackPanelTemplates_Small
         {
             // Tag carries this source's number for the setup dialog. A null Tag sends 0, and
             // non-numeric text throws.
-            SetupMessage s = new SetupMessage(Convert.ToInt32(this.Tag), EW.Enums.PANEL_TYPE.SOURCE);
+            SetupMessage s = new SetupMessage(Convert.ToInt32(this.Tag), EW.Enums.PANEL_TYPE.Sources);
             Messenger.Default.Send(s);
         }
     }

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using EW;
-using EW.Data;
 
 namespace EW_Server.UserControls.TopRackPanelTemplates_Small
 {

@@ -2,12 +2,8 @@ using System.Windows;
 using System.Windows.Controls;
 using GalaSoft.MvvmLight;
 using EW;
-using EW.Handlers;
 using System.Windows.Media.Effects;
-using EW.Helper;
 using System.Windows.Media.Animation;
-using EW.Managers;
-using EW.IO;
 
 namespace EW_Server.UserControls.WindowScrollViewerUserControl
 {

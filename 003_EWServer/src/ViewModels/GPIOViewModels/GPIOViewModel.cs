@@ -10,7 +10,6 @@ using EW_Server.Messages;
 using DAL;
 using Model;
 using EW_Server.IOC;
-using EW_Server.Messages.ControlRoomMessages;
 using EW_Server.Messages.SystemMessages;
 
 

@@ -14,7 +14,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
 using NetworkClientLib.Messages;
-using EW_Server.Messages.MainWindowMessages;
 
 
 namespace EW_Server.ViewModels.GPIOViewModels
@@ -206,7 +205,7 @@ namespace EW_Server.ViewModels.GPIOViewModels
       // closes without saving.
       if (save == "true")
       {
-        if (GPIODevice.GPIOType == GPIO_TYPE.WHEATSTONE)
+        if (GPIODevice.GPIOType == GPIO_TYPE.WHEATNET_IP)
         {
           int result;
           foreach (var remote in RemoteCommands)
@@ -262,7 +261,7 @@ namespace EW_Server.ViewModels.GPIOViewModels
       if (gpioDevice == null) return;
 
       //Wheatstone device
-      if (gpioDevice.GPIOType == GPIO_TYPE.WHEATSTONE)  SendTest_Wheatstone(gpioDevice, status);
+      if (gpioDevice.GPIOType == GPIO_TYPE.WHEATNET_IP)  SendTest_Wheatstone(gpioDevice, status);
 
       //Seavlevel device
       if (gpioDevice.GPIOType == GPIO_TYPE.NORROTEC) SendTest_Norrotec(gpioDevice, status);
@@ -314,7 +313,7 @@ namespace EW_Server.ViewModels.GPIOViewModels
       RemoteCommand_AvailableCommands = new ObservableCollection<string>();
       // WheatNet gets 128 "SLIO n" labels and Norrotec gets 16 "Relay n" labels. Any other type
       // leaves the list empty.
-      if (GPIODevice.GPIOType == GPIO_TYPE.WHEATSTONE)
+      if (GPIODevice.GPIOType == GPIO_TYPE.WHEATNET_IP)
       {
         for (int i = 0; i < 128; i++)
         {

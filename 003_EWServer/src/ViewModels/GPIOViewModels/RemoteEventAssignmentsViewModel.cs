@@ -195,7 +195,7 @@ namespace EW_Server.ViewModels.GPIOViewModels
       // Only the exact string "true" from the view saves.
       if (save == "true")
       {
-        if (GPIODevice.GPIOType == GPIO_TYPE.WHEATSTONE)
+        if (GPIODevice.GPIOType == GPIO_TYPE.WHEATNET_IP)
         {
           int result;
           foreach (var remote in RemoteEvents)
@@ -256,7 +256,7 @@ namespace EW_Server.ViewModels.GPIOViewModels
       RemoteEvent_AvailableEvents = new ObservableCollection<string>();
       // WheatNet gets 128 "SLIO n" labels and Norrotec gets 16 "Opto n" inputs. Other types get an
       // empty list.
-      if(GPIODevice.GPIOType == GPIO_TYPE.WHEATSTONE)
+      if(GPIODevice.GPIOType == GPIO_TYPE.WHEATNET_IP)
       {
         for (int i = 0; i < 128; i++)
         {

@@ -4,13 +4,11 @@ using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
 using System.Collections.ObjectModel;
 using Model;
-using EW_Server.Messages.SetupMessages;
 using System.Windows;
 using System.Windows.Forms;
 using EW_Server.Messages;
 using static EW.Enums;
 using EW_Server.Services;
-using EW_Server.Messages.MainWindowMessages;
 using EW_Server.Messages.GPIOMessages;
 using EW_Server.Services.GPIO_Services;
 using DAL;
@@ -189,7 +187,7 @@ namespace EW_Server.ViewModels.GPIOViewModels
         GPIODevice.SourceID = SelectedSource.SourceID;
 
         //Norrotec device
-        if(GPIODevice.GPIOType == GPIO_TYPE.WHEATSTONE || GPIODevice.GPIOType == GPIO_TYPE.NORROTEC ) GPIODevice.SourceID = -1;
+        if(GPIODevice.GPIOType == GPIO_TYPE.WHEATNET_IP || GPIODevice.GPIOType == GPIO_TYPE.NORROTEC ) GPIODevice.SourceID = -1;
         if (GPIODevice.GPIOType == GPIO_TYPE.NORROTEC)
         {
           // Requires a chosen Norrotec device. That list is filled only when the type changes to
@@ -268,7 +266,7 @@ namespace EW_Server.ViewModels.GPIOViewModels
       if (GPIODevice == null) return;
 
 
-      if (GPIODevice.GPIOType == GPIO_TYPE.WHEATSTONE)
+      if (GPIODevice.GPIOType == GPIO_TYPE.WHEATNET_IP)
       {
         GPIODevice.Name = "WheatNet-IP Remote Device";
         GPIODevice.Port = 55776;
@@ -292,7 +290,7 @@ namespace EW_Server.ViewModels.GPIOViewModels
         NorrotecDevices = norrotecService.GetSeaIODevices();
       }
 
-      if (GPIODevice.GPIOType == GPIO_TYPE.TXT_FILE)
+      if (GPIODevice.GPIOType == GPIO_TYPE.TEXT_FILE)
       {
         GPIODevice.Name = "Text File";
         GPIODevice.FileLocation = @"C:\Export";

@@ -3,7 +3,6 @@ using DAL;
 using GalaSoft.MvvmLight.Messaging;
 using EW_Server.Messages.ScheduledEventsMessages;
 using EW;
-using EW_Server.Messages.SourceMessages;
 using EW_Server.Messages.RackMessages;
 using System.Timers;
 using GalaSoft.MvvmLight.Command;

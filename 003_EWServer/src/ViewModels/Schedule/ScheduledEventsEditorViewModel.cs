@@ -85,7 +85,7 @@ namespace EW_Server.ViewModels.Schedule
                 if (IsActive)
                     ScheduledEvent.Status = SCHEDULED_EVENT_STATUS.ACTIVE;
                 else if (!IsActive)
-                    ScheduledEvent.Status = SCHEDULED_EVENT_STATUS.INACTIVE;
+                    ScheduledEvent.Status = SCHEDULED_EVENT_STATUS.DISABLED;
                 // Raised so that bindings to fields of ScheduledEvent, such as Status, re-read the
                 // object.
                 RaisePropertyChanged(() => ScheduledEvent);

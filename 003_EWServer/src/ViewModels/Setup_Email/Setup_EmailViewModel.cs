@@ -2,14 +2,10 @@ using System;
 using System.Linq;
 using System.Windows;
 using DAL;
-using DAL.Unity;
 using EW_Server.IOC;
 using EW_Server.Messages;
 using EW_Server.Messages.SystemMessages;
-using EW_Server.Models.MessagingModels;
 using EW_Server.Services.MessagingServices;
-using EW_Server.Services.Validators;
-using EW_Server.Services.Validators.MessagingValidators;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Ioc;
@@ -120,7 +116,7 @@ namespace EW_Server.ViewModels.Setup_Email
 
             _message.MessageName = "Test";
             _message.Message = "This is a test messge from EchoWave Server";
-            _message.MessageType = EW.Enums.MESSAGING_TYPE.EMAIL;
+            _message.MessageType = EW.Enums.MESSAGING_TYPE.TEST;
             _message.Sender = SMTPConfig.Username;
             _message.Subject = "This is a test";
 

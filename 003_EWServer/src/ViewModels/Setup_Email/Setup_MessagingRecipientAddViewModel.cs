@@ -1,15 +1,12 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using DAL;
-using DAL.Unity;
 using EW;
 using static EW.Enums;
 using EW_Server.Messages;
 using EW_Server.Messages.MessagingMessages;
-using EW_Server.Models.MessagingModels;
 using EW_Server.Models.SourceModels;
 using EW_Server.Services.SourceServices;
-using EW_Server.Services.Validators.MessagingValidators;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;

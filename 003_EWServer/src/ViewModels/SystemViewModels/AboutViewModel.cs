@@ -1,7 +1,6 @@
 using Model;
 using GalaSoft.MvvmLight.Ioc;
 using EW_Server.IOC;
-using EW_Server.Messages.Version;
 using GalaSoft.MvvmLight.Messaging;
 
 namespace EW_Server.ViewModels.SystemViewModels

@@ -1,4 +1,3 @@
-using DAL.Unity;
 using EW_Server.IOC;
 using EW_Server.Messages;
 using EW_Server.Messages.SystemMessages;

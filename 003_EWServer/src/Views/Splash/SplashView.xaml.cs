@@ -4,7 +4,6 @@
 //	MODULE		: SplashView
 //**************************************************************************
 
-using ClientServerLogManager;
 using EW_Server.Messages;
 using GalaSoft.MvvmLight.Messaging;
 using System.Windows;

@@ -1,0 +1,15 @@
+using System.Windows.Controls;
+
+namespace EW_Server
+{
+    public partial class MainRack_Sources : UserControl
+    {
+        /// <summary>
+        /// All content comes from the XAML; this code-behind only loads the component.
+        /// </summary>
+        public MainRack_Sources()
+        {
+            InitializeComponent();
+        }
+    }
+}
