@@ -383,9 +383,9 @@ namespace EW_Server
         {
             OpenWindowDialogMessage msg;
             if (tag > 99)
-                msg = new OpenWindowDialogMessage("ScheduledEventsWindow", tag, this.Sources_Right[tag-100].SourceNumberAndName);
+                msg = new OpenWindowDialogMessage("ScheduledEventsWindow", tag, this.Sources_Right[tag-100].SourceNumberAndName, null, false);
             else
-                msg = new OpenWindowDialogMessage("ScheduledEventsWindow", tag, this.Sources[tag].SourceNumberAndName);
+                msg = new OpenWindowDialogMessage("ScheduledEventsWindow", tag, this.Sources[tag].SourceNumberAndName, null, false);
             Messenger.Default.Send(msg);
 
         }

@@ -150,7 +150,7 @@ namespace EW_Server
         {
             // NewSource is null until a SetupWindowSelectedSourceMessage arrives, so this needs a
             // selected source first.
-            TopRackPanelMessages.SetupMessage setupMessage = new TopRackPanelMessages.SetupMessage(Convert.ToInt32(NewSource.SourceID), EW.Enums.PANEL_TYPE.Meters);
+            Messages.TopRackPanelMessages.SetupMessage setupMessage = new Messages.TopRackPanelMessages.SetupMessage(Convert.ToInt32(NewSource.SourceID), EW.Enums.PANEL_TYPE.Meters);
             Messenger.Default.Send(setupMessage);
         }
         private void ShowBrowseFolderDialog()

@@ -8,7 +8,6 @@ namespace EW_Server.ViewModels
     using GalaSoft.MvvmLight;
     using GalaSoft.MvvmLight.Command;
     using Model;
-    using Models;
     using System;
 
     public class SetupServerInfoViewModel : ViewModelBase

@@ -206,8 +206,8 @@ namespace EW_Server.ViewModels
 
         private void OpenGPIOdevices()
         {
-            SystemMessages.OpenWindowDialogMessage openWindowMessage = new SystemMessages.OpenWindowDialogMessage("GPIODevicesWindow");
-            Messenger.Default.Send<SystemMessages.OpenWindowDialogMessage>(openWindowMessage);
+            Messages.SystemMessages.OpenWindowDialogMessage openWindowMessage = new Messages.SystemMessages.OpenWindowDialogMessage("GPIODevicesWindow");
+            Messenger.Default.Send<Messages.SystemMessages.OpenWindowDialogMessage>(openWindowMessage);
         }
 
 

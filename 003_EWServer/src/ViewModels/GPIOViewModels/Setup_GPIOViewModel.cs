@@ -11,6 +11,7 @@ using static EW.Enums;
 using EW_Server.Services;
 using EW_Server.Messages.GPIOMessages;
 using EW_Server.Services.GPIO_Services;
+using EW_Server.Services.SourceServices;
 using DAL;
 using static EW.Errors;
 using Microsoft.WindowsAPICodePack.Dialogs;

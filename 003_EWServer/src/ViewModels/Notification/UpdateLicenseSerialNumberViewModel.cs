@@ -1,7 +1,7 @@
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using DAL;
-using Models;
+using Model;
 
 namespace EW_Server.ViewModels.Notification
 {
@@ -72,7 +72,7 @@ namespace EW_Server.ViewModels.Notification
             if (long.TryParse(SerialNumber, out lSerialNumber))
             {
                 IServerInfoRepository sir = new ServerInfoRepository();
-                Models.ServerInfo serverInfo = sir.GetServerInfo();
+                ServerInfo serverInfo = sir.GetServerInfo();
 
                 serverInfo.SerialNumber = lSerialNumber;
                 sir.SaveServerInfo(serverInfo);
@@ -88,7 +88,7 @@ namespace EW_Server.ViewModels.Notification
             IServerInfoRepository sir = new ServerInfoRepository();
 
             if (sir.ServerInfoFileExists()) {
-                Models.ServerInfo serverInfo = sir.GetServerInfo();
+                ServerInfo serverInfo = sir.GetServerInfo();
                 if (serverInfo.SerialNumber > -1)
                 {
                     SerialNumber = serverInfo.SerialNumber.ToString();
