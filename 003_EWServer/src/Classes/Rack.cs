@@ -294,7 +294,7 @@ namespace EW_Server.Classes
                         // overwritten and saved.
                         if (serverInfo.ServerID != ServerLicense.ServerID)
                         {
-                            serverInfo.ServerID = (long)ServerLicense.ServerID;
+                            serverInfo.ServerID = ServerLicense.ServerID;
                             serverInfoRepository.SaveServerInfo(serverInfo);
                         }
 

@@ -1,0 +1,234 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Diagnostics;
+using System.IO;
+using System.IO.Pipes;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using DAL;
+using DAL.MySQL;
+using EW.Tests.Helpers;
+using EW_Server;
+using EW_Server.IOC;
+using EW_Server.Messages;
+using EW_Server.Messages.MessagingMessages;
+using EW_Server.Messages.RecordMessages;
+using EW_Server.Messages.SystemMessages;
+using EW_Server.Pipes;
+using EW_Server.Services;
+using EW_Server.Services.EW_Services;
+using EW_Server.Services.MessagingServices;
+using EW_Server.Services.SourceServices;
+using EW_Server.Services.MeterServices;
+using EW_Server.Timers;
+using GalaSoft.MvvmLight.Ioc;
+using GalaSoft.MvvmLight.Messaging;
+using Model;
+using MySql.Data.MySqlClient;
+using Xunit;
+using static EW.Enums;
+using static EW.Errors;
+
+namespace EW.Tests
+{
+    /// <summary>
+    /// The start (issue 10). Rack's constructor exits the process when the licence check refuses,
+    /// and it does here, so the steps it runs behind the check are run through the classes each
+    /// step calls, in the order Rack calls them.
+    /// </summary>
+    public class StartTests : IDisposable
+    {
+        private readonly List<object> registered = new List<object>();
+
+        public void Dispose()
+        {
+            foreach (object o in registered)
+                Messenger.Default.Unregister(o);
+        }
+
+        private T Registered<T>(T o)
+        {
+            registered.Add(o);
+            return o;
+        }
+
+        /// <summary>As Rack.RegisterIOC, with the licence's source count.</summary>
+        private static IRackService RegisterIOC(ServerLicense serverLicense)
+        {
+            if (SimpleIoc.Default.IsRegistered<IAppConfigService>())
+                SimpleIoc.Default.Unregister<IAppConfigService>();
+            if (SimpleIoc.Default.IsRegistered<IRackService>())
+                SimpleIoc.Default.Unregister<IRackService>();
+
+            AppConfig appConfig = new AppConfig() { NumSources = serverLicense.NumberOfSources };
+            SimpleIoc.Default.Register<IAppConfigService>(() => { return new AppConfigService(); });
+            SimpleIoc.Default.GetInstance<IAppConfigService>().SetAppConfig(appConfig);
+            SimpleIoc.Default.Register<IRackService>(() => { return new RackService(); });
+            return SimpleIoc.Default.GetInstance<IRackService>();
+        }
+
+        private static ObservableCollection<Source> Sources(int first, bool enabled) =>
+            new ObservableCollection<Source>(Enumerable.Range(first, 8).Select(i =>
+                new Source(i) { SourceName = "S" + i, SourceExists = enabled, SourceEnabled = enabled }));
+
+        [Fact]
+        public void LicenceLookup_RefusesHere_WithTheConnectionErrorThatRackRetriesThreeTimesAndThenExitsOn()
+        {
+            ServerLicense licence = new ServerLicenseRepository().GetServerLicense(1, new List<string> { "001122334455" });
+
+            Assert.Equal(LICENSE_AUTHENTICATION.ERROR_DB_CONNECTION, licence.AuthenticationStatus);
+            Assert.Equal(0, licence.NumberOfSources);
+        }
+
+        [Fact]
+        public void CreateDBTables_CreatesTheDatabaseWithBothLogTables()
+        {
+            IEW_ServerRepository repository = new EW_ServerRepository();
+            repository.SetRootPassword();
+            repository.CreateDatabase();
+            repository.CreateDefaultUser();
+            repository.CreateTable("event_log");
+            repository.CreateTable("remote_event_log");
+
+            var tables = new List<string>();
+            using (var connection = new MySqlConnection("server=localhost;uid=root;pwd=<ROOT_PASSWORD>"))
+            {
+                connection.Open();
+                var command = new MySqlCommand("SELECT table_name FROM information_schema.tables WHERE table_schema = 'EW_ServerDB' ORDER BY table_name", connection);
+                using (MySqlDataReader reader = command.ExecuteReader())
+                    while (reader.Read())
+                        tables.Add(reader.GetString(0));
+            }
+            Assert.Equal(new[] { "event_log", "remote_event_log" }, tables.Intersect(new[] { "event_log", "remote_event_log" }));
+        }
+
+        [Fact]
+        public void RegisterIOC_TheLicensedSourceCount_IsWhatTheServicesLoadAndList()
+        {
+            IRackService rack = RegisterIOC(new ServerLicense { NumberOfSources = 2 });
+            rack.SetSources(Sources(0, true), Sources(100, true));
+
+            Assert.Equal(new[] { 0, 100, 1, 101 }, new SourceService().GetAllActiveSources().Select(s => s.SourceID));
+            Assert.Equal(2, new MeterService().GetMeters().Count);
+        }
+
+        [Fact]
+        public void UpdateHandlers_SaveTheChangedSourceSoundcardBinAndMeter_AndLoadModelsLoadsThemIntoTheRackService()
+        {
+            string name = "start-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            IRackService rack = RegisterIOC(new ServerLicense { NumberOfSources = 8 });
+            ISourceRepository sourceRepository = new SourceRepository();
+            ISoundcardRepository soundcardRepository = new SoundcardRepository();
+            IBinRepository binRepository = new BinRepository();
+            IMeterRepository meterRepository = new MeterRepository();
+
+            // Rack.UpdateSource, UpdateSoundcard, UpdateBin and UpdateMeter save as follows.
+            Source source = new Source(7) { SourceName = name, SourceExists = true, SourceEnabled = true };
+            Assert.Equal("", sourceRepository.SaveSource(source, 7));
+            ObservableCollection<Soundcard> soundcards = soundcardRepository.GetSoundcardsSelected(8);
+            soundcards[7].name_MMDevice = name;
+            Assert.Equal("", soundcardRepository.SaveSoundcardsForSources(soundcards));
+            ObservableCollection<Bin> bins = binRepository.GetBins();
+            bins[3].Location = Path.GetTempPath();
+            Assert.Equal(ERROR.NO_ERROR, binRepository.SaveBins(binRepository.GetBinsCopy(bins)));
+            ObservableCollection<Meter> meters = new MeterService().GetMeters();
+            meters[7].SDThreshold_Left = -37;
+            meters[7].SDAlarm_Left = true;
+            Assert.Equal(ERROR.NO_ERROR, meterRepository.SaveMeters(meterRepository.GetMetersCopy(meters, true)));
+
+            try
+            {
+                // Rack.LoadModels loads and hands on as follows.
+                rack.SetSources(sourceRepository.GetSources(8, false), sourceRepository.GetSources(8, true));
+                rack.SetSoundcards(soundcardRepository.GetSoundcardsSelected(8));
+                rack.SetBins(binRepository.GetBins());
+                rack.SetMeters(new MeterService().GetMeters());
+
+                Assert.Equal(name, rack.GetSources()[7].SourceName);
+                Assert.Equal(name, rack.GetSoundcards()[7].name_MMDevice);
+                Assert.Equal(Path.GetTempPath(), rack.GetBins()[3].Location);
+                Assert.Equal(new object[] { -37, false }, new object[] { rack.GetMeters()[7].SDThreshold_Left, rack.GetMeters()[7].SDAlarm_Left });
+            }
+            finally
+            {
+                File.Delete(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + @"\EchoWave\Latitude\Server\Source_8.xml");
+            }
+        }
+
+        [Fact]
+        public void PipeServer_ListsTheActiveSources_AndTakesARecordCommand()
+        {
+            IRackService rack = RegisterIOC(new ServerLicense { NumberOfSources = 2 });
+            rack.SetSources(Sources(0, true), Sources(100, false));
+            var received = new BlockingCollection<RecordStateChangedMessage>();
+            Messenger.Default.Register<RecordStateChangedMessage>(Registered(new object()), m => received.Add(m));
+            string pipeName = "ew-pipe-" + Guid.NewGuid().ToString("N");
+
+            new NPServerSyn().StartServer(pipeName);
+            byte[] packet = new byte[256];
+            int ack;
+            using (var client = new NamedPipeClientStream(".", pipeName, PipeDirection.InOut))
+            {
+                client.Connect(5000);
+                client.Write(new byte[] { 1, 2, 0, 0 }, 0, 4);
+                for (int read = 0; read < packet.Length;)
+                    read += client.Read(packet, read, packet.Length - read);
+                client.Write(new byte[] { 16, 4, 1, (byte)RECORD_TYPE.Remote, (byte)RECORD_ACTION.START, 0 }, 0, 6);
+                ack = client.ReadByte();
+            }
+
+            Assert.Equal(new byte[] { 101, 0, 0, 2, (byte)'S', (byte)'0', 1, 2, (byte)'S', (byte)'1', 254, 255, 0 }, packet.Take(13));
+            Assert.Equal(11, ack);
+            Assert.True(received.TryTake(out RecordStateChangedMessage message, 5000));
+            Assert.Equal(new object[] { 1, RECORD_TYPE.Remote, RECORD_ACTION.START, true },
+                new object[] { message.Tag, message.Record_Type, message.Action, message.SourceIDOnly });
+        }
+
+        [Fact]
+        public void Shutdown_SendsTheStopMail_StopsRecordingTheTimersAndTheServiceHost()
+        {
+            string hostCopy = Path.Combine(Path.GetTempPath(), "ew10-" + Guid.NewGuid().ToString("N"), "EWServiceHost");
+            Assert.Empty(Process.GetProcesses().Where(p => p.ProcessName.ToLower().Contains("ewservicehost")));
+            Directory.CreateDirectory(Path.GetDirectoryName(hostCopy));
+            File.Copy("/bin/sleep", hostCopy);
+            Process host = Process.Start(hostCopy, "60");
+            using (var smtp = new SmtpListener())
+            try
+            {
+                IRackService rack = RegisterIOC(new ServerLicense { NumberOfSources = 0 });
+                rack.SetSMTPConfig(new SMTPConfig { SMTPServerName = "127.0.0.1", Port = smtp.Port, Sender = "server@example.org", Username = "", Password = "" });
+                rack.SetMessageRecipients(new List<MessageRecipient> { new MessageRecipient { EmailAddress = "admin@example.org", NotifyOn_SystemMessages_Alarm = true } });
+                Registered(new SendEmailService());
+                var none = new ObservableCollection<Source>();
+                Registered(new RecordControlService(none, none, new ObservableCollection<Recorder>(), new ObservableCollection<Fader>(),
+                    new ObservableCollection<RecordButtonParam>(), new ObservableCollection<RecordButtonParam>(), new ObservableCollection<Bin>()));
+                ObservableCollection<Source> sources = Sources(0, true), right = Sources(100, true);
+                Registered(new RemoteDelayTimer(sources, right));
+                right[2].RemoteDelayQueue_Start.Add(DateTime.Now.AddSeconds(1));
+
+                // Rack.ShutdownApplicationRequestReceived, in its order.
+                Messenger.Default.Send(new SendMessageMessage(new MessageItem(MESSAGING_TYPE.SYSTEM_SHUTDOWN)));
+                Messenger.Default.Send(new StopAllRecordingMessage(true, false, false));
+                Assert.Empty(right[2].RemoteDelayQueue_Start);
+                Messenger.Default.Send(new SystemShutdownPendingMessage(true));
+                new EW_Services_Service().StopServices();
+
+                Assert.True(host.WaitForExit(5000));
+                Assert.True(smtp.Mails.TryTake(out List<string> mail, 10000));
+                Assert.Equal(new[] { "admin@example.org" }, mail);
+                right[2].RemoteDelayQueue_Start.Add(DateTime.Now);
+                Thread.Sleep(1500);
+                Assert.Single(right[2].RemoteDelayQueue_Start);
+            }
+            finally
+            {
+                if (!host.HasExited)
+                    host.Kill();
+                Directory.Delete(Path.GetDirectoryName(hostCopy), true);
+            }
+        }
+    }
+}
