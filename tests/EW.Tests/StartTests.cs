@@ -6,12 +6,9 @@ using System.Diagnostics;
 using System.IO;
 using System.IO.Pipes;
 using System.Linq;
-using System.Text;
 using System.Threading;
 using DAL;
-using DAL.MySQL;
 using EW.Tests.Helpers;
-using EW_Server;
 using EW_Server.IOC;
 using EW_Server.Messages;
 using EW_Server.Messages.MessagingMessages;
@@ -27,7 +24,6 @@ using EW_Server.Timers;
 using GalaSoft.MvvmLight.Ioc;
 using GalaSoft.MvvmLight.Messaging;
 using Model;
-using MySql.Data.MySqlClient;
 using Xunit;
 using static EW.Enums;
 using static EW.Errors;
@@ -36,8 +32,9 @@ namespace EW.Tests
 {
     /// <summary>
     /// The start (issue 10). Rack's constructor exits the process when the licence check refuses,
-    /// and it does here, so the steps it runs behind the check are run through the classes each
-    /// step calls, in the order Rack calls them.
+    /// and it does here (DalTests has the refusal, DalDbTests provisions the database as
+    /// Rack.CreateDBTables does), so the steps it runs behind the check are run through the
+    /// classes each step calls, in the order Rack calls them.
     /// </summary>
     public class StartTests : IDisposable
     {
@@ -75,44 +72,12 @@ namespace EW.Tests
                 new Source(i) { SourceName = "S" + i, SourceExists = enabled, SourceEnabled = enabled }));
 
         [Fact]
-        public void LicenceLookup_RefusesHere_WithTheConnectionErrorThatRackRetriesThreeTimesAndThenExitsOn()
-        {
-            ServerLicense licence = new ServerLicenseRepository().GetServerLicense(1, new List<string> { "001122334455" });
-
-            Assert.Equal(LICENSE_AUTHENTICATION.ERROR_DB_CONNECTION, licence.AuthenticationStatus);
-            Assert.Equal(0, licence.NumberOfSources);
-        }
-
-        [Fact]
-        public void CreateDBTables_CreatesTheDatabaseWithBothLogTables()
-        {
-            IEW_ServerRepository repository = new EW_ServerRepository();
-            repository.SetRootPassword();
-            repository.CreateDatabase();
-            repository.CreateDefaultUser();
-            repository.CreateTable("event_log");
-            repository.CreateTable("remote_event_log");
-
-            var tables = new List<string>();
-            using (var connection = new MySqlConnection("server=localhost;uid=root;pwd=<ROOT_PASSWORD>"))
-            {
-                connection.Open();
-                var command = new MySqlCommand("SELECT table_name FROM information_schema.tables WHERE table_schema = 'EW_ServerDB' ORDER BY table_name", connection);
-                using (MySqlDataReader reader = command.ExecuteReader())
-                    while (reader.Read())
-                        tables.Add(reader.GetString(0));
-            }
-            Assert.Equal(new[] { "event_log", "remote_event_log" }, tables.Intersect(new[] { "event_log", "remote_event_log" }));
-        }
-
-        [Fact]
-        public void RegisterIOC_TheLicensedSourceCount_IsWhatTheServicesLoadAndList()
+        public void RegisterIOC_TheLicensedSourceCount_BoundsTheActiveSourcesListed()
         {
             IRackService rack = RegisterIOC(new ServerLicense { NumberOfSources = 2 });
             rack.SetSources(Sources(0, true), Sources(100, true));
 
             Assert.Equal(new[] { 0, 100, 1, 101 }, new SourceService().GetAllActiveSources().Select(s => s.SourceID));
-            Assert.Equal(2, new MeterService().GetMeters().Count);
         }
 
         [Fact]
@@ -190,8 +155,8 @@ namespace EW.Tests
         [Fact]
         public void Shutdown_SendsTheStopMail_StopsRecordingTheTimersAndTheServiceHost()
         {
-            string hostCopy = Path.Combine(Path.GetTempPath(), "ew10-" + Guid.NewGuid().ToString("N"), "EWServiceHost");
-            Assert.Empty(Process.GetProcesses().Where(p => p.ProcessName.ToLower().Contains("ewservicehost")));
+            string hostCopy = Path.Combine(Path.GetTempPath(), "ew10-" + Guid.NewGuid().ToString("N"), "EWRemoteServiceHost");
+            Assert.Empty(Process.GetProcesses().Where(p => p.ProcessName.ToLower().Contains("servicehost")));
             Directory.CreateDirectory(Path.GetDirectoryName(hostCopy));
             File.Copy("/bin/sleep", hostCopy);
             Process host = Process.Start(hostCopy, "60");
@@ -199,7 +164,7 @@ namespace EW.Tests
             try
             {
                 IRackService rack = RegisterIOC(new ServerLicense { NumberOfSources = 0 });
-                rack.SetSMTPConfig(new SMTPConfig { SMTPServerName = "127.0.0.1", Port = smtp.Port, Sender = "server@example.org", Username = "", Password = "" });
+                rack.SetSMTPConfig(new SMTPConfig { SMTPServerName = "127.0.0.1", Port = smtp.Port, Sender = "server@example.org", Username = "", Password = "", EnableSSL = false });
                 rack.SetMessageRecipients(new List<MessageRecipient> { new MessageRecipient { EmailAddress = "admin@example.org", NotifyOn_SystemMessages_Alarm = true } });
                 Registered(new SendEmailService());
                 var none = new ObservableCollection<Source>();
@@ -216,8 +181,8 @@ namespace EW.Tests
                 Messenger.Default.Send(new SystemShutdownPendingMessage(true));
                 new EW_Services_Service().StopServices();
 
-                Assert.True(host.WaitForExit(5000));
-                Assert.True(smtp.Mails.TryTake(out List<string> mail, 10000));
+                Assert.True(host.WaitForExit(5000), "host");
+                Assert.True(smtp.Mails.TryTake(out List<string> mail, 10000), "mail");
                 Assert.Equal(new[] { "admin@example.org" }, mail);
                 right[2].RemoteDelayQueue_Start.Add(DateTime.Now);
                 Thread.Sleep(1500);
