@@ -14,6 +14,7 @@ using EW_Server.Services.SegmentInfoServices;
 using EW_Server.Timers;
 using GalaSoft.MvvmLight.Ioc;
 using GalaSoft.MvvmLight.Messaging;
+using EW.Tests.Helpers;
 using Model;
 using Xunit;
 using static EW.Enums;
@@ -161,21 +162,30 @@ namespace EW.Tests
         }
 
         [Fact]
-        public void Meter_SilenceLongerThanDelay_RaisesAlarmOnce()
+        public void Meter_SilenceLongerThanDelay_RaisesAlarmOnce_LogsAndMailsIt()
         {
             var meters = new ObservableCollection<Meter> { new Meter { SDEnabled_Left = true, SDThreshold_Left = -60, SDDelay_Left = 0 } };
-            var meterService = new MeterService();
-            try
+            using (var smtp = new SmtpListener())
             {
-                meterService.GetLevels(meters, recorders);
-                Assert.True(meters[0].SDAlarmPending_Left);
-                Assert.False(meters[0].SDAlarm_Left);
-                Thread.Sleep(20);
-                meterService.GetLevels(meters, recorders);
-                meterService.GetLevels(meters, recorders);
-            }
-            finally { Messenger.Default.Unregister(meterService); }
+                IRackService rack = SimpleIoc.Default.GetInstance<IRackService>();
+                rack.SetSMTPConfig(new SMTPConfig { SMTPServerName = "127.0.0.1", Port = smtp.Port, Sender = "server@example.org", Username = "", Password = "", EnableSSL = false });
+                rack.SetMessageRecipients(new List<MessageRecipient> { new MessageRecipient { EmailAddress = "src0@example.org", SourceIDs = new List<int> { 0 } } });
+                var meterService = new MeterService();
+                try
+                {
+                    meterService.GetLevels(meters, recorders);
+                    Assert.True(meters[0].SDAlarmPending_Left);
+                    Assert.False(meters[0].SDAlarm_Left);
+                    Thread.Sleep(20);
+                    meterService.GetLevels(meters, recorders);
+                    meterService.GetLevels(meters, recorders);
+                }
+                finally { Messenger.Default.Unregister(meterService); }
 
+                Assert.True(smtp.Mails.TryTake(out List<string> to, 10000));
+                Assert.Equal(new[] { "src0@example.org" }, to);
+                Assert.False(smtp.Mails.TryTake(out to, 500));
+            }
             Assert.True(meters[0].SDAlarm_Left && meters[0].SDAlarm_LR);
             Assert.False(meters[0].SDAlarm_Right || meters[0].SDAlarmPending_Right);
             EventReportItem alarm = Events().Single();
