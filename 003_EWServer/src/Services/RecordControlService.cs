@@ -283,7 +283,7 @@ namespace EW_Server.Services
                 }
 
                 // DUAL_MONO_LEFT selects the A recorders; DUAL_MONO_RIGHT in the loop below
-                // selects the B logging recorder.
+                // selects the B recorders.
                 StopRecording_Log(intIndex, DUAL_MONO_MODE.DUAL_MONO_LEFT, CHANNEL_MODE.STEREO);
 
                 StopRecording_Remote(intIndex, DUAL_MONO_MODE.DUAL_MONO_LEFT, CHANNEL_MODE.STEREO);
@@ -302,7 +302,7 @@ namespace EW_Server.Services
 
                 StopRecording_Log(intIndex, DUAL_MONO_MODE.DUAL_MONO_RIGHT, CHANNEL_MODE.MONO_R_TO_STEREO);
 
-                StopRecording_Remote(intIndex, DUAL_MONO_MODE.DUAL_MONO_LEFT, CHANNEL_MODE.MONO_R_TO_STEREO);
+                StopRecording_Remote(intIndex, DUAL_MONO_MODE.DUAL_MONO_RIGHT, CHANNEL_MODE.MONO_R_TO_STEREO);
 
                 recordService_NAudio.ShutdownRecorder(intIndex);
             }

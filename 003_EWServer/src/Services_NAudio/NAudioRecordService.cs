@@ -296,13 +296,11 @@ namespace EW_Server.Services_NAudio
                     _NAudioCaptures_B[tag].Capture.WaveFormat = new WaveFormat(recorder.intDeviceDefaultSampleRate,
                         recorder.intDeviceDefaultBitDepth,
                         recorder.intDeviceDefaultChannelCount);
-                // Unlike set A, set B raises only IsRecording_* here and does not set
-                // StartNewRecording_*.
                 if (recordType == EW.Enums.RECORD_TYPE.Log)
-                    _NAudioCaptures_B[tag].IsRecording_Log = true; //new recorder creates can record
+                    _NAudioCaptures_B[tag].IsRecording_Log = _NAudioCaptures_B[tag].StartNewRecording_Log = true; //new recorder creates can record
                 else
                     if (recordType == EW.Enums.RECORD_TYPE.Remote)
-                        _NAudioCaptures_B[tag].IsRecording_Remote = true; //new recorder creates can record
+                        _NAudioCaptures_B[tag].IsRecording_Remote = _NAudioCaptures_B[tag].StartNewRecording_Remote = true; //new recorder creates can record
             }
             catch (Exception ex)
             {
