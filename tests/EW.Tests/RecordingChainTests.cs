@@ -162,6 +162,28 @@ namespace EW.Tests
         }
 
         [Fact]
+        public void SourcePanels_ExistingSourcesOnly_DualMonoAddsTheRightPanelOnTheSameCard()
+        {
+            left.Add(new Source(1));
+            right.Add(new Source(101));
+            left[0].SourceExists = right[0].SourceExists = right[1].SourceExists = true;
+            left[0].ModeSelector = 2;
+            recorders.Add(new Recorder());
+            buttons.Add(new RecordButtonParam());
+            buttonsRight.Add(new RecordButtonParam());
+
+            ObservableCollection<SourcePanel> panels = new SourcePanelDataService().GetSourcePanels(left, right,
+                new ObservableCollection<Soundcard> { new Soundcard(), new Soundcard() }, recorders,
+                new ObservableCollection<Meter> { new Meter(), new Meter() }, new ObservableCollection<Fader> { new Fader(), new Fader() },
+                buttons, buttonsRight);
+
+            Assert.Equal(new[] { left[0], right[0] }, panels.Select(p => p.Source));
+            Assert.Same(recorders[0], panels[1].Recorder);
+            Assert.Same(panels[0].Meter, panels[1].Meter);
+            Assert.Same(buttonsRight[0], panels[1].RecordButtonParam);
+        }
+
+        [Fact]
         public void Meter_SilenceLongerThanDelay_RaisesAlarmOnce_LogsAndMailsIt()
         {
             var meters = new ObservableCollection<Meter> { new Meter { SDEnabled_Left = true, SDThreshold_Left = -60, SDDelay_Left = 0 } };
