@@ -9,6 +9,7 @@ using EW_Server.Services.GPIO_Services;
 using GalaSoft.MvvmLight.Ioc;
 using GalaSoft.MvvmLight.Messaging;
 using Model;
+using MySql.Data.MySqlClient;
 using NetworkClientLib.Messages;
 using System;
 using System.Collections.Concurrent;
@@ -167,8 +168,8 @@ namespace EW.Tests
         {
             GPIO card = Assert.Single(new NorrotecService().GetSeaIODevices());
             Assert.Equal(0, card.Port);
+            Assert.Equal(1, card.hDevice);
             Assert.Equal("Norrotec", card.Manufacturer);
-            Assert.Equal(2, card.NumRelays);
         }
 
         [Fact]
@@ -240,6 +241,15 @@ namespace EW.Tests
             Assert.Equal("Sample Title", fromXml.Title);
             Assert.Empty(Directory.GetFiles(dir));
             Directory.Delete(dir);
+
+            using (MySqlConnection connection = new MySqlConnection("server=localhost;uid=root;pwd=<ROOT_PASSWORD>;database=EW_ServerDB"))
+            {
+                connection.Open();
+                MySqlCommand delete = new MySqlCommand("DELETE FROM remote_event_log WHERE Event IN (@text, @xml)", connection);
+                delete.Parameters.AddWithValue("@text", text.Name);
+                delete.Parameters.AddWithValue("@xml", xml.Name);
+                delete.ExecuteNonQuery();
+            }
         }
     }
 }
