@@ -4,8 +4,10 @@ using EW_Server.IOC;
 using EW_Server.Messages.EventLoggingMessages;
 using EW_Server.Messages.GPIOMessages;
 using EW_Server.Messages.RecordMessages;
+using EW_Server.Messages.SystemMessages;
 using EW_Server.Services;
 using EW_Server.Services.GPIO_Services;
+using EW_Server.Timers;
 using GalaSoft.MvvmLight.Ioc;
 using GalaSoft.MvvmLight.Messaging;
 using Model;
@@ -228,7 +230,8 @@ namespace EW.Tests
                 + "<played_time>15:52:28</played_time><number>CART002</number><cut>001</cut><title>Sample Title</title><artist>Sample Artist</artist></audio></log>");
             GpioTests.Rack().SetGPIODevices(new ObservableCollection<GPIO> { text, xml });
 
-            new DataFileRetrievalService().Retrieve();
+            // The timer retrieves at once, and once more when shutdown is pending.
+            new DataFileRetrievalTimer();
 
             var log = new RemoteEventLogRepository().GetRemoteEventReportItems(DateTime.MinValue, DateTime.MaxValue, REPORT_TYPE.REPORT_ALL);
             RemoteEventReportItem fromText = Assert.Single(log, i => i.Event == text.Name);
@@ -239,6 +242,10 @@ namespace EW.Tests
             Assert.Equal(new DateTime(2015, 5, 18, 15, 52, 28), fromXml.DateTimeStamp);
             Assert.Equal("spot", fromXml.Type);
             Assert.Equal("Sample Title", fromXml.Title);
+            Assert.Empty(Directory.GetFiles(dir));
+
+            File.WriteAllText(Path.Combine(dir, text.FileName), "<Date>2026-12-13~<Time>15:55:00~<Cart>CART003~<Cut>000~<Title>Last~<Artist>Sample Artist\n");
+            Messenger.Default.Send(new SystemShutdownPendingMessage(true));
             Assert.Empty(Directory.GetFiles(dir));
             Directory.Delete(dir);
 

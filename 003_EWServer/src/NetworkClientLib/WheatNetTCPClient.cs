@@ -55,12 +55,24 @@ namespace NetworkClientLib
                     client.Connect(GPIODevice.IP, GPIODevice.Port);
                     NetworkStream stream = client.GetStream();
                     while ((read = stream.Read(buffer, 0, buffer.Length)) > 0)
-                        Messenger.Default.Send(new NetworkClientReceivedMessage(Encoding.UTF8.GetString(buffer, 0, read), GPIODevice));
+                        PassOn(Encoding.UTF8.GetString(buffer, 0, read));
                 }
                 catch (Exception) { }
                 client.Close();
             }
             while (!shutdownEvent.WaitOne(5000));
+        }
+
+        /// <summary>
+        /// A text that a receiver cannot read does not end the connection.
+        /// </summary>
+        private void PassOn(string message)
+        {
+            try
+            {
+                Messenger.Default.Send(new NetworkClientReceivedMessage(message, GPIODevice));
+            }
+            catch (Exception) { }
         }
 
         private void OnNetworkClientSendMessage(NetworkClientSendMessage msg)
