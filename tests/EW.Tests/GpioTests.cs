@@ -77,6 +77,7 @@ namespace EW.Tests
             Rack.SetGPIODevices(new ObservableCollection<GPIO>());
             Messenger.Default.Unregister(Service);
             WheatNetDevice.Stop();
+            File.Delete(Ports);
             IGPIORepository repository = new GPIORepository();
             repository.DeleteRemoteEventsByGPIODeviceID(Card.ID);
             repository.DeleteRemoteEventsByGPIODeviceID(WheatNet.ID);
