@@ -118,8 +118,9 @@ namespace EW_Server.Services.NetworkClientServices
                     if (remoteEvent.EventReceived == iono) //EventReceived matches
                     {
                         // Level 1 records on START or START_STOP and stops on START_STOP_INVERT.
-                        // Level 0 stops on STOP or START_STOP and records on START_STOP_INVERT. Any other pairing, such as
-                        // START on level 0, sends nothing but still sets Source and Event below.
+                        // Level 0 stops on STOP or START_STOP and records on START_STOP_INVERT.
+                        // Any other pairing, such as START on level 0, sends nothing but still
+                        // sets Source and Event below.
                         if (startRecord && (remoteEvent.Action == REMOTE_EVENT_ACTION.START || remoteEvent.Action == REMOTE_EVENT_ACTION.START_STOP))
                         {
                             System.Console.WriteLine("REMOTE Record on Source: " + remoteEvent.SourceID.ToString());
