@@ -85,8 +85,9 @@ namespace EW_Server.Timers
                         foreach(Model.RemoteEvent revent in RemoteEvents)
                         {
                             // SLIO must parse as an integer and matches when it equals the bit
-                            // index 0 to 7. When the line turns on, it sends Start or Beep. When
-                            // it turns off, it sends Stop, or Start for Toggle.
+                            // index 0 to 7. When the line turns on, it sends START, or NONE for
+                            // LOG_ONLY. When it turns off, it sends STOP, or START for
+                            // START_STOP_INVERT.
                             if(Int32.Parse(revent.SLIO) == DEV)
                             {
                                 // SeaIO Input Control Start
