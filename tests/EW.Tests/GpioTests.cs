@@ -61,7 +61,9 @@ namespace EW.Tests
 
             IGPIORepository repository = new GPIORepository();
             repository.SaveRemoteEvents(new ObservableCollection<RemoteEvent> {
-                new RemoteEvent { ID_GPIO = Card.ID, Name = "Opto 3", SLIO = "2", SourceID = 6, Action = REMOTE_EVENT_ACTION.START_STOP } }, Card.ID);
+                new RemoteEvent { ID_GPIO = Card.ID, Name = "Opto 3", SLIO = "2", SourceID = 6, Action = REMOTE_EVENT_ACTION.START_STOP },
+                new RemoteEvent { ID_GPIO = Card.ID, Name = "Opto 4", SLIO = "3", SourceID = 7, Action = REMOTE_EVENT_ACTION.START_STOP_INVERT },
+                new RemoteEvent { ID_GPIO = Card.ID, Name = "Opto 5", SLIO = "4", SourceID = 8, Action = REMOTE_EVENT_ACTION.LOG_ONLY } }, Card.ID);
             Rack.SetRemoteEvents(repository.SaveRemoteEvents(new ObservableCollection<RemoteEvent> {
                 new RemoteEvent { ID_GPIO = WheatNet.ID, Name = "SLIO 4", EventReceived = "SLIOEVENT:4", SourceID = 5, Action = REMOTE_EVENT_ACTION.START_STOP },
                 new RemoteEvent { ID_GPIO = WheatNet.ID, Name = "SLIO 5", EventReceived = "SLIOEVENT:5", SourceID = 4, Action = REMOTE_EVENT_ACTION.START_STOP_INVERT } }, WheatNet.ID));
@@ -152,6 +154,20 @@ namespace EW.Tests
 
                 SetInputs(0x00);
                 Assert.Equal(RECORD_ACTION.STOP, seen.Record(6).Action);
+            }
+        }
+
+        [Fact]
+        public void NorrotecLogOnlySendsNoRecordActionAndInvertStartsWhenTheInputOpens()
+        {
+            using (Seen seen = new Seen())
+            {
+                SetInputs(0x18);
+                Assert.Equal(RECORD_ACTION.NONE, seen.Record(8).Action);
+                Assert.Equal("Opto 4: On", seen.Log(i => i.Source == 7).Title);
+
+                SetInputs(0x00);
+                Assert.Equal(RECORD_ACTION.START, seen.Record(7).Action);
             }
         }
 
