@@ -61,9 +61,9 @@ namespace EW.Tests
 
             IGPIORepository repository = new GPIORepository();
             repository.SaveRemoteEvents(new ObservableCollection<RemoteEvent> {
-                new RemoteEvent { ID_GPIO = Card.ID, Name = "Opto 3", SLIO = "2", SourceID = 6, Action = REMOTE_EVENT_ACTION.START_STOP },
-                new RemoteEvent { ID_GPIO = Card.ID, Name = "Opto 4", SLIO = "3", SourceID = 7, Action = REMOTE_EVENT_ACTION.START_STOP_INVERT },
-                new RemoteEvent { ID_GPIO = Card.ID, Name = "Opto 5", SLIO = "4", SourceID = 8, Action = REMOTE_EVENT_ACTION.LOG_ONLY } }, Card.ID);
+                new RemoteEvent { ID_GPIO = Card.ID, Name = "Opto 3", SLIO = "2", SourceID = 1, Action = REMOTE_EVENT_ACTION.START_STOP },
+                new RemoteEvent { ID_GPIO = Card.ID, Name = "Opto 4", SLIO = "3", SourceID = 2, Action = REMOTE_EVENT_ACTION.START_STOP_INVERT },
+                new RemoteEvent { ID_GPIO = Card.ID, Name = "Opto 5", SLIO = "4", SourceID = 3, Action = REMOTE_EVENT_ACTION.LOG_ONLY } }, Card.ID);
             Rack.SetRemoteEvents(repository.SaveRemoteEvents(new ObservableCollection<RemoteEvent> {
                 new RemoteEvent { ID_GPIO = WheatNet.ID, Name = "SLIO 4", EventReceived = "SLIOEVENT:4", SourceID = 5, Action = REMOTE_EVENT_ACTION.START_STOP },
                 new RemoteEvent { ID_GPIO = WheatNet.ID, Name = "SLIO 5", EventReceived = "SLIOEVENT:5", SourceID = 4, Action = REMOTE_EVENT_ACTION.START_STOP_INVERT } }, WheatNet.ID));
@@ -144,16 +144,16 @@ namespace EW.Tests
             using (Seen seen = new Seen())
             {
                 SetInputs(0x04);
-                RecordStateChangedMessage start = seen.Record(6);
+                RecordStateChangedMessage start = seen.Record(1);
                 Assert.Equal(RECORD_ACTION.START, start.Action);
                 Assert.Equal(RECORD_TYPE.Remote, start.Record_Type);
                 Assert.True(start.SourceIDOnly);
                 RemoteEventReportItem logged = seen.Log(i => i.SentFrom == "Norrotec -Opto 3");
                 Assert.Equal("Opto 3: On", logged.Title);
-                Assert.Equal(6, logged.Source);
+                Assert.Equal(1, logged.Source);
 
                 SetInputs(0x00);
-                Assert.Equal(RECORD_ACTION.STOP, seen.Record(6).Action);
+                Assert.Equal(RECORD_ACTION.STOP, seen.Record(1).Action);
             }
         }
 
@@ -163,11 +163,11 @@ namespace EW.Tests
             using (Seen seen = new Seen())
             {
                 SetInputs(0x18);
-                Assert.Equal(RECORD_ACTION.NONE, seen.Record(8).Action);
-                Assert.Equal("Opto 4: On", seen.Log(i => i.Source == 7).Title);
+                Assert.Equal(RECORD_ACTION.NONE, seen.Record(3).Action);
+                Assert.Equal("Opto 4: On", seen.Log(i => i.Source == 2).Title);
 
                 SetInputs(0x00);
-                Assert.Equal(RECORD_ACTION.START, seen.Record(7).Action);
+                Assert.Equal(RECORD_ACTION.START, seen.Record(2).Action);
             }
         }
 
