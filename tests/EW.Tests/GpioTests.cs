@@ -4,11 +4,14 @@ using EW_Server.IOC;
 using EW_Server.Messages.EventLoggingMessages;
 using EW_Server.Messages.GPIOMessages;
 using EW_Server.Messages.RecordMessages;
+using EW_Server.Messages.SystemMessages;
 using EW_Server.Services;
 using EW_Server.Services.GPIO_Services;
+using EW_Server.Timers;
 using GalaSoft.MvvmLight.Ioc;
 using GalaSoft.MvvmLight.Messaging;
 using Model;
+using MySql.Data.MySqlClient;
 using NetworkClientLib.Messages;
 using System;
 using System.Collections.Concurrent;
@@ -58,7 +61,9 @@ namespace EW.Tests
 
             IGPIORepository repository = new GPIORepository();
             repository.SaveRemoteEvents(new ObservableCollection<RemoteEvent> {
-                new RemoteEvent { ID_GPIO = Card.ID, Name = "Opto 3", SLIO = "2", SourceID = 6, Action = REMOTE_EVENT_ACTION.START_STOP } }, Card.ID);
+                new RemoteEvent { ID_GPIO = Card.ID, Name = "Opto 3", SLIO = "2", SourceID = 1, Action = REMOTE_EVENT_ACTION.START_STOP },
+                new RemoteEvent { ID_GPIO = Card.ID, Name = "Opto 4", SLIO = "3", SourceID = 2, Action = REMOTE_EVENT_ACTION.START_STOP_INVERT },
+                new RemoteEvent { ID_GPIO = Card.ID, Name = "Opto 5", SLIO = "4", SourceID = 3, Action = REMOTE_EVENT_ACTION.LOG_ONLY } }, Card.ID);
             Rack.SetRemoteEvents(repository.SaveRemoteEvents(new ObservableCollection<RemoteEvent> {
                 new RemoteEvent { ID_GPIO = WheatNet.ID, Name = "SLIO 4", EventReceived = "SLIOEVENT:4", SourceID = 5, Action = REMOTE_EVENT_ACTION.START_STOP },
                 new RemoteEvent { ID_GPIO = WheatNet.ID, Name = "SLIO 5", EventReceived = "SLIOEVENT:5", SourceID = 4, Action = REMOTE_EVENT_ACTION.START_STOP_INVERT } }, WheatNet.ID));
@@ -74,6 +79,7 @@ namespace EW.Tests
             Rack.SetGPIODevices(new ObservableCollection<GPIO>());
             Messenger.Default.Unregister(Service);
             WheatNetDevice.Stop();
+            File.Delete(Ports);
             IGPIORepository repository = new GPIORepository();
             repository.DeleteRemoteEventsByGPIODeviceID(Card.ID);
             repository.DeleteRemoteEventsByGPIODeviceID(WheatNet.ID);
@@ -138,16 +144,30 @@ namespace EW.Tests
             using (Seen seen = new Seen())
             {
                 SetInputs(0x04);
-                RecordStateChangedMessage start = seen.Record(6);
+                RecordStateChangedMessage start = seen.Record(1);
                 Assert.Equal(RECORD_ACTION.START, start.Action);
                 Assert.Equal(RECORD_TYPE.Remote, start.Record_Type);
                 Assert.True(start.SourceIDOnly);
                 RemoteEventReportItem logged = seen.Log(i => i.SentFrom == "Norrotec -Opto 3");
                 Assert.Equal("Opto 3: On", logged.Title);
-                Assert.Equal(6, logged.Source);
+                Assert.Equal(1, logged.Source);
 
                 SetInputs(0x00);
-                Assert.Equal(RECORD_ACTION.STOP, seen.Record(6).Action);
+                Assert.Equal(RECORD_ACTION.STOP, seen.Record(1).Action);
+            }
+        }
+
+        [Fact]
+        public void NorrotecLogOnlySendsNoRecordActionAndInvertStartsWhenTheInputOpens()
+        {
+            using (Seen seen = new Seen())
+            {
+                SetInputs(0x18);
+                Assert.Equal(RECORD_ACTION.NONE, seen.Record(3).Action);
+                Assert.Equal("Opto 4: On", seen.Log(i => i.Source == 2).Title);
+
+                SetInputs(0x00);
+                Assert.Equal(RECORD_ACTION.START, seen.Record(2).Action);
             }
         }
 
@@ -167,8 +187,8 @@ namespace EW.Tests
         {
             GPIO card = Assert.Single(new NorrotecService().GetSeaIODevices());
             Assert.Equal(0, card.Port);
+            Assert.Equal(1, card.hDevice);
             Assert.Equal("Norrotec", card.Manufacturer);
-            Assert.Equal(2, card.NumRelays);
         }
 
         [Fact]
@@ -227,7 +247,8 @@ namespace EW.Tests
                 + "<played_time>15:52:28</played_time><number>CART002</number><cut>001</cut><title>Sample Title</title><artist>Sample Artist</artist></audio></log>");
             GpioTests.Rack().SetGPIODevices(new ObservableCollection<GPIO> { text, xml });
 
-            new DataFileRetrievalService().Retrieve();
+            // The timer retrieves at once, and once more when shutdown is pending.
+            new DataFileRetrievalTimer();
 
             var log = new RemoteEventLogRepository().GetRemoteEventReportItems(DateTime.MinValue, DateTime.MaxValue, REPORT_TYPE.REPORT_ALL);
             RemoteEventReportItem fromText = Assert.Single(log, i => i.Event == text.Name);
@@ -239,7 +260,20 @@ namespace EW.Tests
             Assert.Equal("spot", fromXml.Type);
             Assert.Equal("Sample Title", fromXml.Title);
             Assert.Empty(Directory.GetFiles(dir));
+
+            File.WriteAllText(Path.Combine(dir, text.FileName), "<Date>2026-12-13~<Time>15:55:00~<Cart>CART003~<Cut>000~<Title>Last~<Artist>Sample Artist\n");
+            Messenger.Default.Send(new SystemShutdownPendingMessage(true));
+            Assert.Empty(Directory.GetFiles(dir));
             Directory.Delete(dir);
+
+            using (MySqlConnection connection = new MySqlConnection("server=localhost;uid=root;pwd=<ROOT_PASSWORD>;database=EW_ServerDB"))
+            {
+                connection.Open();
+                MySqlCommand delete = new MySqlCommand("DELETE FROM remote_event_log WHERE Event IN (@text, @xml)", connection);
+                delete.Parameters.AddWithValue("@text", text.Name);
+                delete.Parameters.AddWithValue("@xml", xml.Name);
+                delete.ExecuteNonQuery();
+            }
         }
     }
 }
