@@ -1,0 +1,114 @@
+using System;
+using System.Collections.Generic;
+using DAL;
+using DAL.SystemSettings;
+using EW_Server.IOC;
+using EW_Server.Messages;
+using EW_Server.ViewModels;
+using EW_Server.ViewModels.Notification;
+using EW_Server.ViewModels.SystemViewModels;
+using GalaSoft.MvvmLight.Ioc;
+using GalaSoft.MvvmLight.Messaging;
+using Model;
+using Xunit;
+
+namespace EW.Tests
+{
+    /// <summary>
+    /// The dialogs' jobs that run without WPF (issue 9), through their view models' commands as the
+    /// views bind them, against the program's own repositories and messages.
+    /// </summary>
+    public class ViewModelTests : IDisposable
+    {
+        private readonly List<object> registered = new List<object>();
+        private readonly List<Action> cleanup = new List<Action>();
+
+        public void Dispose()
+        {
+            foreach (object o in registered)
+                Messenger.Default.Unregister(o);
+            foreach (Action a in cleanup)
+                a();
+        }
+
+        private T Vm<T>(T vm) { registered.Add(vm); return vm; }
+
+        private List<T> Receive<T>()
+        {
+            var received = new List<T>();
+            var recipient = new object();
+            registered.Add(recipient);
+            Messenger.Default.Register<T>(recipient, m => received.Add(m));
+            return received;
+        }
+
+        private static string Unique() => "ew9-" + Guid.NewGuid().ToString("N").Substring(0, 12);
+
+        /// <summary>Puts the server info file back as it was after a test that saves it.</summary>
+        private void KeepServerInfo()
+        {
+            IServerInfoRepository repository = new ServerInfoRepository();
+            if (repository.ServerInfoFileExists())
+            {
+                ServerInfo before = repository.GetServerInfo();
+                cleanup.Add(() => repository.SaveServerInfo(before));
+            }
+        }
+
+        [Fact]
+        public void ServerInfoSave_WritesTheFile_AndSendsTheUpdate()
+        {
+            KeepServerInfo();
+            var updates = Receive<UpdateServerInfoMessage>();
+            var vm = Vm(new SetupServerInfoViewModel());
+            string company = Unique();
+            vm.ServerInfo.CompanyName = company;
+
+            vm.SaveCommand.Execute(null);
+
+            Assert.Equal(company, Assert.Single(updates).ServerInfo.CompanyName);
+            Assert.Equal(company, new ServerInfoRepository().GetServerInfo().CompanyName);
+        }
+
+        [Fact]
+        public void SerialNumber_IsSavedOnlyWhenBothEntriesMatch()
+        {
+            KeepServerInfo();
+            IServerInfoRepository repository = new ServerInfoRepository();
+            ServerInfo info = repository.GetServerInfo();
+            info.SerialNumber = 1111;
+            repository.SaveServerInfo(info);
+            var vm = Vm(new UpdateLicenseSerialNumberViewModel());
+            Assert.Equal("1111", vm.SerialNumber);
+
+            vm.SerialNumber = "2222";
+            vm.SerialNumberConfirm = "2223";
+            Assert.False(vm.Save.CanExecute(null));
+            vm.Save.Execute(null);
+            Assert.Equal(1111, repository.GetServerInfo().SerialNumber);
+
+            vm.SerialNumberConfirm = "2222";
+            Assert.True(vm.Save.CanExecute(null));
+            vm.Save.Execute(null);
+            Assert.Equal(2222, repository.GetServerInfo().SerialNumber);
+        }
+
+        [Fact]
+        public void AppSettings_PickedHourIsSaved_AndHandedToTheRack()
+        {
+            if (!SimpleIoc.Default.IsRegistered<IRackService>())
+                SimpleIoc.Default.Register<IRackService, RackService>();
+            IAppSettingsRepository repository = new AppSettingsRepository();
+            AppSettings before = repository.OpenAppSettings();
+            cleanup.Add(() => repository.SaveAppSettings(before));
+            var vm = Vm(new AppSettingsViewModel());
+            int hour = (before.SystemDaily_Hour + 1) % 24;
+
+            Messenger.Default.Send(new NumberPickerApplyMessage("AppSettingsRunTime", "Hour", hour));
+            vm.Save.Execute(null);
+
+            Assert.Equal(hour, repository.OpenAppSettings().SystemDaily_Hour);
+            Assert.Equal(hour, SimpleIoc.Default.GetInstance<IRackService>().GetAppSettings().SystemDaily_Hour);
+        }
+    }
+}
