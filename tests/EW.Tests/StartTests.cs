@@ -164,6 +164,7 @@ namespace EW.Tests
             try
             {
                 IRackService rack = RegisterIOC(new ServerLicense { NumberOfSources = 0 });
+                rack.SetGPIODevices(new ObservableCollection<GPIO>());
                 rack.SetSMTPConfig(new SMTPConfig { SMTPServerName = "127.0.0.1", Port = smtp.Port, Sender = "server@example.org", Username = "", Password = "", EnableSSL = false });
                 rack.SetMessageRecipients(new List<MessageRecipient> { new MessageRecipient { EmailAddress = "admin@example.org", NotifyOn_SystemMessages_Alarm = true } });
                 Registered(new SendEmailService());
