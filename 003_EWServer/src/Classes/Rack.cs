@@ -138,9 +138,9 @@ namespace EW_Server.Classes
 
         /// <summary>
         /// Returns true only to ask the caller for another attempt. That happens when the status is
-        /// ERROR_DB_CONNECTION on attempt 0, 1 or 2. AUTHENTICATED or EXPIRED returns false, which ends the
-        /// loop and lets startup continue. Any other status, or ERROR_DB_CONNECTION on attempt 3, logs
-        /// a licence failure, sends the stopped message and exits the process.
+        /// ERROR_DB_CONNECTION on attempt 0, 1 or 2. AUTHENTICATED or EXPIRED returns false, which
+        /// ends the loop and lets startup continue. Any other status, or ERROR_DB_CONNECTION on
+        /// attempt 3, logs a licence failure, sends the stopped message and exits the process.
         /// </summary>
         private bool Authenticate(int retryAttempts)
         {
