@@ -160,7 +160,7 @@ namespace EW.Tests
             Directory.CreateDirectory(Path.GetDirectoryName(hostCopy));
             File.Copy("/bin/sleep", hostCopy);
             Process host = Process.Start(hostCopy, "60");
-            using (var smtp = new SmtpListener())
+            var smtp = new SmtpListener();
             try
             {
                 IRackService rack = RegisterIOC(new ServerLicense { NumberOfSources = 0 });
@@ -182,8 +182,8 @@ namespace EW.Tests
                 Messenger.Default.Send(new SystemShutdownPendingMessage(true));
                 new EW_Services_Service().StopServices();
 
-                Assert.True(host.WaitForExit(5000), "host");
-                Assert.True(smtp.Mails.TryTake(out List<string> mail, 10000), "mail");
+                Assert.True(host.WaitForExit(5000));
+                Assert.True(smtp.Mails.TryTake(out List<string> mail, 10000));
                 Assert.Equal(new[] { "admin@example.org" }, mail);
                 right[2].RemoteDelayQueue_Start.Add(DateTime.Now);
                 Thread.Sleep(1500);
@@ -191,6 +191,7 @@ namespace EW.Tests
             }
             finally
             {
+                smtp.Dispose();
                 if (!host.HasExited)
                     host.Kill();
                 Directory.Delete(Path.GetDirectoryName(hostCopy), true);
