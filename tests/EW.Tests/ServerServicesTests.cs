@@ -238,10 +238,11 @@ namespace EW.Tests
             DateTime next = new GetNextRecordService().GetNextRecord(sources[3]);
             Assert.InRange(next, DateTime.Now.AddSeconds(-1), DateTime.Now.AddMinutes(15));
             Assert.Equal(new[] { 5, 0 }, new[] { next.Minute % 15, next.Second });
-            sources[3].ModeSelector = 1;    // overlap: half the interval, 7 min
+            sources[3].ModeSelector = 1;    // overlap: half the interval, 7 min, from this hour's :05
+            DateTime first = DateTime.Today.AddHours(DateTime.Now.Hour).AddMinutes(5);
             next = new GetNextRecordService().GetNextRecord(sources[3]);
             Assert.InRange(next, DateTime.Now.AddSeconds(-1), DateTime.Now.AddMinutes(7));
-            Assert.Equal(0, (int)(next - DateTime.Today.AddHours(next.Hour).AddMinutes(5)).TotalMinutes % 7);
+            Assert.Equal(0, (int)(next - first).TotalMinutes % 7);
         }
 
         [Fact]
