@@ -17,6 +17,15 @@ namespace EW_Server
             this.InitializeComponent();      
         }
 
+        /// <summary>
+        /// App sets the RackViewModel right after Show, before Loaded is dispatched, so the
+        /// first-run check of the setup files runs here.
+        /// </summary>
+        private void RackView_Loaded(object sender, RoutedEventArgs e)
+        {
+            ((RackViewModel)DataContext).LoadedCommand.Execute(null);
+        }
+
         private void btnMin_Click(object sender, RoutedEventArgs e)
         {
             WindowState = System.Windows.WindowState.Minimized;
