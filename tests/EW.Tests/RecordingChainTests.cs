@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
 using System.Threading;
 using EW_Server.IOC;
 using EW_Server.Messages.EventLoggingMessages;
@@ -11,6 +13,7 @@ using EW_Server.Messages.RecordMessages;
 using EW_Server.Services;
 using EW_Server.Services.MeterServices;
 using EW_Server.Services.SegmentInfoServices;
+using EW_Server.Services_NAudio;
 using EW_Server.Timers;
 using GalaSoft.MvvmLight.Ioc;
 using GalaSoft.MvvmLight.Messaging;
@@ -132,6 +135,28 @@ namespace EW.Tests
             Assert.Equal(new[] { "Log Record Stop", "Remote Record Stop" }, events.Select(e => e.Details));
             Assert.Equal(new[] { 0, 0 }, events.Select(e => e.SourceNumber));
             Assert.All(events, e => Assert.Equal(REPORT_TYPE.REPORT_EVENT, e.Type));
+        }
+
+        static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+        }
+
+        [Fact]
+        public void SetupSave_ShutsTheOldCapturesDown_SoARecordingStartedBeforeItStops()
+        {
+            // A log recording on the capture the service started with, its encoder input a stream
+            // (there is no sound card or encoder here).
+            NAudioCapture capture = Field<ObservableCollection<NAudioCapture>>(Field<NAudioRecordService>(control, "recordService_NAudio"), "_NAudioCaptures_A")[0];
+            var encoder = (CaptureProcess)FormatterServices.GetUninitializedObject(typeof(CaptureProcess));
+            encoder.ffmpegIn = new MemoryStream();
+            typeof(NAudioCapture).GetField("captureProcess_Log", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(capture, encoder);
+            capture.IsRecording_Log = true;
+
+            // As Rack.UpdateSources and Rack.UpdateSoundcard call it after a setup save.
+            control.UpdateRecordControlService(left, right, recorders, new ObservableCollection<Fader>(), buttons, buttonsRight);
+
+            Assert.False(capture.IsRecording_Log);
         }
 
         [Fact]

@@ -530,8 +530,9 @@ namespace EW_Server.Services
         #endregion
 
         /// <summary>
-        /// Replaces every helper service and every collection except Bins, so a fresh
-        /// NAudioRecordService takes over from the one built in the constructor.
+        /// Replaces every helper service and every collection except Bins. The old
+        /// NAudioRecordService's captures are shut down and a fresh one takes over, monitoring
+        /// the new recorders as the constructor does.
         /// </summary>
         public void UpdateRecordControlService(
             ObservableCollection<Source> sources,
@@ -541,6 +542,8 @@ namespace EW_Server.Services
             ObservableCollection<RecordButtonParam> recordButtonParams,
             ObservableCollection<RecordButtonParam> recordButtonParams_Right)
         {
+            for (int i = 0; i < Recorders.Count; i++)
+                recordService_NAudio.ShutdownRecorder(i);
             recordService_NAudio = new NAudioRecordService();
 
             createFolderService = new CreateFolderService();
@@ -559,6 +562,8 @@ namespace EW_Server.Services
             Faders = faders;
             RecordButtonParams = recordButtonParams;
             RecordButtonParams_Right = recordButtonParams_Right;
+
+            recordService_NAudio.StartRecordMonitor(recorders);
         }
 
         /// <summary>
