@@ -55,10 +55,18 @@ namespace EW.Tests
             }
         }
 
+        private static IRackService Rack()
+        {
+            if (!SimpleIoc.Default.IsRegistered<IRackService>())
+                SimpleIoc.Default.Register<IRackService, RackService>();
+            return SimpleIoc.Default.GetInstance<IRackService>();
+        }
+
         [Fact]
         public void ServerInfoSave_WritesTheFile_AndSendsTheUpdate()
         {
             KeepServerInfo();
+            Rack();
             var updates = Receive<UpdateServerInfoMessage>();
             var vm = Vm(new SetupServerInfoViewModel());
             string company = Unique();
@@ -68,6 +76,20 @@ namespace EW.Tests
 
             Assert.Equal(company, Assert.Single(updates).ServerInfo.CompanyName);
             Assert.Equal(company, new ServerInfoRepository().GetServerInfo().CompanyName);
+        }
+
+        [Fact]
+        public void ServerInfoSave_ReachesTheRackService_WhoseServerInfoTheReportsRead()
+        {
+            KeepServerInfo();
+            IRackService rack = Rack();
+            rack.SetServerInfo(new ServerInfo());
+            var vm = Vm(new SetupServerInfoViewModel());
+            vm.ServerInfo.ServerName = Unique();
+
+            vm.SaveCommand.Execute(null);
+
+            Assert.Equal(vm.ServerInfo.ServerName, rack.GetServerInfo().ServerName);
         }
 
         [Fact]

@@ -738,7 +738,6 @@ namespace EW_Server.Classes
         private void UpdateRackView()
         {
             IRackService rackService = SimpleIoc.Default.GetInstance<IRackService>();
-            rackService.SetServerInfo(serverInfo);
             rackService.SetSources(sources, sources_Right);
             rackService.SetSoundcards(soundcards_selected);
             rackService.SetMonitorMaps(monitorMaps);

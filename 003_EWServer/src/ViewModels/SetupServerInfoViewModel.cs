@@ -3,10 +3,12 @@ namespace EW_Server.ViewModels
     using DAL;
     using static EW.Enums;
     using static EW.Errors;
+    using EW_Server.IOC;
     using EW_Server.Messages;
     using EW_Server.Messages.EventLoggingMessages;
     using GalaSoft.MvvmLight;
     using GalaSoft.MvvmLight.Command;
+    using GalaSoft.MvvmLight.Ioc;
     using Model;
     using System;
 
@@ -70,8 +72,9 @@ namespace EW_Server.ViewModels
                 GalaSoft.MvvmLight.Messaging.Messenger.Default.Send(eventLoggingMessage);
             }
 
-            // Sent whether or not the save succeeded, so listeners receive the in-memory values
-            // either way.
+            // Handed to the rack service and sent whether or not the save succeeded, so the
+            // exported reports and listeners receive the in-memory values either way.
+            SimpleIoc.Default.GetInstance<IRackService>().SetServerInfo(this.ServerInfo);
             UpdateServerInfoMessage message = new UpdateServerInfoMessage(this.ServerInfo);
             GalaSoft.MvvmLight.Messaging.Messenger.Default.Send(message);
         }
