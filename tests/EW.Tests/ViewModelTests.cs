@@ -1,5 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Reflection;
+using System.Runtime.Serialization;
 using DAL;
 using DAL.SystemSettings;
 using EW_Server.IOC;
@@ -90,6 +93,21 @@ namespace EW.Tests
             vm.SaveCommand.Execute(null);
 
             Assert.Equal(vm.ServerInfo.ServerName, rack.GetServerInfo().ServerName);
+        }
+
+        [Fact]
+        public void RemoteSetup_OffersTheRackServicesGPIODevices_OnceItGetsItsSource()
+        {
+            var devices = new ObservableCollection<GPIO> { new GPIO { Name = Unique() } };
+            Rack().SetGPIODevices(devices);
+            // The constructor opens a number-picker window service, which needs WPF; the handler
+            // below is the one it registers for the message DialogService sends.
+            var vm = (Setup_RemoteViewModel)FormatterServices.GetUninitializedObject(typeof(Setup_RemoteViewModel));
+
+            typeof(Setup_RemoteViewModel).GetMethod("OnSourceReceived", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(vm, new object[] { new SetupWindowSelectedSourceMessage(new Source(0), 0, "Remote") });
+
+            Assert.Same(devices, vm.GPIODevices);
         }
 
         [Fact]

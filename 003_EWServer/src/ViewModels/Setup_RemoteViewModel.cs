@@ -386,6 +386,7 @@ namespace EW_Server.ViewModels
             // every binding picks up the new object.
             NewSource = new Source(source);
             _sourceID = obj.Index;
+            GPIODevices = SimpleIoc.Default.GetInstance<IRackService>().GetGPIODevices();
         }
 
     }
