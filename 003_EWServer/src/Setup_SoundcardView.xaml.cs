@@ -15,5 +15,13 @@ namespace EW_Server
         {
             InitializeComponent();
         }
+
+        /// <summary>
+        /// Loads the list of available soundcards when the window opens; paging reads it.
+        /// </summary>
+        private void Window_Loaded(object sender, RoutedEventArgs e)
+        {
+            ((ViewModels.Setup_SoundcardViewModel)DataContext).GetAvailableSoundcardsCommand.Execute(null);
+        }
     }
 }
