@@ -10,7 +10,7 @@ namespace EW_Server.Views
     {
         public SetupServerInfoView()
         {
-            // The XAML holds only an empty Grid, so this creates no named controls.
+            // Hosts the server, location and contact user controls, which inherit the view model.
             InitializeComponent();
         }
     }
