@@ -147,16 +147,24 @@ namespace EW.Tests
         {
             // A log recording on the capture the service started with, its encoder input a stream
             // (there is no sound card or encoder here).
-            NAudioCapture capture = Field<ObservableCollection<NAudioCapture>>(Field<NAudioRecordService>(control, "recordService_NAudio"), "_NAudioCaptures_A")[0];
-            var encoder = (CaptureProcess)FormatterServices.GetUninitializedObject(typeof(CaptureProcess));
-            encoder.ffmpegIn = new MemoryStream();
-            typeof(NAudioCapture).GetField("captureProcess_Log", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(capture, encoder);
-            capture.IsRecording_Log = true;
+            // The right source's on set B, whose live capture is a placeholder.
+            var service = Field<NAudioRecordService>(control, "recordService_NAudio");
+            NAudioCapture capture = Field<ObservableCollection<NAudioCapture>>(service, "_NAudioCaptures_A")[0];
+            NAudioCapture captureRight = Field<ObservableCollection<NAudioCapture>>(service, "_NAudioCaptures_B")[0];
+            captureRight.Capture = (NAudio.CoreAudioApi.WasapiCapture)FormatterServices.GetUninitializedObject(typeof(NAudio.CoreAudioApi.WasapiCapture));
+            foreach (NAudioCapture c in new[] { capture, captureRight })
+            {
+                var encoder = (CaptureProcess)FormatterServices.GetUninitializedObject(typeof(CaptureProcess));
+                encoder.ffmpegIn = new MemoryStream();
+                typeof(NAudioCapture).GetField("captureProcess_Log", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(c, encoder);
+                c.IsRecording_Log = true;
+            }
 
             // As Rack.UpdateSources and Rack.UpdateSoundcard call it after a setup save.
             control.UpdateRecordControlService(left, right, recorders, new ObservableCollection<Fader>(), buttons, buttonsRight);
 
             Assert.False(capture.IsRecording_Log);
+            Assert.False(captureRight.IsRecording_Log);
         }
 
         [Fact]

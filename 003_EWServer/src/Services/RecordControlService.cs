@@ -531,8 +531,8 @@ namespace EW_Server.Services
 
         /// <summary>
         /// Replaces every helper service and every collection except Bins. The old
-        /// NAudioRecordService's captures are shut down and a fresh one takes over, monitoring
-        /// the new recorders as the constructor does.
+        /// NAudioRecordService's recordings are stopped (both sets), its set A captures shut
+        /// down, and a fresh one takes over, monitoring the new recorders as the constructor does.
         /// </summary>
         public void UpdateRecordControlService(
             ObservableCollection<Source> sources,
@@ -543,7 +543,11 @@ namespace EW_Server.Services
             ObservableCollection<RecordButtonParam> recordButtonParams_Right)
         {
             for (int i = 0; i < Recorders.Count; i++)
+            {
+                recordService_NAudio.Stop_B(Recorders[i], RECORD_TYPE.Log, i);
+                recordService_NAudio.Stop_B(Recorders[i], RECORD_TYPE.Remote, i);
                 recordService_NAudio.ShutdownRecorder(i);
+            }
             recordService_NAudio = new NAudioRecordService();
 
             createFolderService = new CreateFolderService();
