@@ -41,7 +41,7 @@ namespace EW.Tests
             var received = new List<T>();
             var recipient = new object();
             registered.Add(recipient);
-            Messenger.Default.Register<T>(recipient, m => received.Add(m));
+            Messenger.Default.Register<T>(recipient, m => received.Add(m), true);
             return received;
         }
 
