@@ -379,6 +379,8 @@ namespace EW_Server.ViewModels
             else if (obj.Parameter == "Delay") Meter.SDDelay_Left = obj.Value;
             else if (obj.Parameter == "Threshold_Right") Meter.SDThreshold_Right = obj.Value;
             else if (obj.Parameter == "Delay_Right") Meter.SDDelay_Right = obj.Value;
+            // The dual mono controls show Meter's own members, which do not notify.
+            RaisePropertyChanged("Meter");
 
             // Outside MODE1 and MODE2, this refresh copies Left over Right. A value applied as
             // "_Right" there is replaced by the Left value.

@@ -373,6 +373,8 @@ namespace EW_Server.ViewModels
             if (obj.Parameter == "RemoteStopDelay") NewSource.StopDelay = obj.Value;
             if (obj.Parameter == "RemoteNotificationRelay") NewSource.NotificationRelay = obj.Value;
             if (obj.Parameter == "RemoteNotificationRelay_2") NewSource.NotificationRelay2 = obj.Value;
+            // These members of Source do not notify: the picked value shows through NewSource.
+            RaisePropertyChanged(() => NewSource);
 
             dialogService_NumberPicker.CloseDialog_NumberPicker();
         }
