@@ -6,6 +6,7 @@ using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.Serialization;
 using DAL;
 using DAL.MySQL;
 using EW.Tests.Helpers;
@@ -13,6 +14,7 @@ using EW_Server.IOC;
 using EW_Server.Messages;
 using EW_Server.Messages.EventLoggingMessages;
 using EW_Server.Messages.RecordMessages;
+using EW_Server.Messages.ScheduledEventsMessages;
 using EW_Server.Messages.SystemMessages;
 using EW_Server.Services.ClientInfoServices;
 using EW_Server.Services.EventLoggingServices;
@@ -22,6 +24,7 @@ using EW_Server.Services.RecordServices;
 using EW_Server.Services.ScheduledEventServices;
 using EW_Server.Services.SystemServices;
 using EW_Server.Timers;
+using EW_Server.ViewModels.Schedule;
 using GalaSoft.MvvmLight.Ioc;
 using GalaSoft.MvvmLight.Messaging;
 using Model;
@@ -275,6 +278,25 @@ namespace EW.Tests
                 repository.DeleteScheduledEvents(new List<ScheduledEvent> { hourly }, 5);
                 repository.DeleteScheduledEvents(new List<ScheduledEvent> { disabled, later }, 4);
             }
+        }
+
+        [Fact]
+        public void ScheduledEventEditor_InEditMode_ShowsAndSavesTheStoredDisabledStatus()
+        {
+            var repository = new ScheduledEventRepository();
+            var disabled = new ScheduledEvent(true) { SourceID = 3, Status = SCHEDULED_EVENT_STATUS.DISABLED };
+            repository.SaveScheduledEvent(disabled);
+            // Its constructor builds the number-picker dialog service, whose window type does not
+            // load here; the handlers it registers run as the messages would run them.
+            var editor = (ScheduledEventsEditorViewModel)FormatterServices.GetUninitializedObject(typeof(ScheduledEventsEditorViewModel));
+            try
+            {
+                Call(editor, "OnCustomMessage_WindowOpened", new ScheduledEventEditorWindowOpenedMessage(3, "", repository.GetScheduledEvents(3).Single(e => e.ID == disabled.ID), true));
+                Assert.False(editor.IsActive);
+                Call(editor, "SaveEvent");
+                Assert.Equal(SCHEDULED_EVENT_STATUS.DISABLED, repository.GetScheduledEvents(3).Single(e => e.ID == disabled.ID).Status);
+            }
+            finally { repository.DeleteScheduledEvents(new List<ScheduledEvent> { disabled }, 3); }
         }
 
         [Fact]

@@ -289,8 +289,8 @@ namespace EW_Server.ViewModels.Schedule
             ScheduledEvent.SourceID = (int)obj.SourceID;
             ScheduledEvent.SourceNumberAndName = obj.SourceNumberAndName;
             // Must stay after ScheduledEvent is assigned, because the IsActive setter writes
-            // ScheduledEvent.Status.
-            IsActive = true;
+            // ScheduledEvent.Status. Only a new event starts active; edit mode reads the stored one.
+            if (!obj.EditMode) IsActive = true;
 
             IsInEditMode = obj.EditMode;
             Title = "New Scheduled Event - " + obj.SourceNumberAndName;
