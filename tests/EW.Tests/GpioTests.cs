@@ -8,6 +8,7 @@ using EW_Server.Messages.SystemMessages;
 using EW_Server.Services;
 using EW_Server.Services.GPIO_Services;
 using EW_Server.Timers;
+using EW_Server.ViewModels.GPIOViewModels;
 using GalaSoft.MvvmLight.Ioc;
 using GalaSoft.MvvmLight.Messaging;
 using Model;
@@ -67,6 +68,11 @@ namespace EW.Tests
             Rack.SetRemoteEvents(repository.SaveRemoteEvents(new ObservableCollection<RemoteEvent> {
                 new RemoteEvent { ID_GPIO = WheatNet.ID, Name = "SLIO 4", EventReceived = "SLIOEVENT:4", SourceID = 5, Action = REMOTE_EVENT_ACTION.START_STOP },
                 new RemoteEvent { ID_GPIO = WheatNet.ID, Name = "SLIO 5", EventReceived = "SLIOEVENT:5", SourceID = 4, Action = REMOTE_EVENT_ACTION.START_STOP_INVERT } }, WheatNet.ID));
+
+            // One active source, for the source lists of the setup and assignment windows.
+            if (!SimpleIoc.Default.IsRegistered<IAppConfigService>()) SimpleIoc.Default.Register<IAppConfigService, AppConfigService>();
+            SimpleIoc.Default.GetInstance<IAppConfigService>().SetAppConfig(new AppConfig { NumSources = 1 });
+            Rack.SetSources(new ObservableCollection<Source> { new Source(0) { SourceExists = true, SourceEnabled = true } }, new ObservableCollection<Source>());
 
             ObservableCollection<GPIO> devices = new ObservableCollection<GPIO> { Card, WheatNet, NexGen };
             Rack.SetGPIODevices(devices);
@@ -189,6 +195,28 @@ namespace EW.Tests
             Assert.Equal(0, card.Port);
             Assert.Equal(1, card.hDevice);
             Assert.Equal("Norrotec", card.Manufacturer);
+        }
+
+        [Fact]
+        public void EditingACardDevice_SavesItWithTheDetectedCard()
+        {
+            IGPIORepository repository = new GPIORepository();
+            GPIO device = new GPIO { GPIOType = GPIO_TYPE.NORROTEC, Name = "Edited card" };
+            repository.SaveNewGPIODevice(device);
+            Setup_GPIOViewModel setup = new Setup_GPIOViewModel();
+            try
+            {
+                // As DialogService opens Setup_GPIOWindow for the device the list's Edit hands it.
+                Messenger.Default.Send(new GPIOEditorWindowOpenedMessage(0, "", device, true));
+                setup.SaveCommand.Execute(null);
+                GPIO stored = repository.GetGPIODevices().Single(g => g.ID == device.ID);
+                Assert.Equal(new object[] { "Norrotec", 1, 0 }, new object[] { stored.Manufacturer, stored.hDevice, stored.Port });
+            }
+            finally
+            {
+                Messenger.Default.Unregister(setup);
+                repository.DeleteGPIODevices(new ObservableCollection<GPIO> { device });
+            }
         }
 
         [Fact]

@@ -191,8 +191,8 @@ namespace EW_Server.ViewModels.GPIOViewModels
         if(GPIODevice.GPIOType == GPIO_TYPE.WHEATNET_IP || GPIODevice.GPIOType == GPIO_TYPE.NORROTEC ) GPIODevice.SourceID = -1;
         if (GPIODevice.GPIOType == GPIO_TYPE.NORROTEC)
         {
-          // Requires a chosen Norrotec device. That list is filled only when the type changes to
-          // Norrotec, so editing an existing Norrotec device starts with an empty list.
+          // Requires a chosen Norrotec device. That list is filled when the type changes to
+          // Norrotec and when an existing Norrotec device is opened for edit.
           GPIODevice.Index = SelectedNorrotecDevice.Index;
           GPIODevice.hDevice = SelectedNorrotecDevice.hDevice;
           GPIODevice.Manufacturer = SelectedNorrotecDevice.Manufacturer;
@@ -248,6 +248,15 @@ namespace EW_Server.ViewModels.GPIOViewModels
       {
         GPIODevice = obj.GPIODevice;
         Title = "Edit GPIO Device";
+
+        // The card list is filled here too, with the device's own card selected.
+        if (GPIODevice.GPIOType == GPIO_TYPE.NORROTEC)
+        {
+          NorrotecService norrotecService = new NorrotecService();
+          NorrotecDevices = norrotecService.GetSeaIODevices();
+          foreach (GPIO card in NorrotecDevices)
+            if (card.Index == GPIODevice.Index) SelectedNorrotecDevice = card;
+        }
       }
 
       SourceService sourceService = new SourceService();
