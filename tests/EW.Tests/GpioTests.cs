@@ -89,6 +89,7 @@ namespace EW.Tests
             IGPIORepository repository = new GPIORepository();
             repository.DeleteRemoteEventsByGPIODeviceID(Card.ID);
             repository.DeleteRemoteEventsByGPIODeviceID(WheatNet.ID);
+            repository.DeleteRemoteCommandsByGPIODeviceID(Card.ID);
         }
     }
 
@@ -186,6 +187,27 @@ namespace EW.Tests
 
             Messenger.Default.Send(new SeaIO_SendRelayMessage(f.Card.hDevice, 9, false));
             Assert.Equal(0x00, File.ReadAllBytes(f.Ports)[3]);
+        }
+
+        [Fact]
+        public void TestCommandOfARelayAssignedToTheCardSetsItsBit()
+        {
+            RemoteCommandAssignmentsViewModel assignments = new RemoteCommandAssignmentsViewModel();
+            try
+            {
+                Messenger.Default.Send(new RemoteCommandAssignmentsWindowOpenedMessage(0, "", f.Card, true));
+                assignments.AddCommand.Execute(null);
+                RemoteCommand relay10 = assignments.RemoteCommands.Last();
+                relay10.SLIO = "9";
+                assignments.CloseCommand.Execute("true");
+                assignments.NewRemoteCommandsFromView(new ObservableCollection<RemoteCommand> { relay10 });
+
+                assignments.SendTestCommand.Execute("ON");
+                Assert.Equal(0x02, File.ReadAllBytes(f.Ports)[3]);
+                assignments.SendTestCommand.Execute("OFF");
+                Assert.Equal(0x00, File.ReadAllBytes(f.Ports)[3]);
+            }
+            finally { Messenger.Default.Unregister(assignments); }
         }
 
         [Fact]

@@ -205,14 +205,14 @@ namespace EW_Server.ViewModels.GPIOViewModels
       // closes without saving.
       if (save == "true")
       {
-        if (GPIODevice.GPIOType == GPIO_TYPE.WHEATNET_IP)
+        if (GPIODevice.GPIOType == GPIO_TYPE.WHEATNET_IP || GPIODevice.GPIOType == GPIO_TYPE.NORROTEC)
         {
           int result;
           foreach (var remote in RemoteCommands)
           {
-            // For WheatNet, SLIO holds a zero-based index and CommandToSend is one-based. For
-            // example, SLIO "0" becomes "SLIOEVENT:1". If SLIO does not parse, the old
-            // CommandToSend is kept, but GPIOType is still set.
+            // For WheatNet and Norrotec, SLIO holds a zero-based index and CommandToSend is
+            // one-based. For example, SLIO "0" becomes "SLIOEVENT:1". If SLIO does not parse, the
+            // old CommandToSend is kept, but GPIOType is still set.
             bool success = Int32.TryParse(remote.SLIO, out result);
             if (success) remote.CommandToSend = "SLIOEVENT:" + (result + 1);
             remote.GPIOType = GPIODevice.GPIOType;
