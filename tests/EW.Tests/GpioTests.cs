@@ -179,6 +179,33 @@ namespace EW.Tests
         }
 
         [Fact]
+        public void RemoteEventAssignedWhileRunning_ReachesTheCardsPoller_AndAContactIsActedOnOnce()
+        {
+            RemoteEventAssignmentsViewModel assignments = new RemoteEventAssignmentsViewModel();
+            Messenger.Default.Send(new RemoteEventAssignmentsWindowOpenedMessage(0, "", f.Card, true));
+            assignments.AddCommand.Execute(null);
+            RemoteEvent added = assignments.RemoteEvents.Last();
+            added.SLIO = "5";
+            added.SourceID = 7;
+            added.Action = REMOTE_EVENT_ACTION.START_STOP;
+            assignments.CloseCommand.Execute("true");
+            Messenger.Default.Unregister(assignments);
+
+            int starts = 0;
+            using (Seen seen = new Seen())
+            {
+                Messenger.Default.Register<RecordStateChangedMessage>(seen, m => starts += m.Tag == 5 ? 1 : 0);
+                SetInputs(0x20);
+                Assert.Equal(RECORD_ACTION.START, seen.Record(7).Action);
+                SetInputs(0x00);
+                Assert.Equal(RECORD_ACTION.STOP, seen.Record(7).Action);
+
+                Messenger.Default.Send(new NetworkClientReceivedMessage("<SLIOEVENT:4|LVL:1>", f.WheatNet));
+                Assert.Equal(1, starts);
+            }
+        }
+
+        [Fact]
         public void TestRelayCommandSetsTheCardsBit()
         {
             // Relay 10 is bit 1 of the card's second relay port.

@@ -162,14 +162,19 @@ namespace EW_Server.Services
         }
 
         /// <summary>
-        /// Only the received-message service is recreated. Running network clients keep the remote
+        /// The received-message service is recreated, the old one unregistered, and the SeaIO input
+        /// timer restarted on the stored remote events. Running network clients keep the remote
         /// events they were started with.
         /// </summary>
         private void OnMessageReceived_RemoteEventsUpdateAvailable(EW_Server.Messages.IOCMessages.RemoteEvents_UpdateAvailableMessage obj)
         {
             //Shutdown / Reset
+            Messenger.Default.Unregister(networkClientReceivedMessageService);
             networkClientReceivedMessageService = null;
             networkClientReceivedMessageService = new EW_Server.Services.NetworkClientServices.NetworkClientReceivedMessageService();
+
+            if (GPIOInputTimer != null) GPIOInputTimer.StopTimer();
+            StartGPIOInputTimer(GPIODevices);
         }
         #endregion
     }

@@ -61,6 +61,14 @@ namespace EW_Server.Timers
             tmrGPIOInputTimer.Start();
         }
 
+        /// <summary>
+        /// Stops the polling; the device handles stay open.
+        /// </summary>
+        public void StopTimer()
+        {
+            tmrGPIOInputTimer.Stop();
+        }
+
         private void OnTimedEvent_Tick(Object sender, EventArgs e)
         {
             int i = 0;
