@@ -291,6 +291,18 @@ namespace EW.Tests
         }
 
         [Fact]
+        public void WheatNetReadOfTwoLinesLogsEachLinesOwnEvent()
+        {
+            using (Seen seen = new Seen())
+            {
+                // As the device's network client sends one read.
+                Messenger.Default.Send(new NetworkClientReceivedMessage("<SLIOEVENT:4|LVL:1>" + Environment.NewLine + "<SLIOEVENT:5|LVL:0>", f.WheatNet));
+                Assert.Equal("On", seen.Log(i => i.Event == "SLIO 4").Status);
+                Assert.Equal("Off", seen.Log(i => i.Event == "SLIO 5").Status);
+            }
+        }
+
+        [Fact]
         public void NexGenMessageIsLogged()
         {
             using (Seen seen = new Seen())

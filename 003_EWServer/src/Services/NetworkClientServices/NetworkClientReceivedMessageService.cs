@@ -43,9 +43,6 @@ namespace EW_Server.Services.NetworkClientServices
             // Devices of any other GPIO type are ignored and nothing is logged for them.
             if (msg.GPIODevice.GPIOType == GPIO_TYPE.WHEATNET_IP)
             {
-                RemoteEventReportItem reh = new RemoteEventReportItem();
-                reh.DateTimeStamp = DateTime.Now;
-
                 // One received message can hold several lines. Empty lines are dropped and "<OK>"
                 // acknowledgements are skipped. Every other line sends its own log message.
                 var strings = msg.Message.Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
@@ -55,9 +52,10 @@ namespace EW_Server.Services.NetworkClientServices
                     if (line == "<OK>")
                         continue;
 
-                    // The same report item is passed for every line, so Status, Source and Event
-                    // set by an earlier line stay on it unless a later line overwrites them.
-                    // Message is always the whole received text, not the single line.
+                    // Each line gets its own report item. Message is always the whole received
+                    // text, not the single line.
+                    RemoteEventReportItem reh = new RemoteEventReportItem();
+                    reh.DateTimeStamp = DateTime.Now;
                     reh = WheatnetMessageRecieved(line, msg.GPIODevice, reh);
                     reh.Message = msg.Message;
                     reh.Type = "IO Event Received";
