@@ -269,13 +269,17 @@ namespace EW_Server.ViewModels.GPIOViewModels
 
         #region Custom Message Processing
         /// <summary>
-        /// The setup window closes whether or not anything was saved. Only an update reloads the
-        /// devices and may go on to remote event assignments.
+        /// The setup window closes whether or not anything was saved. An update reloads the devices
+        /// for the rack service and may go on to remote event assignments; a cancel reloads them
+        /// here only, so the edits made on the list's own device are not saved by Close.
         /// </summary>
         private void OnCustomMessage_UpdateGPIODevices(UpdateGPIODevicesMessage obj)
         {
             CloseWindowMessage cwmesg = new CloseWindowMessage("Setup_GPIOWindow");
             Messenger.Default.Send(cwmesg);
+
+            if (!obj.Update)
+                LoadModels();
 
             if (obj.Update)
             {
