@@ -6,9 +6,11 @@ using System.Diagnostics;
 using System.IO;
 using System.IO.Pipes;
 using System.Linq;
+using System.Runtime.Serialization;
 using System.Threading;
 using DAL;
 using EW.Tests.Helpers;
+using EW_Server.Classes;
 using EW_Server.IOC;
 using EW_Server.Messages;
 using EW_Server.Messages.MessagingMessages;
@@ -121,6 +123,32 @@ namespace EW.Tests
             {
                 File.Delete(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + @"\EchoWave\Latitude\Server\Source_8.xml");
             }
+        }
+
+        [Fact]
+        public void AMeterSave_LeavesTheRackServicesGPIODevicesAndMonitorMapsAsTheirWindowsSetThem()
+        {
+            IRackService rack = RegisterIOC(new ServerLicense { NumberOfSources = 8 });
+            // Rack as LoadModels and LoadRackView leave it; its constructor ends at the licence check here.
+            Rack started = (Rack)FormatterServices.GetUninitializedObject(typeof(Rack));
+            started.ServerLicense = new ServerLicense { NumberOfSources = 0 };
+            started.sources = started.sources_Right = new ObservableCollection<Source>();
+            started.soundcards_selected = new ObservableCollection<Soundcard>();
+            started.bins = new ObservableCollection<Bin>();
+            started.recorders = new ObservableCollection<Recorder>();
+            started.faders = new ObservableCollection<Fader>();
+            started.recordButtonParams = started.recordButtonParams_Right = new ObservableCollection<RecordButtonParam>();
+            started.gpioDevices = new ObservableCollection<GPIO>();
+            started.monitorMaps = new ObservableCollection<MonitorMap>();
+            ObservableCollection<GPIO> edited = new ObservableCollection<GPIO>();
+            ObservableCollection<MonitorMap> editedMaps = new ObservableCollection<MonitorMap>();
+            rack.SetGPIODevices(edited);
+            rack.SetMonitorMaps(editedMaps);
+
+            started.UpdateMeter(new MeterService().GetMeters());
+
+            Assert.Same(edited, rack.GetGPIODevices());
+            Assert.Same(editedMaps, rack.GetMonitorMaps());
         }
 
         [Fact]

@@ -731,9 +731,10 @@ namespace EW_Server.Classes
         }
 
         /// <summary>
-        /// Pushes every rack collection to IRackService, rebuilds both panel sets from the current
-        /// state, then tells views to refresh. Each edit path calls this last, so views see the
-        /// state after saving.
+        /// Pushes the rack collections to IRackService, but for the GPIO devices and monitor maps,
+        /// which their own windows hand on after the start, rebuilds both panel sets from the
+        /// current state, then tells views to refresh. Each edit path calls this last, so views see
+        /// the state after saving.
         /// </summary>
         private void UpdateRackView()
         {
@@ -741,11 +742,9 @@ namespace EW_Server.Classes
             rackService.SetServerInfo(serverInfo);
             rackService.SetSources(sources, sources_Right);
             rackService.SetSoundcards(soundcards_selected);
-            rackService.SetMonitorMaps(monitorMaps);
             rackService.SetBins(bins);
             rackService.SetMeters(meters);
             rackService.SetRecordButtonParams(recordButtonParams, recordButtonParams_Right);
-            rackService.SetGPIODevices(gpioDevices);
             rackService.SetRecorders(recorders);
             rackService.SetFaders(faders);
 
