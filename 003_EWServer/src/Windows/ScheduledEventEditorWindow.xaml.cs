@@ -9,7 +9,8 @@ namespace EW_Server.Windows
     {
         public ScheduledEventEditorWindow()
         {
-            // Builds the window from XAML; the hosted EditorView gets no DataContext here.
+            // Builds the window from XAML, which creates its view model; the hosted EditorView
+            // inherits it.
             InitializeComponent();
         }
     }
