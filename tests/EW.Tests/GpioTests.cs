@@ -8,6 +8,7 @@ using EW_Server.Messages.SystemMessages;
 using EW_Server.Services;
 using EW_Server.Services.GPIO_Services;
 using EW_Server.Timers;
+using EW_Server.ViewModels.GPIOViewModels;
 using GalaSoft.MvvmLight.Ioc;
 using GalaSoft.MvvmLight.Messaging;
 using Model;
@@ -68,6 +69,11 @@ namespace EW.Tests
                 new RemoteEvent { ID_GPIO = WheatNet.ID, Name = "SLIO 4", EventReceived = "SLIOEVENT:4", SourceID = 5, Action = REMOTE_EVENT_ACTION.START_STOP },
                 new RemoteEvent { ID_GPIO = WheatNet.ID, Name = "SLIO 5", EventReceived = "SLIOEVENT:5", SourceID = 4, Action = REMOTE_EVENT_ACTION.START_STOP_INVERT } }, WheatNet.ID));
 
+            // One active source, for the source lists of the setup and assignment windows.
+            if (!SimpleIoc.Default.IsRegistered<IAppConfigService>()) SimpleIoc.Default.Register<IAppConfigService, AppConfigService>();
+            SimpleIoc.Default.GetInstance<IAppConfigService>().SetAppConfig(new AppConfig { NumSources = 1 });
+            Rack.SetSources(new ObservableCollection<Source> { new Source(0) { SourceExists = true, SourceEnabled = true } }, new ObservableCollection<Source>());
+
             ObservableCollection<GPIO> devices = new ObservableCollection<GPIO> { Card, WheatNet, NexGen };
             Rack.SetGPIODevices(devices);
             Service = new GPIOControlService(devices);
@@ -83,6 +89,7 @@ namespace EW.Tests
             IGPIORepository repository = new GPIORepository();
             repository.DeleteRemoteEventsByGPIODeviceID(Card.ID);
             repository.DeleteRemoteEventsByGPIODeviceID(WheatNet.ID);
+            repository.DeleteRemoteCommandsByGPIODeviceID(Card.ID);
         }
     }
 
@@ -172,6 +179,33 @@ namespace EW.Tests
         }
 
         [Fact]
+        public void RemoteEventAssignedWhileRunning_ReachesTheCardsPoller_AndAContactIsActedOnOnce()
+        {
+            RemoteEventAssignmentsViewModel assignments = new RemoteEventAssignmentsViewModel();
+            Messenger.Default.Send(new RemoteEventAssignmentsWindowOpenedMessage(0, "", f.Card, true));
+            assignments.AddCommand.Execute(null);
+            RemoteEvent added = assignments.RemoteEvents.Last();
+            added.SLIO = "5";
+            added.SourceID = 7;
+            added.Action = REMOTE_EVENT_ACTION.START_STOP;
+            assignments.CloseCommand.Execute("true");
+            Messenger.Default.Unregister(assignments);
+
+            int starts = 0;
+            using (Seen seen = new Seen())
+            {
+                Messenger.Default.Register<RecordStateChangedMessage>(seen, m => starts += m.Tag == 5 ? 1 : 0);
+                SetInputs(0x20);
+                Assert.Equal(RECORD_ACTION.START, seen.Record(7).Action);
+                SetInputs(0x00);
+                Assert.Equal(RECORD_ACTION.STOP, seen.Record(7).Action);
+
+                Messenger.Default.Send(new NetworkClientReceivedMessage("<SLIOEVENT:4|LVL:1>", f.WheatNet));
+                Assert.Equal(1, starts);
+            }
+        }
+
+        [Fact]
         public void TestRelayCommandSetsTheCardsBit()
         {
             // Relay 10 is bit 1 of the card's second relay port.
@@ -183,12 +217,55 @@ namespace EW.Tests
         }
 
         [Fact]
+        public void TestCommandOfARelayAssignedToTheCardSetsItsBit()
+        {
+            RemoteCommandAssignmentsViewModel assignments = new RemoteCommandAssignmentsViewModel();
+            try
+            {
+                Messenger.Default.Send(new RemoteCommandAssignmentsWindowOpenedMessage(0, "", f.Card, true));
+                assignments.AddCommand.Execute(null);
+                RemoteCommand relay10 = assignments.RemoteCommands.Last();
+                relay10.SLIO = "9";
+                assignments.CloseCommand.Execute("true");
+                assignments.NewRemoteCommandsFromView(new ObservableCollection<RemoteCommand> { relay10 });
+
+                assignments.SendTestCommand.Execute("ON");
+                Assert.Equal(0x02, File.ReadAllBytes(f.Ports)[3]);
+                assignments.SendTestCommand.Execute("OFF");
+                Assert.Equal(0x00, File.ReadAllBytes(f.Ports)[3]);
+            }
+            finally { Messenger.Default.Unregister(assignments); }
+        }
+
+        [Fact]
         public void TheCardIsDetected()
         {
             GPIO card = Assert.Single(new NorrotecService().GetSeaIODevices());
             Assert.Equal(0, card.Port);
             Assert.Equal(1, card.hDevice);
             Assert.Equal("Norrotec", card.Manufacturer);
+        }
+
+        [Fact]
+        public void EditingACardDevice_SavesItWithTheDetectedCard()
+        {
+            IGPIORepository repository = new GPIORepository();
+            GPIO device = new GPIO { GPIOType = GPIO_TYPE.NORROTEC, Name = "Edited card" };
+            repository.SaveNewGPIODevice(device);
+            Setup_GPIOViewModel setup = new Setup_GPIOViewModel();
+            try
+            {
+                // As DialogService opens Setup_GPIOWindow for the device the list's Edit hands it.
+                Messenger.Default.Send(new GPIOEditorWindowOpenedMessage(0, "", device, true));
+                setup.SaveCommand.Execute(null);
+                GPIO stored = repository.GetGPIODevices().Single(g => g.ID == device.ID);
+                Assert.Equal(new object[] { "Norrotec", 1, 0 }, new object[] { stored.Manufacturer, stored.hDevice, stored.Port });
+            }
+            finally
+            {
+                Messenger.Default.Unregister(setup);
+                repository.DeleteGPIODevices(new ObservableCollection<GPIO> { device });
+            }
         }
 
         [Fact]
@@ -210,6 +287,18 @@ namespace EW.Tests
                 byte[] buffer = new byte[64];
                 stream.ReadTimeout = 5000;
                 Assert.Equal("<SLIOEVENT:1|LVL:1>", Encoding.UTF8.GetString(buffer, 0, stream.Read(buffer, 0, buffer.Length)));
+            }
+        }
+
+        [Fact]
+        public void WheatNetReadOfTwoLinesLogsEachLinesOwnEvent()
+        {
+            using (Seen seen = new Seen())
+            {
+                // As the device's network client sends one read.
+                Messenger.Default.Send(new NetworkClientReceivedMessage("<SLIOEVENT:4|LVL:1>" + Environment.NewLine + "<SLIOEVENT:5|LVL:0>", f.WheatNet));
+                Assert.Equal("On", seen.Log(i => i.Event == "SLIO 4").Status);
+                Assert.Equal("Off", seen.Log(i => i.Event == "SLIO 5").Status);
             }
         }
 
