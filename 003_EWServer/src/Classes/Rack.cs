@@ -731,10 +731,10 @@ namespace EW_Server.Classes
         }
 
         /// <summary>
-        /// Pushes the rack collections to IRackService, but for the GPIO devices and monitor maps,
-        /// which their own windows hand on after the start, rebuilds both panel sets from the
-        /// current state, then tells views to refresh. Each edit path calls this last, so views see
-        /// the state after saving.
+        /// Pushes the rack collections to IRackService, but for the server info, GPIO devices and
+        /// monitor maps, which their own windows hand on after the start, rebuilds both panel sets
+        /// from the current state, then tells views to refresh. Each edit path calls this last, so
+        /// views see the state after saving.
         /// </summary>
         private void UpdateRackView()
         {

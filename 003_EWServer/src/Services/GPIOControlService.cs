@@ -148,6 +148,7 @@ namespace EW_Server.Services
                 NexGenListeners.RemoveAt(i);
             }
 
+            Messenger.Default.Unregister(networkClientReceivedMessageService);
             networkClientReceivedMessageService = null;
             WheatnetTCPClients = new List<NetworkClientLib.WheatNetTCPClient>();
             NexGenListeners = new List<NetworkClientLib.NexGenListener>();
