@@ -86,8 +86,9 @@ namespace EW_Server.ViewModels.Schedule
                 selectedScheduledEvents = value;
                 RaisePropertyChanged(() => SelectedScheduledEvents);
                 // Makes WPF re-query CanExecute, so the Edit command enables or disables as the
-                // selection changes.
+                // selection changes; this RelayCommand re-queries only when it is told to.
                 System.Windows.Input.CommandManager.InvalidateRequerySuggested();
+                CmdEditScheduledEvent.RaiseCanExecuteChanged();
             }
         }
         #endregion
