@@ -6,9 +6,11 @@ using System.Linq;
 using System.Threading;
 using EW_Server.IOC;
 using EW_Server.Messages.EventLoggingMessages;
+using EW_Server.Messages.MessagingMessages;
 using EW_Server.Messages.RackMessages;
 using EW_Server.Messages.RecordMessages;
 using EW_Server.Services;
+using EW_Server.Services.MessagingServices;
 using EW_Server.Services.MeterServices;
 using EW_Server.Services.SegmentInfoServices;
 using EW_Server.Timers;
@@ -184,7 +186,7 @@ namespace EW.Tests
         }
 
         [Fact]
-        public void Meter_SilenceLongerThanDelay_RaisesAlarmOnce_LogsAndMailsIt()
+        public void Meter_SilenceLongerThanDelay_RaisesAlarmOnce_LogsAndMailsItThroughTheOneSendEmailService()
         {
             var meters = new ObservableCollection<Meter> { new Meter { SDEnabled_Left = true, SDThreshold_Left = -60, SDDelay_Left = 0 } };
             using (var smtp = new SmtpListener())
@@ -193,6 +195,7 @@ namespace EW.Tests
                 rack.SetSMTPConfig(new SMTPConfig { SMTPServerName = "127.0.0.1", Port = smtp.Port, Sender = "server@example.org", Username = "", Password = "", EnableSSL = false });
                 rack.SetMessageRecipients(new List<MessageRecipient> { new MessageRecipient { EmailAddress = "src0@example.org", SourceIDs = new List<int> { 0 } } });
                 var meterService = new MeterService();
+                var sendEmailService = new SendEmailService();    // the one Rack.LoadServices creates
                 try
                 {
                     meterService.GetLevels(meters, recorders);
@@ -201,12 +204,20 @@ namespace EW.Tests
                     Thread.Sleep(20);
                     meterService.GetLevels(meters, recorders);
                     meterService.GetLevels(meters, recorders);
-                }
-                finally { Messenger.Default.Unregister(meterService); }
 
-                Assert.True(smtp.Mails.TryTake(out List<string> to, 10000));
-                Assert.Equal(new[] { "src0@example.org" }, to);
-                Assert.False(smtp.Mails.TryTake(out to, 500));
+                    Assert.True(smtp.Mails.TryTake(out List<string> to, 10000));
+                    Assert.Equal(new[] { "src0@example.org" }, to);
+                    Assert.False(smtp.Mails.TryTake(out to, 500));
+                    // The next alert is mailed once: the meter left no SendEmailService of its own registered.
+                    Messenger.Default.Send(new SendMessageMessage(new MessageItem(MESSAGING_TYPE.SILENCE_CLEARED, "Src0", 0)));
+                    Assert.True(smtp.Mails.TryTake(out to, 10000));
+                    Assert.False(smtp.Mails.TryTake(out to, 500));
+                }
+                finally
+                {
+                    Messenger.Default.Unregister(meterService);
+                    Messenger.Default.Unregister(sendEmailService);
+                }
             }
             Assert.True(meters[0].SDAlarm_Left && meters[0].SDAlarm_LR);
             Assert.False(meters[0].SDAlarm_Right || meters[0].SDAlarmPending_Right);

@@ -408,10 +408,13 @@ namespace EW.Tests
                 Assert.True(smtp.Mails.TryTake(out List<string> licence, 10000));
                 service.SendEmail(new MessageItem(MESSAGING_TYPE.SYSTEM_DISK_FULL_ALARM));
                 Assert.True(smtp.Mails.TryTake(out List<string> disk, 10000));
+                service.SendEmail(new MessageItem(MESSAGING_TYPE.SYSTEM_SHUTDOWN));
+                Assert.True(smtp.Mails.TryTake(out List<string> shutdown, 10000));
 
                 Assert.Equal(new[] { "source3@example.org" }, silence);
                 Assert.Equal(new[] { "system@example.org" }, licence);
                 Assert.Equal(new[] { "disk@example.org" }, disk);
+                Assert.Equal(new[] { "system@example.org", "disk@example.org" }, shutdown);    // each once
             }
         }
 

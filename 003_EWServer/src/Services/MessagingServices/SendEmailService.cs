@@ -97,14 +97,15 @@ namespace EW_Server.Services.MessagingServices
                     }
                     else if(messageRecipient.NotifyOn_SystemMessages_Warning)
                     {
-                        // SYSTEM_SHUTDOWN reaches both system warning and system alarm subscribers.
+                        // SYSTEM_SHUTDOWN reaches both system warning and system alarm subscribers,
+                        // each once.
                         if(message.MessageType == MESSAGING_TYPE.SYSTEM_LICENSE_WARNING || message.MessageType == MESSAGING_TYPE.SYSTEM_SHUTDOWN)
                             mail.To.Add(messageRecipient.EmailAddress);
                         
                     }
                     if (messageRecipient.NotifyOn_SystemMessages_Alarm)
                     {
-                        if (message.MessageType == MESSAGING_TYPE.SYSTEM_LICENSE_ALARM || message.MessageType == MESSAGING_TYPE.SYSTEM_SHUTDOWN)
+                        if (message.MessageType == MESSAGING_TYPE.SYSTEM_LICENSE_ALARM || (message.MessageType == MESSAGING_TYPE.SYSTEM_SHUTDOWN && !messageRecipient.NotifyOn_SystemMessages_Warning))
                             mail.To.Add(messageRecipient.EmailAddress);
 
                     }
@@ -158,7 +159,7 @@ namespace EW_Server.Services.MessagingServices
         /// rather than the cached one, takes the sender from the message, and mails only the test
         /// recipient.
         /// </summary>
-        public void SendTestEmail(SMTPConfig smtpConfig, MessageItem message)
+        public static void SendTestEmail(SMTPConfig smtpConfig, MessageItem message)
         {
             try
             {

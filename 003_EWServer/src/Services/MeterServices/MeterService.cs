@@ -7,7 +7,7 @@ using EW_Server.Messages.EventLoggingMessages;
 using DAL;
 using GalaSoft.MvvmLight.Ioc;
 using GalaSoft.MvvmLight.Messaging;
-using EW_Server.Services.MessagingServices;
+using EW_Server.Messages.MessagingMessages;
 using EW_Server.Messages.RackMessages;
 
 
@@ -163,8 +163,7 @@ namespace EW_Server.Services.MeterServices
 
                     //Send the e-mail when the alarm is reset
                     MessageItem messageItem = new MessageItem(EW.Enums.MESSAGING_TYPE.SILENCE_CLEARED, _sources[i].SourceName, i); //SDAlarm_Reset
-                    SendEmailService sendEmailService = new SendEmailService();
-                    sendEmailService.SendEmail(messageItem);
+                    Messenger.Default.Send(new SendMessageMessage(messageItem));
                 }
                 return meter;
             }
@@ -206,8 +205,7 @@ namespace EW_Server.Services.MeterServices
                         }
                         //This is the emailing part 
                         MessageItem messageItem = new MessageItem(EW.Enums.MESSAGING_TYPE.SILENCE, _sources[i].SourceName, i);
-                        SendEmailService sendEmailService = new SendEmailService();
-                        sendEmailService.SendEmail(messageItem);
+                        Messenger.Default.Send(new SendMessageMessage(messageItem));
                     }
                 }
                 return meter;
@@ -269,8 +267,7 @@ namespace EW_Server.Services.MeterServices
                         string str = messageItem.Message.TrimEnd(')');
                         messageItem.Message = str + "R)";
                     }
-                    SendEmailService sendEmailService = new SendEmailService();
-                    sendEmailService.SendEmail(messageItem);
+                    Messenger.Default.Send(new SendMessageMessage(messageItem));
                    
                 }
                 return meter;
@@ -315,8 +312,7 @@ namespace EW_Server.Services.MeterServices
                             string str = messageItem.Message.TrimEnd(')');
                             messageItem.Message = str + "R)";
                         }
-                        SendEmailService sendEmailService = new SendEmailService();
-                        sendEmailService.SendEmail(messageItem);
+                        Messenger.Default.Send(new SendMessageMessage(messageItem));
                     }
                 }
                 return meter;

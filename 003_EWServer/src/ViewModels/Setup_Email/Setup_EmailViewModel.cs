@@ -122,8 +122,8 @@ namespace EW_Server.ViewModels.Setup_Email
 
 
 
-            SendEmailService _sendEmailService = new SendEmailService();
-            _sendEmailService.SendTestEmail(SMTPConfig, _message);
+            // No SendEmailService instance: one would register for every alert sent afterwards.
+            SendEmailService.SendTestEmail(SMTPConfig, _message);
 
         }
 
