@@ -143,12 +143,14 @@ namespace EW_Server.ViewModels.Setup_Email
                 string m = "Are you sure you want to delete the selected recipient?";
                 MessageBoxResult r = MessageBox.Show(m, "Are You Sure?", MessageBoxButton.YesNo, MessageBoxImage.Question);
 
-                // Only an explicit No cancels; Yes deletes, then reloads from the repository.
+                // Only an explicit No cancels; Yes deletes, reloads from the repository and hands
+                // the list to the rack service, as the add/edit close does.
                 if (r == MessageBoxResult.No) return;
 
                 IMessagingRepository _messagingRepository = new MessagingRepository();
                 _messagingRepository.DeleteMessageRecipient(SelectedMessageRecipient);
                 LoadModels();
+                SimpleIoc.Default.GetInstance<IRackService>().SetMessageRecipients(new List<MessageRecipient>(MessageRecipients));
             }
 
         }
