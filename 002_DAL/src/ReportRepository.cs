@@ -4,6 +4,7 @@ using Model;
 using MySql.Data.MySqlClient;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 
 namespace DAL
@@ -112,6 +113,14 @@ namespace DAL
         {
             List<EventReportItem> retList = new List<EventReportItem>();
 
+            // Remote events are kept in remote_event_log, not in event_log.
+            if (reportType == REPORT_TYPE.REPORT_ALL_REMOTE)
+                return new MySQL.RemoteEventLogRepository().GetRemoteEventReportItems(from, to, reportType).ConvertAll(remote => new EventReportItem()
+                {
+                    TimeStamp = remote.DateTimeStamp, Type = reportType, Title = remote.Title, Message = remote.Message, SourceNumber = remote.Source, SourceName = remote.SourceName,
+                    Details = string.Join(" ", new[] { remote.Type, remote.Event, remote.Status, remote.Artist, remote.Cart, remote.Cut, remote.SentFrom }.Where(field => field != ""))
+                });
+
             string connectionString = "server=localhost;user id=ew-srv-serveruser;password=<SERVER_USER_PASSWORD>;persistsecurityinfo=True;database=EW_ServerDB";
 
             MySqlConnection connection = new MySqlConnection(connectionString);
@@ -136,7 +145,8 @@ namespace DAL
 
             commandString = new StringBuilder("SELECT * FROM `event_log` WHERE `TimeStamp` >= @from AND `TimeStamp` <= @to");
 
-            if (reportType == REPORT_TYPE.REPORT_ALL)
+            // All local errors and events are every row of event_log, as for REPORT_ALL.
+            if (reportType == REPORT_TYPE.REPORT_ALL || reportType == REPORT_TYPE.REPORT_ALL_LOCAL)
                 commandString = new StringBuilder(commandString + ";");
             else
                 commandString = new StringBuilder(commandString + " AND `Type` = @type;");
@@ -151,7 +161,7 @@ namespace DAL
 
                 cmd.Parameters.AddWithValue("@from", from.ToString("yyyy-MM-dd"));
                 cmd.Parameters.AddWithValue("@to", to.ToString("yyyy-MM-dd 23:59:59"));
-                if (reportType != REPORT_TYPE.REPORT_ALL)
+                if (reportType != REPORT_TYPE.REPORT_ALL && reportType != REPORT_TYPE.REPORT_ALL_LOCAL)
                     cmd.Parameters.AddWithValue("@type", reportType.ToString());
 
                 dataReader = cmd.ExecuteReader();

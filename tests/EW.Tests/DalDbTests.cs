@@ -52,6 +52,24 @@ namespace EW.Tests
         }
 
         [Fact]
+        public void ReportTypes_AllLocalTakesEveryEventLogRow_AllRemoteTheRemoteEventLogRowsInTheRange()
+        {
+            string title = UniqueTitle();
+            IReportRepository repository = new ReportRepository();
+            Assert.True(repository.AppendReportItems(new List<EventReportItem> { new EventReportItem { TimeStamp = DateTime.Now, Type = REPORT_TYPE.REPORT_ERROR, Title = title } }));
+            Assert.True(new RemoteEventLogRepository().AppendRemoteEventReportItems(new List<RemoteEventReportItem>
+            {
+                new RemoteEventReportItem { DateTimeStamp = DateTime.Now, Title = title, Type = "GPIO", Event = "START", Source = 3, SourceName = "Source 4" },
+                new RemoteEventReportItem { DateTimeStamp = DateTime.Now.AddDays(-3), Title = title }
+            }));
+
+            Assert.Single(repository.GetReportItems(DateTime.Today, DateTime.Today, REPORT_TYPE.REPORT_ALL_LOCAL), i => i.Title == title);
+            EventReportItem remote = Assert.Single(repository.GetReportItems(DateTime.Today, DateTime.Today, REPORT_TYPE.REPORT_ALL_REMOTE), i => i.Title == title);
+            Assert.Equal(new object[] { REPORT_TYPE.REPORT_ALL_REMOTE, 3, "Source 4", "GPIO START" },
+                new object[] { remote.Type, remote.SourceNumber, remote.SourceName, remote.Details });
+        }
+
+        [Fact]
         public void RemoteEventLog_ReadsBackAppendedEvents()
         {
             string title = UniqueTitle();

@@ -129,7 +129,8 @@ namespace DAL.MySQL
         }
 
         /// <summary>
-        /// From, To and reportType are not applied; every row of remote_event_log is returned.
+        /// Returns the rows of remote_event_log from From's day through To's day; reportType is not
+        /// applied.
         /// </summary>
         public List<RemoteEventReportItem> GetRemoteEventReportItems(DateTime From, DateTime To, REPORT_TYPE reportType)
         {
@@ -141,6 +142,7 @@ namespace DAL.MySQL
             string MySqlConnectionString = "server=localhost;user id=ew-srv-serveruser;password=<SERVER_USER_PASSWORD>;persistsecurityinfo=False;database=EW_ServerDB";
 
             StringBuilder query = new StringBuilder("SElECT * FROM remote_event_log");
+            query.Append(" WHERE `DateTimeStamp` >= @from AND `DateTimeStamp` <= @to;");
 
             connection = new MySqlConnection(MySqlConnectionString);
             try
@@ -163,6 +165,8 @@ namespace DAL.MySQL
                 MySqlCommand cmd = new MySqlCommand();
                 cmd.Connection = connection;
                 cmd.CommandText = query.ToString();
+                cmd.Parameters.AddWithValue("@from", From.ToString("yyyy-MM-dd"));
+                cmd.Parameters.AddWithValue("@to", To.ToString("yyyy-MM-dd 23:59:59"));
                 reader = cmd.ExecuteReader();
 
                 while (reader.Read())
