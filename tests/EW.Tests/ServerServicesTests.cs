@@ -381,6 +381,32 @@ namespace EW.Tests
             Assert.True(File.Exists(Path.Combine(dir, "archiveR", sources[1].SourceName, "b", "segment.wav")));
         }
 
+        [Fact]
+        public void SystemTimer_AsRackStartsIt_HandsTheRightSourcesToTheHousekeepingToo()
+        {
+            Rack().SetAppSettings(new AppSettings());
+            var bins = new ObservableCollection<Bin>(Enumerable.Range(0, 8).Select(i => new Bin { Index = i, MinimumRemainingDiskSpacePercent = 0 }));
+            bins[0].Location = Folder("log0");
+            bins[4].Location = Folder("remote0");
+            bins[4].MinimumRemainingDiskSpacePercent = 101;
+            ObservableCollection<Source> right = Sources(100);
+            right[1].ArchiveTask_Remote = ARCHIVE_TASK.ArchiveOnly;
+            right[1].RemoteArchivePath = Folder("archiveR");
+            string folder = DatedFolder(Folder("remote0", right[1].SourceName), "b", 2);
+            Registered(new ArchiveDeleteBinFolderService());
+            var timer = Registered(new SystemTimer(bins, Sources(0), right));    // Rack.StartTimers
+            try { Call(timer, "SystemTimer_Hourly_OnTick", (object)null); }
+            finally
+            {
+                foreach (string field in new[] { "tmrSystem", "tmrSystem_Hourly" })
+                    ((IDisposable)typeof(SystemTimer).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(timer)).Dispose();
+            }
+
+            // The low-disk cleanup deleted the right source's folder and archived it first, as its task says.
+            Assert.False(Directory.Exists(folder));
+            Assert.True(File.Exists(Path.Combine(dir, "archiveR", right[1].SourceName, "b", "segment.wav")));
+        }
+
         #endregion
 
         #region alert mail

@@ -473,7 +473,7 @@ namespace EW_Server.Classes
         private void StartTimers()
         {
             MeterTimer meterTimer = new MeterTimer(meters, recorders);
-            SystemTimer systemTimer = new SystemTimer(bins, sources);
+            SystemTimer systemTimer = new SystemTimer(bins, sources, sources_Right);
             LoggerRecordTimer loggerRecordTimer = new LoggerRecordTimer(sources, sources_Right);
             ScheduleRecordTimer scheduleRecordTimer = new ScheduleRecordTimer(sources, sources_Right);
             RemoteDelayTimer remoteDelayTimer = new RemoteDelayTimer(sources, sources_Right);

@@ -32,6 +32,7 @@ namespace EW_Server.Timers
         private SystemCheckBinDiskSpaceMessage systemCheckBinDiskSpaceMessage;
         private SystemSafetyCleanupBinFolderMessage systemSafetyCleanupBinFolderMessage;
         private ObservableCollection<Source> Sources;
+        private ObservableCollection<Source> Sources_Right;
         private ObservableCollection<Bin> Bins;
         private System.Threading.Timer tmrSystem;
         private System.Threading.Timer tmrSystem_Hourly;
@@ -39,13 +40,14 @@ namespace EW_Server.Timers
         private int ServerLicenseFailureCount = 0;
 
         // CONSTRUCTOR
-        public SystemTimer(ObservableCollection<Bin> _bins, ObservableCollection<Source> _sources)
+        public SystemTimer(ObservableCollection<Bin> _bins, ObservableCollection<Source> _sources, ObservableCollection<Source> _sources_Right)
         {
             Messenger.Default.Register<SystemShutdownPendingMessage>(this, OnSystemShutdownPendingMessageReceived);
             Messenger.Default.Register<AppSettings_UpdateAvailableMessage>(this, OnMessageReceived_AppSettingsUpdateAvailable);
 
             appSettings = new AppSettings();
             Sources = _sources;
+            Sources_Right = _sources_Right;
             Bins = _bins;
             StartTimer();
         }
@@ -98,7 +100,8 @@ namespace EW_Server.Timers
 
             // Bin archive deletion is requested before the license check, so it runs even when the
             // license fails.
-            archiveDeleteBinFolderMessage = new ArchiveDeleteBinFolderMessage(Bins, Sources);
+            // Left and right sources are joined at each run, so edits made since are included.
+            archiveDeleteBinFolderMessage = new ArchiveDeleteBinFolderMessage(Bins, new ObservableCollection<Source>(Sources.Concat(Sources_Right)));
             Messenger.Default.Send<ArchiveDeleteBinFolderMessage>(archiveDeleteBinFolderMessage);
 
             ServerLicenseAuthenticationService serverLicenseAuthenticationService = new ServerLicenseAuthenticationService();
@@ -147,7 +150,7 @@ namespace EW_Server.Timers
             systemCheckBinDiskSpaceMessage = new SystemCheckBinDiskSpaceMessage(Bins);
             Messenger.Default.Send<SystemCheckBinDiskSpaceMessage>(systemCheckBinDiskSpaceMessage);
 
-            systemSafetyCleanupBinFolderMessage = new SystemSafetyCleanupBinFolderMessage(Bins, Sources);
+            systemSafetyCleanupBinFolderMessage = new SystemSafetyCleanupBinFolderMessage(Bins, new ObservableCollection<Source>(Sources.Concat(Sources_Right)));
             Messenger.Default.Send<SystemSafetyCleanupBinFolderMessage>(systemSafetyCleanupBinFolderMessage);
 
             ScheduledEvent_UpdateScheduleItemsMessage scheduleItemsMessage = new ScheduledEvent_UpdateScheduleItemsMessage(true);
