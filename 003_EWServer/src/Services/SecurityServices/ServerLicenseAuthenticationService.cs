@@ -94,7 +94,8 @@ namespace EW_Server.Services.SecurityServices
                 // Invalid serial number
                 // Server will not function without a valid serial number                  
                 OpenWindowDialogMessage message = new OpenWindowDialogMessage("UpdateLicenseSerialNumberView");                 
-                Messenger.Default.Send(message);
+                // The window opens on the UI thread, also when the daily check runs on a pool thread.
+                Application.Current.Dispatcher.Invoke((Action)(() => Messenger.Default.Send(message)));
                 info = serverInfoRepo.GetServerInfo();
                 serverInfoRepo.SaveServerInfo(info);
             }
