@@ -237,7 +237,7 @@ namespace EW_Server.Classes
                 // Posting moves the shutdown onto the UI thread even when the message is sent from
                 // another thread. Post only queues the work, so the sender's remaining code runs
                 // first. After ShutdownApplicationRequestReceived returns, its caller still closes
-                // one dialog and opens the progress window. Shutdown is queued ahead of Exit.
+                // one dialog. Shutdown is queued ahead of Exit.
                 _syncContext.Post(o => App.Current.Shutdown(), null);
                 _syncContext.Post(o => Environment.Exit(Environment.ExitCode), null);
             }
@@ -773,7 +773,6 @@ namespace EW_Server.Classes
                 {
                     ShutdownApplicationRequestReceived();
                     DialogService.CloseDialog_CustomMessageBoxView();
-                    DialogService.ShowDialog_SystemShutdownInProgressWindow();
                 }
                 else
                 {
@@ -810,6 +809,8 @@ namespace EW_Server.Classes
             EW_Services_Service eW_Services_Service = new EW_Services_Service();
             eW_Services_Service.StopServices();
 
+            // The window's view model is created with it, so the window opens before the message.
+            DialogService.ShowDialog_SystemShutdownInProgressWindow();
             SystemShutdownInProgressMessage systemShutdownInProgressMessage = new SystemShutdownInProgressMessage(-1, "--Complete--");
             Messenger.Default.Send(systemShutdownInProgressMessage);
 
