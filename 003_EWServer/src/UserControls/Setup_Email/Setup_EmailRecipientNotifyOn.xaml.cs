@@ -11,7 +11,7 @@ namespace EW_Server.UserControls.Setup_Email
         #region ***** Constructor ********
 
         /// <summary>
-        /// The layout is an empty grid, and the constructor only loads the XAML.
+        /// The layout holds the recipient's notify check boxes, and the constructor only loads the XAML.
         /// </summary>
         public Setup_EmailRecipientNotifyOn()
         {

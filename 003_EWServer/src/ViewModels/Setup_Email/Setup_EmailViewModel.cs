@@ -63,6 +63,10 @@ namespace EW_Server.ViewModels.Setup_Email
         /// </summary>
         private SMTPConfig smtpConfig = new SMTPConfig();
         public SMTPConfig SMTPConfig { get { return smtpConfig; } set { smtpConfig = value; RaisePropertyChanged(() => this.SMTPConfig); Save.RaiseCanExecuteChanged(); } }
+        /// <summary>
+        /// Set by the view's PasswordBox, which cannot be bound.
+        /// </summary>
+        public string Password { get { return SMTPConfig.Password; } set { SMTPConfig.Password = value; Save.RaiseCanExecuteChanged(); } }
 
 
 

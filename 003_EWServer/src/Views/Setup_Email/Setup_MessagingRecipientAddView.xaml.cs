@@ -18,7 +18,7 @@ namespace EW_Server.Views.Setup_Email
 
         public Setup_MessagingRecipientAddView()
         {
-            // Creates only the Save and Cancel buttons; neither has a click handler in this class.
+            // Creates the fields and the Save and Cancel buttons; neither has a click handler in this class.
             InitializeComponent();
         }
 

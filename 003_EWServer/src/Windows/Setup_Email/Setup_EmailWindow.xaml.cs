@@ -10,7 +10,7 @@ namespace EW_Server.Windows.Setup_Email
         #region Constructors
         public Setup_EmailWindow()
         {
-            // Loads the XAML, which holds only an empty Grid.
+            // Loads the XAML, which creates the view model and hosts Setup_EmailView.
             InitializeComponent();
         }
         #endregion Constructors

@@ -10,7 +10,7 @@ namespace EW_Server.Windows.Setup_Email
         #region Constructors
         public Setup_MessagingRecipientAddWindow()
         {
-            // Loads the XAML; its Grid is empty, so the window shows nothing.
+            // Loads the XAML, which creates the view model and hosts the add view.
             InitializeComponent();
         }
         #endregion Constructors

@@ -11,7 +11,7 @@ namespace EW_Server.Windows.Setup_Email
         #region Constructors
         public Setup_MessagingRecipientsWindow()
         {
-            // Loads the XAML; its Grid is empty, so the window has no controls yet.
+            // Loads the XAML, which creates the view model and hosts the recipients view.
             InitializeComponent();
         }
         #endregion Constructors
