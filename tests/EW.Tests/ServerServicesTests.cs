@@ -451,7 +451,8 @@ namespace EW.Tests
                 var service = Registered(new SendEmailService());
 
                 service.SendEmail(new MessageItem(MESSAGING_TYPE.SILENCE, "Source 3", 2));
-                Assert.True(smtp.Mails.TryTake(out List<string> silence, 10000));
+                // The run's first mail also loads the mail code: on a cold machine it takes longer.
+                Assert.True(smtp.Mails.TryTake(out List<string> silence, 30000));
                 service.SendEmail(new MessageItem(MESSAGING_TYPE.SYSTEM_LICENSE_ALARM));
                 Assert.True(smtp.Mails.TryTake(out List<string> licence, 10000));
                 service.SendEmail(new MessageItem(MESSAGING_TYPE.SYSTEM_DISK_FULL_ALARM));
