@@ -27,8 +27,7 @@ namespace EW_Server
         {
             if (!obj.SystemReady)
                 return;
-            rack.DialogService.Show_RackView();
-            MainWindow.DataContext = new RackViewModel();
+            rack.DialogService.Show_RackView(new RackViewModel());
         }
     }
 }

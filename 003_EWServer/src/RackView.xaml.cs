@@ -18,8 +18,8 @@ namespace EW_Server
         }
 
         /// <summary>
-        /// App sets the RackViewModel right after Show, before Loaded is dispatched, so the
-        /// first-run check of the setup files runs here.
+        /// The window gets App's RackViewModel before Show, so the first-run check of the setup
+        /// files runs here.
         /// </summary>
         private void RackView_Loaded(object sender, RoutedEventArgs e)
         {

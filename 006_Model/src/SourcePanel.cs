@@ -10,8 +10,8 @@ namespace Model
         {
             FaderLock = false;
             // Right-hand panels are given no range, so the defaults are the range itself.
-            FaderMaximum = 20;
-            FaderMinimum = -100;
+            FaderMaximum = 1;
+            FaderMinimum = 0;
             FaderChannel_Left = 0;
             FaderChannel_Right = 1;
         }

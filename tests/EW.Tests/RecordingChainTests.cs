@@ -7,6 +7,7 @@ using System.Reflection;
 using System.Runtime.Serialization;
 using System.Threading;
 using EW_Server.IOC;
+using EW_Server.Messages;
 using EW_Server.Messages.EventLoggingMessages;
 using EW_Server.Messages.MessagingMessages;
 using EW_Server.Messages.RackMessages;
@@ -216,6 +217,32 @@ namespace EW.Tests
             Assert.Same(recorders[0], panels[1].Recorder);
             Assert.Same(panels[0].Meter, panels[1].Meter);
             Assert.Same(buttonsRight[0], panels[1].RecordButtonParam);
+        }
+
+        [Fact]
+        public void Faders_OfTheLeftAndRightPanels_SpanTheVolumeScalar_AndReachTheRecorderTheyShare()
+        {
+            left[0].SourceExists = right[0].SourceExists = true;
+            left[0].ModeSelector = 2;
+            ObservableCollection<SourcePanel> panels = new SourcePanelDataService().GetSourcePanels(left, right,
+                new ObservableCollection<Soundcard> { new Soundcard() }, recorders, new ObservableCollection<Meter> { new Meter() },
+                new ObservableCollection<Fader> { new Fader() }, buttons, buttonsRight);
+            control.OnStartup = false;
+            var console = new StringWriter();
+            TextWriter before = Console.Out;
+            Console.SetOut(console);
+            try
+            {
+                // The fader's tag is the panel's SourceID; SetVolume returns quietly for a recorder
+                // with no device, while a tag with no recorder writes its exception to the console.
+                foreach (SourcePanel panel in panels)
+                    Messenger.Default.Send(new FaderLevelChangedMessage(panel.Source.SourceID, IntPtr.Zero, 0, panel.FaderMaximum));
+            }
+            finally { Console.SetOut(before); }
+
+            Assert.Equal(new[] { 0, 100 }, panels.Select(p => p.Source.SourceID));
+            Assert.All(panels, p => Assert.Equal((0.0, 1.0), (p.FaderMinimum, p.FaderMaximum)));
+            Assert.Equal("", console.ToString());
         }
 
         [Fact]

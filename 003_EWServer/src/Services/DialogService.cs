@@ -80,9 +80,11 @@ namespace EW_Server.Services
         /// <summary>
         /// Rack Window
         /// </summary>
-        public void Show_RackView()
+        public void Show_RackView(object dataContext)
         {
             rackView = new RackView();
+            // The view model is in place before Show, whose first render can raise Loaded.
+            rackView.DataContext = dataContext;
             // Making the rack the application's main window lets later dialogs use
             // Application.Current.MainWindow as their Owner.
             Application.Current.MainWindow = rackView;

@@ -594,16 +594,17 @@ namespace EW_Server.Services
 
         #region Faders
         /// <summary>
-        /// The first fader message after construction or a view update is dropped. Any exception
-        /// from SetVolume, such as an out-of-range Tag, is written to the console and swallowed,
-        /// and OnStartup is cleared either way.
+        /// The first fader message after construction or a view update is dropped. A tag above 99
+        /// (a right-hand panel) sets the recorder it shares, tag - 100. Any exception from
+        /// SetVolume, such as an out-of-range Tag, is written to the console and swallowed, and
+        /// OnStartup is cleared either way.
         /// </summary>
         private void OnFaderLevelChanged(FaderLevelChangedMessage obj)
         {
             try
             {
                 if (!OnStartup)
-                    recordService_NAudio.SetVolume(Recorders[obj.Tag], (float)obj.Value, obj.Channel);
+                    recordService_NAudio.SetVolume(Recorders[obj.Tag > 99 ? obj.Tag - 100 : obj.Tag], (float)obj.Value, obj.Channel);
             }
             catch (Exception ex)
             {

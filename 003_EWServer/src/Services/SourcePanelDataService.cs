@@ -44,9 +44,9 @@ namespace EW_Server.Services
                         _sourcePanel.FaderLock = _sources[i].FaderLock;
                     else
                         _sourcePanel.FaderLock = false;
-                    // Every panel gets the same fader range: -100 to +20.
-                    _sourcePanel.FaderMaximum = 20;
-                    _sourcePanel.FaderMinimum = -100;
+                    // Every panel gets the same fader range: the volume scalar, 0 to 1.
+                    _sourcePanel.FaderMaximum = 1;
+                    _sourcePanel.FaderMinimum = 0;
                     _sourcePanels.Add(_sourcePanel);
 
                     // A right-hand panel is added only in Dual Mono Mode, and only when _sources_R
