@@ -329,6 +329,9 @@ namespace EW_Server.ViewModels
             // soundcardRepository having been created in LoadModels.
             if(_soundcards_selected != null)    _soundcards_selected = soundcardRepository.GetSoundcardsSelectedCopy(_soundcards_selected);
             if (_soundcards_selected != null) Soundcard_Selected = _soundcards_selected[sourceTitleIndex];
+            // The opening page decides whether Previous and Next can run.
+            PreviousCommand.RaiseCanExecuteChanged();
+            NextCommand.RaiseCanExecuteChanged();
 
         }
 
