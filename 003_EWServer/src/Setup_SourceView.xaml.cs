@@ -1,4 +1,6 @@
+using EW_Server.ViewModels;
 using System.Windows;
+using System.Windows.Controls;
 
 namespace EW_Server
 {
@@ -14,6 +16,15 @@ namespace EW_Server
         public Setup_SourceView()
         {
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// The combo writes the mode into the selected source, which does not notify; reading the
+        /// selection re-runs the view model's UpdateGUI, so the right-hand parts follow the mode.
+        /// </summary>
+        private void cbxMode_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            _ = ((Setup_SourceViewModel)DataContext).SelectedSource;
         }
     }
 }

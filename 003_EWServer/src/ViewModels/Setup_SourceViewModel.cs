@@ -332,6 +332,9 @@ namespace EW_Server.ViewModels
             selectedSource_Right.RemoteEnabled = false;
             selectedSource_Right.SourceEnabled = false;
             UpdateGUI();
+            // Source does not notify: re-raising the selections shows the cleared flags.
+            RaisePropertyChanged(() => SelectedSource);
+            RaisePropertyChanged(() => SelectedSource_Right);
         }
 
         private bool CanDeleteSource_Right(object obj)
@@ -349,6 +352,7 @@ namespace EW_Server.ViewModels
             selectedSource_Right.SourceEnabled = false;
 
             UpdateGUI();
+            RaisePropertyChanged(() => SelectedSource_Right);
         }
 
         private void Cancel()
