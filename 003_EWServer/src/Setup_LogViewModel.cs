@@ -149,8 +149,9 @@ namespace EW_Server
         private void ShowSetup_SilenceDetector()
         {
             // NewSource is null until a SetupWindowSelectedSourceMessage arrives, so this needs a
-            // selected source first.
-            Messages.TopRackPanelMessages.SetupMessage setupMessage = new Messages.TopRackPanelMessages.SetupMessage(Convert.ToInt32(NewSource.SourceID), EW.Enums.PANEL_TYPE.Meters);
+            // selected source first. A right-hand source (ID above 99) shares its left partner's
+            // meter, ID - 100.
+            Messages.TopRackPanelMessages.SetupMessage setupMessage = new Messages.TopRackPanelMessages.SetupMessage(Convert.ToInt32(NewSource.SourceID > 99 ? NewSource.SourceID - 100 : NewSource.SourceID), EW.Enums.PANEL_TYPE.Meters);
             Messenger.Default.Send(setupMessage);
         }
         private void ShowBrowseFolderDialog()
@@ -167,6 +168,7 @@ namespace EW_Server
             if (commonOpenFileDialog.ShowDialog() == CommonFileDialogResult.Ok)
             {
                 _newSource.LogArchivePath = commonOpenFileDialog.FileName;
+                RaisePropertyChanged(() => NewSource);
             }
         }
         private bool CanShowNumberPicker_Offset(object obj)

@@ -12,6 +12,7 @@ using Model;
 using NAudio.CoreAudioApi;
 using System;
 using System.Collections.ObjectModel;
+using System.Linq;
 using System.Windows.Input;
 
 namespace EW_Server.ViewModels
@@ -226,6 +227,7 @@ namespace EW_Server.ViewModels
             if (dialog.ShowDialog() == CommonFileDialogResult.Ok)
             {
                 _newSource.RemoteArchivePath = dialog.FileName;
+                RaisePropertyChanged(() => NewSource);
             }
         }
 
@@ -389,6 +391,8 @@ namespace EW_Server.ViewModels
             NewSource = new Source(source);
             _sourceID = obj.Index;
             GPIODevices = SimpleIoc.Default.GetInstance<IRackService>().GetGPIODevices();
+            // The picker opens on the source's stored device.
+            SelectedGPIODevice = GPIODevices.FirstOrDefault(device => device.Name == source.strIODevice);
         }
 
     }
