@@ -6,6 +6,7 @@ using System.Diagnostics;
 using System.IO;
 using System.IO.Pipes;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.Serialization;
 using System.Threading;
 using DAL;
@@ -149,6 +150,47 @@ namespace EW.Tests
 
             Assert.Same(edited, rack.GetGPIODevices());
             Assert.Same(editedMaps, rack.GetMonitorMaps());
+        }
+
+        private static void Tick(object timer, string method) =>
+            timer.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(timer, new object[method.StartsWith("OnTick") ? 2 : 1]);
+
+        [Fact]
+        public void ASourcesSave_PutsTheSavedSourcesWhereTheTimersLook_SoADueLogGetsOneNewSegment()
+        {
+            RegisterIOC(new ServerLicense { NumberOfSources = 8 }).SetAppSettings(new AppSettings());
+            // Rack as LoadModels and StartTimers leave it; its constructor ends at the licence check here.
+            Rack started = (Rack)FormatterServices.GetUninitializedObject(typeof(Rack));
+            started.ServerLicense = new ServerLicense { NumberOfSources = 8 };
+            started.sources = Sources(0, false);
+            started.sources_Right = Sources(100, false);
+            started.soundcards_selected = new ObservableCollection<Soundcard>(Enumerable.Range(0, 8).Select(i => new Soundcard()));
+            started.recorders = new ObservableCollection<Recorder>(Enumerable.Range(0, 8).Select(i => new Recorder()));
+            started.meters = new ObservableCollection<Meter>(Enumerable.Range(0, 8).Select(i => new Meter()));
+            started.faders = new ObservableCollection<Fader>(Enumerable.Range(0, 8).Select(i => new Fader()));
+            started.recordButtonParams = new ObservableCollection<RecordButtonParam>(Enumerable.Range(0, 8).Select(i => new RecordButtonParam()));
+            started.recordButtonParams_Right = new ObservableCollection<RecordButtonParam>(Enumerable.Range(0, 8).Select(i => new RecordButtonParam()));
+            started.bins = new ObservableCollection<Bin>(Enumerable.Range(0, 8).Select(i => new Bin()));
+            started.RecordControlService = Registered(new RecordControlService(started.sources, started.sources_Right, started.recorders,
+                started.faders, started.recordButtonParams, started.recordButtonParams_Right, started.bins));
+            // Rack.StartTimers; its ticks are run by hand below.
+            var timer = Registered(new LoggerRecordTimer(started.sources, started.sources_Right));
+            Tick(timer, "OnSystemShutdownPendingMessageReceived");
+            var segments = new ConcurrentQueue<int>();
+            Messenger.Default.Register<RecordStateChangedMessage>(Registered(new object()),
+                m => { if (m.Record_Type == RECORD_TYPE.Log_NewSegment) segments.Enqueue(m.Tag); }, true);
+
+            // The source setup saves its copies; in them source 3 is due for its next segment.
+            ISourceRepository repository = new SourceRepository();
+            ObservableCollection<Source> saved = repository.GetSourcesCopy(started.sources);
+            saved[3].intRecordInterval = 15;
+            saved[3].dtNextRecord = DateTime.Now;
+            // After the sources, UpdateSources looks the recorders up on the sound card (Windows COM).
+            Assert.Throws<DllNotFoundException>(() => started.UpdateSources(saved, repository.GetSourcesCopy(started.sources_Right)));
+            Tick(timer, "OnTick_LoggerRecord");
+            Tick(timer, "OnTick_LoggerRecord");
+
+            Assert.Equal(new[] { 3 }, segments);
         }
 
         [Fact]

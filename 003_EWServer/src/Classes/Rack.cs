@@ -648,9 +648,12 @@ namespace EW_Server.Classes
         }
         public void UpdateSources(ObservableCollection<Source> sourcesToSave, ObservableCollection<Source> sourcesToSave_Right)
         {
-            // Both sides now refer to the sender's collection instances.
-            sources = sourcesToSave;
-            sources_Right = sourcesToSave_Right;
+            // The saved sources go into the collections that the timers, RecordControlService and
+            // the rack service share, as UpdateSource does for one source.
+            for (int i = 0; i < sourcesToSave.Count; i++)
+                sources[i] = sourcesToSave[i];
+            for (int i = 0; i < sourcesToSave_Right.Count; i++)
+                sources_Right[i] = sourcesToSave_Right[i];
 
             SourcePanelDataService sourcePanelDataService = new SourcePanelDataService();
             // These panels are built with the previous recorders. UpdateRackView at the end
