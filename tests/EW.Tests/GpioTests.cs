@@ -268,6 +268,34 @@ namespace EW.Tests
             }
         }
 
+        /// <summary>Saves a device, opens it for edit as the window does, and saves it again.</summary>
+        private static GPIO EditAndSave(GPIO device)
+        {
+            IGPIORepository repository = new GPIORepository();
+            repository.SaveNewGPIODevice(device);
+            Setup_GPIOViewModel setup = new Setup_GPIOViewModel();
+            // As the window's type combo, which selects the device's type once it gets the device.
+            setup.PropertyChanged += (s, e) => { if (e.PropertyName == "GPIODevice") Messenger.Default.Send(new SetupGPIO_DeviceTypeChangedMessage(true)); };
+            try
+            {
+                Messenger.Default.Send(new GPIOEditorWindowOpenedMessage(0, "", device, true));
+                setup.SaveCommand.Execute(null);
+                return repository.GetGPIODevices().Single(g => g.ID == device.ID);
+            }
+            finally
+            {
+                Messenger.Default.Unregister(setup);
+                repository.DeleteGPIODevices(new ObservableCollection<GPIO> { device });
+            }
+        }
+
+        [Fact]
+        public void EditingADropFileDevice_KeepsItsNameFolderAndPort()
+        {
+            GPIO stored = EditAndSave(new GPIO { GPIOType = GPIO_TYPE.TEXT_FILE, Name = "Studio drop", FileLocation = "/srv/drop", FileName = "now.txt", Port = 7 });
+            Assert.Equal(new object[] { "Studio drop", "/srv/drop", "now.txt", 7 }, new object[] { stored.Name, stored.FileLocation, stored.FileName, stored.Port });
+        }
+
         [Fact]
         public void WheatNetContactClosureStartsOrStopsPerTheRemoteEventsAction()
         {

@@ -236,8 +236,9 @@ namespace EW_Server.ViewModels.GPIOViewModels
     private void OnCustomMessage_WindowOpened(GPIOEditorWindowOpenedMessage obj)
     {
 
-      GPIODevice = obj.GPIODevice;
+      // Set first: the view's type combo sends the type change as soon as it gets the device.
       IsInEditMode = obj.EditMode;
+      GPIODevice = obj.GPIODevice;
 
 
       // Edit mode replaces this title below.
