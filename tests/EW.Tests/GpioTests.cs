@@ -69,10 +69,10 @@ namespace EW.Tests
                 new RemoteEvent { ID_GPIO = WheatNet.ID, Name = "SLIO 4", EventReceived = "SLIOEVENT:4", SourceID = 5, Action = REMOTE_EVENT_ACTION.START_STOP },
                 new RemoteEvent { ID_GPIO = WheatNet.ID, Name = "SLIO 5", EventReceived = "SLIOEVENT:5", SourceID = 4, Action = REMOTE_EVENT_ACTION.START_STOP_INVERT } }, WheatNet.ID));
 
-            // One active source, for the source lists of the setup and assignment windows.
+            // Two active sources, for the source lists of the setup and assignment windows.
             if (!SimpleIoc.Default.IsRegistered<IAppConfigService>()) SimpleIoc.Default.Register<IAppConfigService, AppConfigService>();
-            SimpleIoc.Default.GetInstance<IAppConfigService>().SetAppConfig(new AppConfig { NumSources = 1 });
-            Rack.SetSources(new ObservableCollection<Source> { new Source(0) { SourceExists = true, SourceEnabled = true } }, new ObservableCollection<Source>());
+            SimpleIoc.Default.GetInstance<IAppConfigService>().SetAppConfig(new AppConfig { NumSources = 2 });
+            Rack.SetSources(new ObservableCollection<Source> { new Source(0) { SourceExists = true, SourceEnabled = true }, new Source(1) { SourceExists = true, SourceEnabled = true } }, new ObservableCollection<Source>());
 
             ObservableCollection<GPIO> devices = new ObservableCollection<GPIO> { Card, WheatNet, NexGen };
             Rack.SetGPIODevices(devices);
@@ -294,6 +294,12 @@ namespace EW.Tests
         {
             GPIO stored = EditAndSave(new GPIO { GPIOType = GPIO_TYPE.TEXT_FILE, Name = "Studio drop", FileLocation = "/srv/drop", FileName = "now.txt", Port = 7 });
             Assert.Equal(new object[] { "Studio drop", "/srv/drop", "now.txt", 7 }, new object[] { stored.Name, stored.FileLocation, stored.FileName, stored.Port });
+        }
+
+        [Fact]
+        public void EditingADevice_KeepsItsSource()
+        {
+            Assert.Equal(1, EditAndSave(new GPIO { GPIOType = GPIO_TYPE.NEXGEN, Name = "Studio B NexGen", SourceID = 1 }).SourceID);
         }
 
         [Fact]

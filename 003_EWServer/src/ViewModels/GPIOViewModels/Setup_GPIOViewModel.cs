@@ -265,6 +265,9 @@ namespace EW_Server.ViewModels.GPIOViewModels
       if (Sources.Count > 0)
       {
         SelectedSource = Sources[0];
+        // An edited device keeps its own source.
+        foreach (Source source in Sources)
+          if (IsInEditMode && source.SourceID == GPIODevice.SourceID) SelectedSource = source;
       }
 
       RaisePropertyChanged(() => GPIODevice);
