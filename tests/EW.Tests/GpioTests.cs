@@ -238,6 +238,25 @@ namespace EW.Tests
         }
 
         [Fact]
+        public void TestOfARowNotSavedYet_FiresTheRelayTheRowShows()
+        {
+            RemoteCommandAssignmentsViewModel assignments = new RemoteCommandAssignmentsViewModel();
+            try
+            {
+                Messenger.Default.Send(new RemoteCommandAssignmentsWindowOpenedMessage(0, "", f.Card, true));
+                assignments.AddCommand.Execute(null);
+                RemoteCommand relay10 = assignments.RemoteCommands.Last();
+                relay10.SLIO = "9";
+                assignments.NewRemoteCommandsFromView(new ObservableCollection<RemoteCommand> { relay10 });
+
+                assignments.SendTestCommand.Execute("ON");
+                Assert.Equal(0x02, File.ReadAllBytes(f.Ports)[3]);
+                assignments.SendTestCommand.Execute("OFF");
+            }
+            finally { Messenger.Default.Unregister(assignments); }
+        }
+
+        [Fact]
         public void TheCardIsDetected()
         {
             GPIO card = Assert.Single(new NorrotecService().GetSeaIODevices());

@@ -207,14 +207,9 @@ namespace EW_Server.ViewModels.GPIOViewModels
       {
         if (GPIODevice.GPIOType == GPIO_TYPE.WHEATNET_IP || GPIODevice.GPIOType == GPIO_TYPE.NORROTEC)
         {
-          int result;
           foreach (var remote in RemoteCommands)
           {
-            // For WheatNet and Norrotec, SLIO holds a zero-based index and CommandToSend is
-            // one-based. For example, SLIO "0" becomes "SLIOEVENT:1". If SLIO does not parse, the
-            // old CommandToSend is kept, but GPIOType is still set.
-            bool success = Int32.TryParse(remote.SLIO, out result);
-            if (success) remote.CommandToSend = "SLIOEVENT:" + (result + 1);
+            SetCommandToSend(remote);
             remote.GPIOType = GPIODevice.GPIOType;
           }
         }
@@ -245,6 +240,15 @@ namespace EW_Server.ViewModels.GPIOViewModels
     {
       SelectedRemoteCommands = selectedRemoteCommands;
     }
+    private void SetCommandToSend(RemoteCommand remote)
+    {
+      int result;
+      // For WheatNet and Norrotec, SLIO holds a zero-based index and CommandToSend is
+      // one-based. For example, SLIO "0" becomes "SLIOEVENT:1". If SLIO does not parse, the
+      // old CommandToSend is kept.
+      bool success = Int32.TryParse(remote.SLIO, out result);
+      if (success) remote.CommandToSend = "SLIOEVENT:" + (result + 1);
+    }
     private bool CanSendTest(string status)
     {
       if (SelectedRemoteCommands.Count > 0) return true;
@@ -253,12 +257,13 @@ namespace EW_Server.ViewModels.GPIOViewModels
     private void SendTest(string status)
     {
 
-      // Only the first selected command is tested. Its device is looked up by ID_GPIO rather than
-      // taken from GPIODevice.
+      // Only the first selected command is tested, with the relay it shows, saved or not. Its
+      // device is looked up by ID_GPIO rather than taken from GPIODevice.
       if (SelectedRemoteCommands.Count < 1) return;
       GPIOService gpioService = new GPIOService();
       GPIO gpioDevice = gpioService.GetGPIDeviceByID(SelectedRemoteCommands[0].ID_GPIO);
       if (gpioDevice == null) return;
+      SetCommandToSend(SelectedRemoteCommands[0]);
 
       //Wheatstone device
       if (gpioDevice.GPIOType == GPIO_TYPE.WHEATNET_IP)  SendTest_Wheatstone(gpioDevice, status);
