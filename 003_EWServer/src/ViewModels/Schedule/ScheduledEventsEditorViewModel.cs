@@ -152,12 +152,15 @@ namespace EW_Server.ViewModels.Schedule
         private void Save_AddAnotherEvent()
         {
             DAL.IScheduledEventRepository repo = new DAL.ScheduledEventRepository();
-            repo.SaveScheduledEvent(ScheduledEvent);
+            if (!IsInEditMode) repo.SaveScheduledEvent(ScheduledEvent);
+            else repo.UpdateScheduledEvent(ScheduledEvent);
+            // What follows is a new event; the queue is rebuilt now, as Save's close request does.
+            IsInEditMode = false;
+            GalaSoft.MvvmLight.Messaging.Messenger.Default.Send(new ScheduledEvent_UpdateScheduleItemsMessage(true));
             MessageBox.Show(ScheduledEvent.Name + " was saved.", "Event Saved", MessageBoxButton.OK, MessageBoxImage.Information);
             // The next event is built from the one just saved and keeps its settings. It gets a
-            // new ID from the current clock ticks, and the source fields are applied again. This
-            // path always calls SaveScheduledEvent, whatever IsInEditMode is, and leaves the
-            // dialog open.
+            // new ID from the current clock ticks, and the source fields are applied again. The
+            // dialog stays open.
             ScheduledEvent = new ScheduledEvent(ScheduledEvent){ID=DateTime.Now.Ticks, SourceID=SourceID,SourceNumberAndName=SourceNumberAndName};
         }
 
