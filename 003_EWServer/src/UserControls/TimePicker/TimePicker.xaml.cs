@@ -7,6 +7,8 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using EW_Server.Services;
+using EW_Server.Messages;
+using GalaSoft.MvvmLight.Messaging;
 
 namespace EW_Server.UserControls.TimePicker
 {
@@ -74,23 +76,23 @@ namespace EW_Server.UserControls.TimePicker
         }
         /// <summary>
         /// Keeps EW_Hour within 0..23. For example, setting 30 stores 30 and raises this with 30,
-        /// and SetValue(23) raises it again with 23. That second call sets 23 once more, an equal
-        /// value, so WPF raises no further change and the recursion ends. Zero and negatives settle
-        /// at 0 the same way.
+        /// and SetCurrentValue(23), which keeps a binding on EW_Hour, raises it again with 23. That
+        /// second call sets 23 once more, an equal value, so WPF raises no further change and the
+        /// recursion ends. Zero and negatives settle at 0 the same way.
         /// </summary>
         protected virtual void OnEW_HourPropertyChanged(int value)
         {
             if (value <= 0)
             {
                 value = 0;
-                SetValue(EW_HourProperty, value);
+                SetCurrentValue(EW_HourProperty, value);
             }
             else
             {
                 if (value >= 23)
                 {
                     value = 23;
-                    SetValue(EW_HourProperty, value);
+                    SetCurrentValue(EW_HourProperty, value);
                 }
             }
         }
@@ -120,14 +122,14 @@ namespace EW_Server.UserControls.TimePicker
             if (value <= 0)
             {
                 value = 0;
-                SetValue(EW_MinuteProperty, value);
+                SetCurrentValue(EW_MinuteProperty, value);
             }
             else
             {
                 if (value >= 59)
                 {
                     value = 59;
-                    SetValue(EW_MinuteProperty, value);
+                    SetCurrentValue(EW_MinuteProperty, value);
                 }
             }
         }
@@ -157,14 +159,14 @@ namespace EW_Server.UserControls.TimePicker
             if (value <= 0)
             {
                 value = 0;
-                SetValue(EW_SecondProperty, value);
+                SetCurrentValue(EW_SecondProperty, value);
             }
             else
             {
                 if (value >= 59)
                 {
                     value = 59;
-                    SetValue(EW_SecondProperty, value);
+                    SetCurrentValue(EW_SecondProperty, value);
                 }
             }
         }
@@ -194,14 +196,14 @@ namespace EW_Server.UserControls.TimePicker
             if (value <= 0)
             {
                 value = 0;
-                SetValue(EW_MillisecondProperty, value);
+                SetCurrentValue(EW_MillisecondProperty, value);
             }
             else
             {
                 if (value >= 999)
                 {
                     value = 999;
-                    SetValue(EW_MillisecondProperty, value);
+                    SetCurrentValue(EW_MillisecondProperty, value);
                 }
             }
         }
@@ -221,8 +223,8 @@ namespace EW_Server.UserControls.TimePicker
 
         /// <summary>
         /// Up and Down step the value by one within 0..59. If the text is empty or not an int,
-        /// TryParse fails and the key changes nothing. Writing Text pushes the value through the
-        /// PropertyChanged binding at once.
+        /// TryParse fails and the key changes nothing. Writing Text raises TextChanged, which hands
+        /// the value on at once.
         /// </summary>
         private void txt_PreviewKeyDown(object sender, KeyEventArgs e)
         {
@@ -329,6 +331,22 @@ namespace EW_Server.UserControls.TimePicker
         private void TextBox_PreviewMouseDown(object sender, MouseButtonEventArgs e)
         {
             ((TextBox)sender).SelectAll();
+        }
+
+        /// <summary>
+        /// A typed or stepped value goes to the view model as a "..." pick of it does. The boxes'
+        /// bindings are Explicit, so they never SetValue EW_*, which would replace its one-way
+        /// binding; SetCurrentValue keeps that binding and runs the clamp. A box that only shows a
+        /// new bound value holds EW_*'s value and sends nothing.
+        /// </summary>
+        private void TextBox_TextChanged(object sender, TextChangedEventArgs e)
+        {
+            DependencyProperty property = sender == txtHour ? EW_HourProperty : sender == txtMinutes ? EW_MinuteProperty
+                : sender == txtSeconds ? EW_SecondProperty : EW_MillisecondProperty;
+            int value;
+            if (!int.TryParse(((TextBox)sender).Text, out value) || value == (int)GetValue(property)) return;
+            SetCurrentValue(property, value);
+            Messenger.Default.Send(new NumberPickerApplyMessage(EW_Name, property.Name.Substring(3), (int)GetValue(property)));
         }
 
         #endregion textboxes

@@ -7,6 +7,8 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using EW_Server.Services;
+using EW_Server.Messages;
+using GalaSoft.MvvmLight.Messaging;
 
 namespace EW_Server.UserControls.TimePicker
 {
@@ -82,14 +84,14 @@ namespace EW_Server.UserControls.TimePicker
             if (value <= 0)
             {
                 value = 0;
-                SetValue(EW_MinuteProperty, value);
+                SetCurrentValue(EW_MinuteProperty, value);
             }
             else
             {
                 if (value >= 59)
                 {
                     value = 59;
-                    SetValue(EW_MinuteProperty, value);
+                    SetCurrentValue(EW_MinuteProperty, value);
                 }
             }
         }
@@ -119,14 +121,14 @@ namespace EW_Server.UserControls.TimePicker
             if (value <= 0)
             {
                 value = 0;
-                SetValue(EW_SecondProperty, value);
+                SetCurrentValue(EW_SecondProperty, value);
             }
             else
             {
                 if (value >= 59)
                 {
                     value = 59;
-                    SetValue(EW_SecondProperty, value);
+                    SetCurrentValue(EW_SecondProperty, value);
                 }
             }
         }
@@ -156,14 +158,14 @@ namespace EW_Server.UserControls.TimePicker
             if (value <= 0)
             {
                 value = 0;
-                SetValue(EW_MillisecondProperty, value);
+                SetCurrentValue(EW_MillisecondProperty, value);
             }
             else
             {
                 if (value >= 999)
                 {
                     value = 999;
-                    SetValue(EW_MillisecondProperty, value);
+                    SetCurrentValue(EW_MillisecondProperty, value);
                 }
             }
         }
@@ -286,6 +288,22 @@ namespace EW_Server.UserControls.TimePicker
         private void TextBox_PreviewMouseDown(object sender, MouseButtonEventArgs e)
         {
             ((TextBox)sender).SelectAll();
+        }
+
+        /// <summary>
+        /// A typed or stepped value goes to the view model as a "..." pick of it does. The boxes'
+        /// bindings are Explicit, so they never SetValue EW_*, which would replace its one-way
+        /// binding; SetCurrentValue keeps that binding and runs the clamp. A box that only shows a
+        /// new bound value holds EW_*'s value and sends nothing.
+        /// </summary>
+        private void TextBox_TextChanged(object sender, TextChangedEventArgs e)
+        {
+            DependencyProperty property = sender == txtMinutes ? EW_MinuteProperty
+                : sender == txtSeconds ? EW_SecondProperty : EW_MillisecondProperty;
+            int value;
+            if (!int.TryParse(((TextBox)sender).Text, out value) || value == (int)GetValue(property)) return;
+            SetCurrentValue(property, value);
+            Messenger.Default.Send(new NumberPickerApplyMessage(EW_Name, property.Name.Substring(3), (int)GetValue(property)));
         }
 
         #endregion textboxes
