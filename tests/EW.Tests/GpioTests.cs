@@ -69,10 +69,10 @@ namespace EW.Tests
                 new RemoteEvent { ID_GPIO = WheatNet.ID, Name = "SLIO 4", EventReceived = "SLIOEVENT:4", SourceID = 5, Action = REMOTE_EVENT_ACTION.START_STOP },
                 new RemoteEvent { ID_GPIO = WheatNet.ID, Name = "SLIO 5", EventReceived = "SLIOEVENT:5", SourceID = 4, Action = REMOTE_EVENT_ACTION.START_STOP_INVERT } }, WheatNet.ID));
 
-            // One active source, for the source lists of the setup and assignment windows.
+            // Two active sources, for the source lists of the setup and assignment windows.
             if (!SimpleIoc.Default.IsRegistered<IAppConfigService>()) SimpleIoc.Default.Register<IAppConfigService, AppConfigService>();
-            SimpleIoc.Default.GetInstance<IAppConfigService>().SetAppConfig(new AppConfig { NumSources = 1 });
-            Rack.SetSources(new ObservableCollection<Source> { new Source(0) { SourceExists = true, SourceEnabled = true } }, new ObservableCollection<Source>());
+            SimpleIoc.Default.GetInstance<IAppConfigService>().SetAppConfig(new AppConfig { NumSources = 2 });
+            Rack.SetSources(new ObservableCollection<Source> { new Source(0) { SourceExists = true, SourceEnabled = true }, new Source(1) { SourceExists = true, SourceEnabled = true } }, new ObservableCollection<Source>());
 
             ObservableCollection<GPIO> devices = new ObservableCollection<GPIO> { Card, WheatNet, NexGen };
             Rack.SetGPIODevices(devices);
@@ -238,6 +238,25 @@ namespace EW.Tests
         }
 
         [Fact]
+        public void TestOfARowNotSavedYet_FiresTheRelayTheRowShows()
+        {
+            RemoteCommandAssignmentsViewModel assignments = new RemoteCommandAssignmentsViewModel();
+            try
+            {
+                Messenger.Default.Send(new RemoteCommandAssignmentsWindowOpenedMessage(0, "", f.Card, true));
+                assignments.AddCommand.Execute(null);
+                RemoteCommand relay10 = assignments.RemoteCommands.Last();
+                relay10.SLIO = "9";
+                assignments.NewRemoteCommandsFromView(new ObservableCollection<RemoteCommand> { relay10 });
+
+                assignments.SendTestCommand.Execute("ON");
+                Assert.Equal(0x02, File.ReadAllBytes(f.Ports)[3]);
+                assignments.SendTestCommand.Execute("OFF");
+            }
+            finally { Messenger.Default.Unregister(assignments); }
+        }
+
+        [Fact]
         public void TheCardIsDetected()
         {
             GPIO card = Assert.Single(new NorrotecService().GetSeaIODevices());
@@ -266,6 +285,40 @@ namespace EW.Tests
                 Messenger.Default.Unregister(setup);
                 repository.DeleteGPIODevices(new ObservableCollection<GPIO> { device });
             }
+        }
+
+        /// <summary>Saves a device, opens it for edit as the window does, and saves it again.</summary>
+        private static GPIO EditAndSave(GPIO device)
+        {
+            IGPIORepository repository = new GPIORepository();
+            repository.SaveNewGPIODevice(device);
+            Setup_GPIOViewModel setup = new Setup_GPIOViewModel();
+            // As the window's type combo, which selects the device's type once it gets the device.
+            setup.PropertyChanged += (s, e) => { if (e.PropertyName == "GPIODevice") Messenger.Default.Send(new SetupGPIO_DeviceTypeChangedMessage(true)); };
+            try
+            {
+                Messenger.Default.Send(new GPIOEditorWindowOpenedMessage(0, "", device, true));
+                setup.SaveCommand.Execute(null);
+                return repository.GetGPIODevices().Single(g => g.ID == device.ID);
+            }
+            finally
+            {
+                Messenger.Default.Unregister(setup);
+                repository.DeleteGPIODevices(new ObservableCollection<GPIO> { device });
+            }
+        }
+
+        [Fact]
+        public void EditingADropFileDevice_KeepsItsNameFolderAndPort()
+        {
+            GPIO stored = EditAndSave(new GPIO { GPIOType = GPIO_TYPE.TEXT_FILE, Name = "Studio drop", FileLocation = "/srv/drop", FileName = "now.txt", Port = 7 });
+            Assert.Equal(new object[] { "Studio drop", "/srv/drop", "now.txt", 7 }, new object[] { stored.Name, stored.FileLocation, stored.FileName, stored.Port });
+        }
+
+        [Fact]
+        public void EditingADevice_KeepsItsSource()
+        {
+            Assert.Equal(1, EditAndSave(new GPIO { GPIOType = GPIO_TYPE.NEXGEN, Name = "Studio B NexGen", SourceID = 1 }).SourceID);
         }
 
         [Fact]
