@@ -438,6 +438,8 @@ namespace EW.Tests
         {
             using (var smtp = new SmtpListener())
             {
+                // The program's earlier saves create the server folder; MessagingRepository assumes it.
+                Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + @"\EchoWave\Latitude\Server");
                 IMessagingRepository messaging = new MessagingRepository();
                 messaging.SaveSMTPSettings(new SMTPConfig { SMTPServerName = "127.0.0.1", Port = smtp.Port, Sender = "server@example.org", Username = "", Password = "", EnableSSL = false });
                 IRackService rack = Rack();
