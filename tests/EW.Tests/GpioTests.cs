@@ -217,7 +217,7 @@ namespace EW.Tests
         }
 
         [Fact]
-        public void TestCommandOfARelayAssignedToTheCardSetsItsBit()
+        public void TestCommandOfARelayAssignedToTheCard_SetsTheBitOfTheRelayTheRowShows()
         {
             RemoteCommandAssignmentsViewModel assignments = new RemoteCommandAssignmentsViewModel();
             try
@@ -225,33 +225,13 @@ namespace EW.Tests
                 Messenger.Default.Send(new RemoteCommandAssignmentsWindowOpenedMessage(0, "", f.Card, true));
                 assignments.AddCommand.Execute(null);
                 RemoteCommand relay10 = assignments.RemoteCommands.Last();
-                relay10.SLIO = "9";
-                assignments.CloseCommand.Execute("true");
+                relay10.SLIO = "9";    // picked, not saved yet
                 assignments.NewRemoteCommandsFromView(new ObservableCollection<RemoteCommand> { relay10 });
 
                 assignments.SendTestCommand.Execute("ON");
                 Assert.Equal(0x02, File.ReadAllBytes(f.Ports)[3]);
                 assignments.SendTestCommand.Execute("OFF");
                 Assert.Equal(0x00, File.ReadAllBytes(f.Ports)[3]);
-            }
-            finally { Messenger.Default.Unregister(assignments); }
-        }
-
-        [Fact]
-        public void TestOfARowNotSavedYet_FiresTheRelayTheRowShows()
-        {
-            RemoteCommandAssignmentsViewModel assignments = new RemoteCommandAssignmentsViewModel();
-            try
-            {
-                Messenger.Default.Send(new RemoteCommandAssignmentsWindowOpenedMessage(0, "", f.Card, true));
-                assignments.AddCommand.Execute(null);
-                RemoteCommand relay10 = assignments.RemoteCommands.Last();
-                relay10.SLIO = "9";
-                assignments.NewRemoteCommandsFromView(new ObservableCollection<RemoteCommand> { relay10 });
-
-                assignments.SendTestCommand.Execute("ON");
-                Assert.Equal(0x02, File.ReadAllBytes(f.Ports)[3]);
-                assignments.SendTestCommand.Execute("OFF");
             }
             finally { Messenger.Default.Unregister(assignments); }
         }
