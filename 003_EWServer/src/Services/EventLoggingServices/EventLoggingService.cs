@@ -17,6 +17,10 @@ namespace EW_Server.Services.EventLoggingServices
         List<EventReportItem> EventReportItems;
         List<RemoteEventReportItem> RemoteEventReportItems;
         Timer tmrLoggingQueueReader;
+        // Messages arrive on other threads than the tick: each list is appended, written and
+        // swapped under its lock.
+        readonly object EventReportItemsLock = new object();
+        readonly object RemoteEventReportItemsLock = new object();
 
         public EventLoggingService()
         {
@@ -43,15 +47,21 @@ namespace EW_Server.Services.EventLoggingServices
         {
             //Write Report Event Items to Database
             IReportRepository reportRepository = new ReportRepository();
-            reportRepository.AppendReportItems(EventReportItems);
-            // Each flush starts a new list. A list is passed to the repository on every tick, even
-            // when it is empty.
-            EventReportItems = new List<EventReportItem>();
+            lock (EventReportItemsLock)
+            {
+                reportRepository.AppendReportItems(EventReportItems);
+                // Each flush starts a new list. A list is passed to the repository on every tick, even
+                // when it is empty.
+                EventReportItems = new List<EventReportItem>();
+            }
 
             //Write Report Event Items to MySQL Database
             IRemoteEventLogRepository remoteEventLogRepository = new RemoteEventLogRepository();
-            remoteEventLogRepository.AppendRemoteEventReportItems(RemoteEventReportItems);
-            RemoteEventReportItems = new List<RemoteEventReportItem>();
+            lock (RemoteEventReportItemsLock)
+            {
+                remoteEventLogRepository.AppendRemoteEventReportItems(RemoteEventReportItems);
+                RemoteEventReportItems = new List<RemoteEventReportItem>();
+            }
         }
 
         /// <summary>
@@ -60,12 +70,14 @@ namespace EW_Server.Services.EventLoggingServices
         /// </summary>
         private void OnEventLoggingMessageReceived(EventLoggingMessage obj)
         {
-            EventReportItems.Add(obj.ReportItem);
+            lock (EventReportItemsLock)
+                EventReportItems.Add(obj.ReportItem);
         }
 
         private void OnRemoteEventLoggingMessageReceived(RemoteEventLoggingMessage obj)
         {
-            RemoteEventReportItems.Add(obj.ReportItem);
+            lock (RemoteEventReportItemsLock)
+                RemoteEventReportItems.Add(obj.ReportItem);
         }
     }
 }
