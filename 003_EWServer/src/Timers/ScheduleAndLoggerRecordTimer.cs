@@ -31,6 +31,9 @@ namespace EW_Server.Timers
         private Timer tmrScheduleRecordTimer;
         private DateTime dtCurrentTime;
         private List<ScheduleItem> ScheduleItemRecordQueue;
+        // A tick and the queue rebuilds run on different threads, and ticks can overlap: the queue
+        // is swapped and read under this lock.
+        private readonly object ScheduleItemRecordQueueLock = new object();
         private RecordStateChangedMessage recordStateChangedMessage;
         private ObservableCollection<Source> Sources;
         private ObservableCollection<Source> Sources_Right;
@@ -64,7 +67,8 @@ namespace EW_Server.Timers
                 return;
 
             scheduledEventService = new ScheduledEventService();
-            ScheduleItemRecordQueue = scheduledEventService.BuildSchedule();
+            lock (ScheduleItemRecordQueueLock)
+                ScheduleItemRecordQueue = scheduledEventService.BuildSchedule();
         }
 
         #endregion
@@ -77,7 +81,8 @@ namespace EW_Server.Timers
         private void OnCustomMessage_UpdateScheduleItems(ScheduledEvent_UpdateScheduleItemsMessage obj)
         {
             scheduledEventService = new ScheduledEventService();
-            ScheduleItemRecordQueue = scheduledEventService.BuildSchedule();
+            lock (ScheduleItemRecordQueueLock)
+                ScheduleItemRecordQueue = scheduledEventService.BuildSchedule();
         }
 
         #endregion
@@ -87,7 +92,7 @@ namespace EW_Server.Timers
         private void StartTimer()
         {
             // Elapsed runs on a thread-pool thread, not the UI thread. The queue reference can be
-            // swapped by the message handlers while the timer is running.
+            // swapped by the message handlers while the timer is running, but not during a tick.
             tmrScheduleRecordTimer = new Timer(500);
             tmrScheduleRecordTimer.Elapsed += OnTick_ScheduleRecord;
             tmrScheduleRecordTimer.AutoReset = true;
@@ -99,6 +104,7 @@ namespace EW_Server.Timers
         {
             dtCurrentTime = DateTime.Now;
     
+            lock (ScheduleItemRecordQueueLock)
             while (ScheduleItemRecordQueue.Count > 0)
             {
                 // Equal times count as due. Only items strictly in the future stop the loop.
