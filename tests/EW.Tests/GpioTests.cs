@@ -328,8 +328,8 @@ namespace EW.Tests
         {
             using (Seen seen = new Seen())
             {
-                // As the device's network client sends one read.
-                Messenger.Default.Send(new NetworkClientReceivedMessage("<SLIOEVENT:4|LVL:1>" + Environment.NewLine + "<SLIOEVENT:5|LVL:0>", f.WheatNet));
+                // As the device's network client sends one read; a reply line without '|' comes first.
+                Messenger.Default.Send(new NetworkClientReceivedMessage("<ERROR>" + Environment.NewLine + "<SLIOEVENT:4|LVL:1>" + Environment.NewLine + "<SLIOEVENT:5|LVL:0>", f.WheatNet));
                 Assert.Equal("On", seen.Log(i => i.Event == "SLIO 4").Status);
                 Assert.Equal("Off", seen.Log(i => i.Event == "SLIO 5").Status);
             }

@@ -82,13 +82,16 @@ namespace EW_Server.Services.NetworkClientServices
         /// <summary>
         /// Reads the IO number between the first character and the first '|'. For example,
         /// "&lt;12|LVL:1&gt;" has '|' at index 3, so the length is 2 and iono is "12". A line with
-        /// no '|', or with '|' at index 0, gives a negative length and Substring throws. Record
-        /// messages are sent from here as a side effect.
+        /// no '|', or with '|' at index 0, returns the item unchanged. Record messages are sent from
+        /// here as a side effect.
         /// </summary>
         private RemoteEventReportItem WheatnetMessageRecieved(string message, GPIO gpioDevice, RemoteEventReportItem remoteEventReportItem)
         {
             bool startRecord = true;
             string iono = "";
+
+            if (message.IndexOf('|') < 1)
+                return remoteEventReportItem;
 
             iono = message.Substring(1, message.IndexOf('|') - 1);
 
