@@ -386,7 +386,25 @@ namespace EW.Tests
             File.WriteAllText(Path.Combine(dir, text.FileName), "<Date>2026-12-13~<Time>15:55:00~<Cart>CART003~<Cut>000~<Title>Last~<Artist>Sample Artist\n");
             Messenger.Default.Send(new SystemShutdownPendingMessage(true));
             Assert.Empty(Directory.GetFiles(dir));
-            Directory.Delete(dir);
+
+            // A temp file that a failed run left is imported, and the drop file after it.
+            File.WriteAllText(Path.Combine(dir, "~" + text.FileName), "<Date>2026-12-13~<Time>16:00:00~<Cart>CART004~<Cut>000~<Title>Left~<Artist>Sample Artist\n");
+            File.WriteAllText(Path.Combine(dir, text.FileName), "<Date>2026-12-13~<Time>16:05:00~<Cart>CART005~<Cut>000~<Title>Next~<Artist>Sample Artist\n");
+            new DataFileRetrievalService().Retrieve();
+            new DataFileRetrievalService().Retrieve();
+            log = new RemoteEventLogRepository().GetRemoteEventReportItems(DateTime.MinValue, DateTime.MaxValue, REPORT_TYPE.REPORT_ALL);
+            Assert.Equal(new[] { "CART004", "CART005" }, log.Where(i => i.Event == text.Name && i.DateTimeStamp.Hour == 16).Select(i => i.Cart).OrderBy(c => c));
+            Assert.Empty(Directory.GetFiles(dir));
+
+            // A line with a bad date is reported, and its file kept for the next run.
+            var errors = new System.Collections.Generic.List<EventReportItem>();
+            Messenger.Default.Register<EventLoggingMessage>(errors, m => errors.Add(m.ReportItem));
+            File.WriteAllText(Path.Combine(dir, text.FileName), "<Date>2026-13-13~<Time>16:10:00~<Cart>CART006\n");
+            new DataFileRetrievalService().Retrieve();
+            Messenger.Default.Unregister(errors);
+            Assert.Equal(Errors.ERROR.IO_GENERAL_ERROR, Assert.Single(errors, i => i.Details.Contains(dir)).Error);
+            Assert.True(File.Exists(Path.Combine(dir, "~" + text.FileName)));
+            Directory.Delete(dir, true);
 
             using (MySqlConnection connection = new MySqlConnection("server=localhost;uid=root;pwd=<ROOT_PASSWORD>;database=EW_ServerDB"))
             {

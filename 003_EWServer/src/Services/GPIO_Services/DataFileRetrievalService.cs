@@ -1,5 +1,7 @@
 using EW_Server.IOC;
+using EW_Server.Messages.EventLoggingMessages;
 using GalaSoft.MvvmLight.Ioc;
+using GalaSoft.MvvmLight.Messaging;
 using Model;
 using System;
 using System.Collections.Generic;
@@ -34,7 +36,8 @@ namespace EW_Server.Services.GPIO_Services
 
         /// <summary>
         /// The drop file is renamed to "~" + name before reading. This lets the writer start a
-        /// fresh drop file, and the same entries are not imported twice.
+        /// fresh drop file, and the same entries are not imported twice. A temp file that a failed
+        /// run left is imported first; the drop file is moved on the next run.
         /// </summary>
         private void Retrieve(GPIO gpioDevice)
         {
@@ -46,14 +49,11 @@ namespace EW_Server.Services.GPIO_Services
 
             try
             {
-                if (!File.Exists(activeFilePath))
+                if (!File.Exists(activeFilePath) && !File.Exists(tempFilePath))
                     return;
 
-                // Make sure old temp file doesn't exist, and move file to "Temp" file name
-                if (File.Exists(tempFilePath))
-                    File.Delete(tempFilePath);
-                
-                if (File.Exists(activeFilePath))
+                // Move file to "Temp" file name, unless an old temp file still holds entries to import
+                if (File.Exists(activeFilePath) && !File.Exists(tempFilePath))
                 {
                     File.Move(activeFilePath, tempFilePath);
                 }
@@ -73,7 +73,17 @@ namespace EW_Server.Services.GPIO_Services
                 if (File.Exists(tempFilePath))
                     File.Delete(tempFilePath);
             }
-            catch (Exception) { }              
+            catch (Exception ex)
+            {
+                // The temp file is kept, so its entries are imported on the next run.
+                EventReportItem reportItem = new EventReportItem();
+                reportItem.TimeStamp = DateTime.Now;
+                reportItem.Type = Enums.REPORT_TYPE.REPORT_ERROR;
+                reportItem.Error = Errors.ERROR.IO_GENERAL_ERROR;
+                reportItem.Details = "Could not import file! \n" + tempFilePath + "\n\n" + ex.Message;
+                reportItem.Severity = Errors.SEVERITY.WARNING;
+                Messenger.Default.Send(new EventLoggingMessage(reportItem));
+            }
         }
 
         private List<string> RetrieveData_Text(string file)
@@ -206,7 +216,7 @@ namespace EW_Server.Services.GPIO_Services
                     {
                         string sdate = eachTerm[0].Replace("<Date>", "");
                         // A bad date or time throws out of this method before the repository call,
-                        // so no line of this file is written.
+                        // so no line of this file is written until the line is corrected.
                         date = DateTime.Parse(sdate);
                         string sTime = eachTerm[1].Replace("<Time>", "");
                         time = TimeSpan.Parse(sTime);
@@ -266,7 +276,8 @@ namespace EW_Server.Services.GPIO_Services
             }
 
             DAL.MySQL.RemoteEventLogRepository repo = new DAL.MySQL.RemoteEventLogRepository();
-            repo.AppendRemoteEventReportItems(reportItems);
+            if (!repo.AppendRemoteEventReportItems(reportItems))
+                throw new Exception("Could not write to the remote event log.");
         }
 
         private void WriteToDB(GPIO gpioDevice, List<RemoteEventReportItem> reportItems)
@@ -287,7 +298,8 @@ namespace EW_Server.Services.GPIO_Services
             }
 
             DAL.MySQL.RemoteEventLogRepository repo = new DAL.MySQL.RemoteEventLogRepository();
-            repo.AppendRemoteEventReportItems(reportItems);
+            if (!repo.AppendRemoteEventReportItems(reportItems))
+                throw new Exception("Could not write to the remote event log.");
         }
     }
 }
