@@ -166,6 +166,23 @@ namespace EW.Tests
             Assert.StartsWith("CalneVel Latitude Event Report - Studio", text);
             Assert.Contains("\t" + title + "Errors\t\tError creating file.  Source 3 \n\tdisk\tWarning!", text);
             Assert.Contains("," + title + "Errors,,Error creating file.,,Source 3,,\n\tdisk,Warning!", csv);
+
+            // A report folder that can't be written (here a file in its place): the failure is
+            // logged and no report is opened.
+            string reports = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "/Reports";
+            var logged = Receive<EventLoggingMessage>();
+            Directory.Move(reports, reports + ".kept");
+            try
+            {
+                File.WriteAllText(reports, "");
+                new ExportReportService(DateTime.Today, DateTime.Today, REPORT_TYPE.REPORT_ERROR, EXPORT_OPTION.TEXT);
+                Next(logged, m => m.ReportItem.Error == ERROR.IO_CREATE_FILE_ERROR, 0);
+            }
+            finally
+            {
+                File.Delete(reports);
+                Directory.Move(reports + ".kept", reports);
+            }
         }
 
         /// <summary>Runs the export and returns the new report file's text.</summary>

@@ -92,8 +92,8 @@ namespace EW_Server.Services.SystemServices
                     reportItem.Severity = Errors.SEVERITY.WARNING;
                     EventLoggingMessage messege = new EventLoggingMessage(reportItem);
                     Messenger.Default.Send(messege);        // records in log and database and ports
-                    // Returning here means the file is not opened. A failed create below still
-                    // falls through to Process.Start.
+                    // Returning here means the file is not opened. A failed create below returns
+                    // too.
                     return;
                 }
             }
@@ -174,6 +174,7 @@ namespace EW_Server.Services.SystemServices
                     reportItem.Severity = Errors.SEVERITY.WARNING;
                     EventLoggingMessage messege = new EventLoggingMessage(reportItem);
                     Messenger.Default.Send(messege);        // records in log and database and ports
+                    return;
                 }
             }
 
