@@ -190,6 +190,7 @@ namespace EW_Server.Timers
         private void OnSystemShutdownPendingMessageReceived(SystemShutdownPendingMessage obj)
         {
             tmrSystem.Dispose();
+            tmrSystem_Hourly.Dispose();
         }
 
         #endregion

@@ -29,8 +29,9 @@ namespace EW_Server.Services.RecordServices
             else
                 intNewInterval = source.intRecordInterval;
 
-            intCurrentHour = DateTime.Now.Hour;
-            dtNextRecord = DateTime.Now.Date.AddHours(intCurrentHour);
+            DateTime dtNow = DateTime.Now;
+            intCurrentHour = dtNow.Hour;
+            dtNextRecord = dtNow.Date.AddHours(intCurrentHour);
             dtNextRecord += TimeSpan.FromMinutes(source.Offset);
 
             while (dtNextRecord < DateTime.Now)
