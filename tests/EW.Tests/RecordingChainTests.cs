@@ -106,20 +106,25 @@ namespace EW.Tests
         [Fact]
         public void Start_WithoutDevice_FolderAndFileNamed_ErrorLogged_ButtonStaysOff()
         {
+            right[0].ChannelMode_Log = right[0].ChannelMode_Remote = CHANNEL_MODE.MONO_R_TO_STEREO;
             Send(0, RECORD_TYPE.Manual, DUAL_MONO_MODE.DUAL_MONO_NONE, RECORD_ACTION.START);
             Send(100, RECORD_TYPE.Remote, DUAL_MONO_MODE.DUAL_MONO_RIGHT, RECORD_ACTION.START);
+            Send(100, RECORD_TYPE.Log, DUAL_MONO_MODE.DUAL_MONO_RIGHT, RECORD_ACTION.START);
 
             RecorderDetails log = recorders[0].Recorder_Log_A, remote = recorders[0].Recorder_Remote_B;
+            // Set B takes the right source's channel modes.
+            Assert.Equal(CHANNEL_MODE.MONO_R_TO_STEREO, recorders[0].Recorder_Log_B.channel_mode);
+            Assert.Equal(CHANNEL_MODE.MONO_R_TO_STEREO, remote.channel_mode);
             Assert.Matches(@"^~\d\d_\d\d_\d\d_\d{3}\.mp3$", log.strFileName);
             Assert.Matches(@"^~\d\d_\d\d_\d\d_\d{3}\.mp3$", remote.strFileName);
             Assert.Equal(root + "\\Src0\\" + DateTime.Now.ToString("yyyyMMdd_dddd") + "\\" + log.strFileName, log.strFilePath);
             Assert.True(Directory.Exists(DayFolder("Src0")));
             Assert.True(Directory.Exists(DayFolder("Src100")));
             // Set A reports the missing device as such, set B (the right source) as a general error.
-            Assert.Equal("RECORD_DEVICE_NOT_FOUND RECORD_GENERAL_ERROR", string.Join(" ", Events().Select(e => e.Error)));
+            Assert.Equal("RECORD_DEVICE_NOT_FOUND RECORD_GENERAL_ERROR RECORD_GENERAL_ERROR", string.Join(" ", Events().Select(e => e.Error)));
             Assert.All(Events(), e => Assert.Equal(SEVERITY.CRITICAL, e.Severity));
             Assert.False(buttons[0].IsOn_Manual);
-            Assert.False(buttonsRight[0].IsOn_Remote);
+            Assert.False(buttonsRight[0].IsOn_Remote || buttonsRight[0].IsOn_Log);
         }
 
         [Fact]

@@ -372,7 +372,7 @@ namespace EW_Server.Services
 
                 Recorders[tag].Recorder_Log_B.TimeStamp_Record = DateTime.Now;
                 Recorders[tag].dual_mono_mode = dualMonoMode;
-                Recorders[tag].Recorder_Log_B.channel_mode = Sources[tag].ChannelMode_Log;
+                Recorders[tag].Recorder_Log_B.channel_mode = Sources_Right[tag].ChannelMode_Log;
 
                 // StopRecording_Log writes segment info from the recorder fields set above, so
                 // they must all be filled before Record is called.
@@ -473,7 +473,7 @@ namespace EW_Server.Services
 
                 Recorders[tag].Recorder_Remote_B.TimeStamp_Record = DateTime.Now;
                 Recorders[tag].dual_mono_mode = dualMonoMode;
-                Recorders[tag].Recorder_Remote_B.channel_mode = Sources[tag].ChannelMode_Remote;
+                Recorders[tag].Recorder_Remote_B.channel_mode = Sources_Right[tag].ChannelMode_Remote;
 
                 _output = recordService_NAudio.Record(Recorders[tag], tag, RECORD_TYPE.Remote, false);
             }
