@@ -188,8 +188,8 @@ namespace EW.Tests
             Assert.Equal(due.AddMinutes(15), left[0].dtNextRecord);
             RecorderDetails log = recorders[0].Recorder_Log_A;
             Assert.Matches(@"^~\d\d_\d\d_\d\d\.mp3$", log.strFileName);
-            EventReportItem segment = Events().Single(e => e.Event == EVENT.LogRecordStateChanged);
-            Assert.Equal("New Log Segment Started Start", segment.Details);
+            // With no device the new segment does not start: its error is logged, and no start.
+            Assert.Equal(ERROR.RECORD_DEVICE_NOT_FOUND, Events().Single().Error);
 
             // What StopRecording_Log does once a device has recorded the segment.
             new SegmentInfoService().CreateSegmentInfo(log);

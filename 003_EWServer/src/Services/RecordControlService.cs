@@ -172,8 +172,8 @@ namespace EW_Server.Services
                 if (obj.Action == RECORD_ACTION.START)
                 {
                     // Passes the raw tag, because StartNewLoggingSegment applies the same
-                    // minus-100 rule itself.
-                    StartNewLoggingSegment(obj.Tag, dualMonoMode, channelMode);
+                    // minus-100 rule itself. A segment that fails to start is not logged.
+                    if (StartNewLoggingSegment(obj.Tag, dualMonoMode, channelMode) != ERROR.NO_ERROR) return;
 
                     SendEventLoggingMessage_RecordStateChanged(intIndex, srcThis.SourceNumberAndName, obj.Record_Type, obj.Action);
                 }
@@ -313,9 +313,9 @@ namespace EW_Server.Services
         /// then starts with restart true, so its file name has whole seconds only. The next segment
         /// time advances from its previous scheduled value, not from now: with a 15-minute
         /// interval, a due time of 10:00 becomes 10:15 even if the message is handled a few seconds
-        /// late, so segment boundaries don't drift.
+        /// late, so segment boundaries don't drift. Returns the result of the new segment's start.
         /// </summary>
-        private void StartNewLoggingSegment(int tag, DUAL_MONO_MODE dualMonoMode, CHANNEL_MODE channelMode)
+        private ERROR StartNewLoggingSegment(int tag, DUAL_MONO_MODE dualMonoMode, CHANNEL_MODE channelMode)
         {
             int intIndex = tag;
 
@@ -331,7 +331,7 @@ namespace EW_Server.Services
             else
                 Sources[intIndex].dtNextRecord = Sources[intIndex].dtNextRecord + TimeSpan.FromMinutes(Sources[intIndex].intRecordInterval);
 
-            StartRecording_Log(intIndex, dualMonoMode, true);
+            return StartRecording_Log(intIndex, dualMonoMode, true);
         }
 
         /// <summary>
