@@ -209,6 +209,7 @@ namespace EW.Tests
             right.Add(new Source(101));
             left[0].SourceExists = right[0].SourceExists = right[1].SourceExists = true;
             left[0].ModeSelector = 2;
+            left[0].FaderLock = true;
             recorders.Add(new Recorder());
             buttons.Add(new RecordButtonParam());
             buttonsRight.Add(new RecordButtonParam());
@@ -222,6 +223,7 @@ namespace EW.Tests
             Assert.Same(recorders[0], panels[1].Recorder);
             Assert.Same(panels[0].Meter, panels[1].Meter);
             Assert.Same(buttonsRight[0], panels[1].RecordButtonParam);
+            Assert.Equal(new[] { true, false }, panels.Select(p => p.FaderLock));
         }
 
         [Fact]

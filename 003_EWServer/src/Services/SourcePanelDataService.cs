@@ -63,7 +63,7 @@ namespace EW_Server.Services
                             _sourcePanel_R.Meter = _meters[i];
                             _sourcePanel_R.Fader = _faders[i];
                             _sourcePanel_R.RecordButtonParam = _recordButtonParams_Right[i];
-                            _sourcePanel.FaderLock = false;
+                            _sourcePanel_R.FaderLock = false;
                             _sourcePanels.Add(_sourcePanel_R);
                         }
                     }
