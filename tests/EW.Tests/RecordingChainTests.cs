@@ -265,6 +265,8 @@ namespace EW.Tests
                 var sendEmailService = new SendEmailService();    // the one Rack.LoadServices creates
                 try
                 {
+                    // The level a loud recorder with a device left before this one, which has none.
+                    typeof(MeterService).GetField("capturedMeterValue_L", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(meterService, 0.5f);
                     meterService.GetLevels(meters, recorders);
                     Assert.True(meters[0].SDAlarmPending_Left);
                     Assert.False(meters[0].SDAlarm_Left);

@@ -90,6 +90,8 @@ namespace EW_Server.Services.MeterServices
                     _meters[i].Left = capturedMeterValue_L;
                     _meters[i].Right = capturedMeterValue_R;
                 }
+                else
+                    capturedMeterValue_L = capturedMeterValue_R = 0;
                 _meters[i] = SD_Left(_meters[i], capturedMeterValue_L, i);
                 _meters[i] = SD_Right(_meters[i], capturedMeterValue_R, i);
                 // Any single meter with SDAlarm_LR set raises the summary alarm.
