@@ -150,6 +150,14 @@ namespace EW.Tests
             return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
         }
 
+        /// <summary>The first capture of a set of the service, its live device a placeholder.</summary>
+        NAudioCapture Capture(string set)
+        {
+            NAudioCapture capture = Field<ObservableCollection<NAudioCapture>>(Field<NAudioRecordService>(control, "recordService_NAudio"), set)[0];
+            capture.Capture = (NAudio.CoreAudioApi.WasapiCapture)FormatterServices.GetUninitializedObject(typeof(NAudio.CoreAudioApi.WasapiCapture));
+            return capture;
+        }
+
         [Fact]
         public void SetupSave_ShutsTheOldCapturesDown_SoARecordingStartedBeforeItStops()
         {
@@ -173,6 +181,26 @@ namespace EW.Tests
 
             Assert.False(capture.IsRecording_Log);
             Assert.False(captureRight.IsRecording_Log);
+            Assert.Null(captureRight.Capture);
+        }
+
+        [Fact]
+        public void StopAll_StopsTheRightSourcesRemoteRecordingOnSetB_WritesItsSegmentInfo_AndReleasesTheCapture()
+        {
+            NAudioCapture captureRight = Capture("_NAudioCaptures_B");
+            var encoder = (CaptureProcess)FormatterServices.GetUninitializedObject(typeof(CaptureProcess));
+            encoder.ffmpegIn = new MemoryStream();
+            typeof(NAudioCapture).GetField("captureProcess_Remote", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(captureRight, encoder);
+            captureRight.IsRecording_Remote = true;
+            recorders[0].Recorder_Remote_B.strFolderPath = DayFolder("Src100");
+            recorders[0].Recorder_Remote_B.strFileName = "~10_00_00_000.mp3";
+
+            // As Rack sends it on shutdown.
+            Messenger.Default.Send(new StopAllRecordingMessage(true, false, false));
+
+            Assert.False(captureRight.IsRecording_Remote);
+            Assert.True(File.Exists(Path.Combine(DayFolder("Src100"), "10_00_00_000.dat")));
+            Assert.Null(captureRight.Capture);
         }
 
         [Fact]

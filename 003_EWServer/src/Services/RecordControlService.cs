@@ -304,7 +304,7 @@ namespace EW_Server.Services
 
                 StopRecording_Remote(intIndex, DUAL_MONO_MODE.DUAL_MONO_RIGHT, CHANNEL_MODE.MONO_R_TO_STEREO);
 
-                recordService_NAudio.ShutdownRecorder(intIndex);
+                recordService_NAudio.ShutdownRecorder(intIndex + 100);
             }
         }
 
@@ -531,7 +531,7 @@ namespace EW_Server.Services
 
         /// <summary>
         /// Replaces every helper service and every collection except Bins. The old
-        /// NAudioRecordService's recordings are stopped (both sets), its set A captures shut
+        /// NAudioRecordService's recordings are stopped (both sets), its captures shut
         /// down, and a fresh one takes over, monitoring the new recorders as the constructor does.
         /// </summary>
         public void UpdateRecordControlService(
@@ -547,6 +547,7 @@ namespace EW_Server.Services
                 recordService_NAudio.Stop_B(Recorders[i], RECORD_TYPE.Log, i);
                 recordService_NAudio.Stop_B(Recorders[i], RECORD_TYPE.Remote, i);
                 recordService_NAudio.ShutdownRecorder(i);
+                recordService_NAudio.ShutdownRecorder(i + 100);
             }
             recordService_NAudio = new NAudioRecordService();
 

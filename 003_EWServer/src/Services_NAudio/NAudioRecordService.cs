@@ -365,11 +365,12 @@ namespace EW_Server.Services_NAudio
         /// </summary>
         public void ShutdownRecorder(int tag)
         {
-            // Only set A is shut down here. Both record types are stopped before the capture is
-            // disposed.
-            _NAudioCaptures_A[tag].StopCapture_Log();
-            _NAudioCaptures_A[tag].StopCapture_Remote();
-            _NAudioCaptures_A[tag].DisposeCapture();
+            // A tag above 99 shuts down set B at tag - 100, as the captures' IDs run; any other tag
+            // set A. Both record types are stopped before the capture is disposed.
+            NAudioCapture capture = tag > 99 ? _NAudioCaptures_B[tag - 100] : _NAudioCaptures_A[tag];
+            capture.StopCapture_Log();
+            capture.StopCapture_Remote();
+            capture.DisposeCapture();
         }
 
         #endregion
