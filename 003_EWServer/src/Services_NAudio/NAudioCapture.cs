@@ -259,13 +259,13 @@ namespace EW_Server.Services_NAudio
 
                     string outputD = "";
                     // A BitsPerSample of zero leaves the encoder's default sample format. A value
-                    // of 16 gives "-sample_fmt s16".
+                    // of 16 gives "-sample_fmt s16", and 32 (float) gives "-sample_fmt flt".
                     if (BitsPerSample > 0)
                     {
                         outputD = "-sample_fmt s" + BitsPerSample;
                          
                         if (BitsPerSample == 32)
-                            outputD = "-sample_fmt f32" + BitsPerSample;
+                            outputD = "-sample_fmt flt";
                     }
 
                     // The raw device stream is read from standard input. A 48 kHz stereo float
