@@ -132,6 +132,9 @@ namespace EW.Tests
         {
             buttons[0].IsOn_Log = true;
             buttonsRight[0].IsOn_Remote = true;
+            // Recording is on, but no buffer has yet arrived to create the encoder.
+            NAudioCapture capture = Capture("_NAudioCaptures_A"), captureRight = Capture("_NAudioCaptures_B");
+            capture.IsRecording_Log = captureRight.IsRecording_Remote = true;
             Send(0, RECORD_TYPE.Log, DUAL_MONO_MODE.DUAL_MONO_NONE, RECORD_ACTION.STOP);
             Send(100, RECORD_TYPE.Remote, DUAL_MONO_MODE.DUAL_MONO_RIGHT, RECORD_ACTION.STOP);
 

@@ -82,7 +82,7 @@ namespace EW_Server.Services_NAudio
         /// </summary>
         public int StopCapture_Log()
         {
-            if (!IsRecording_Log || captureProcess_Log.ffmpegIn == null)
+            if (!IsRecording_Log || captureProcess_Log == null || captureProcess_Log.ffmpegIn == null)
                 return 1;
 
             // Cleared first so the capture callback stops adding samples to the buffer that is
@@ -121,7 +121,7 @@ namespace EW_Server.Services_NAudio
         /// </summary>
         public int StopCapture_Remote()
         {
-            if (!IsRecording_Remote || captureProcess_Remote.ffmpegIn == null)
+            if (!IsRecording_Remote || captureProcess_Remote == null || captureProcess_Remote.ffmpegIn == null)
                 return 1;
 
             IsRecording_Remote = false;
