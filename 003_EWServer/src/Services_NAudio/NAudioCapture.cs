@@ -39,6 +39,7 @@ namespace EW_Server.Services_NAudio
         private string programFolder = "";
         private string waveFormatTag = "f";
         private double bufferLength = .1;
+        private readonly object recordLock = new object();
 
         NAudioGetRenderService getRenderService = new NAudioGetRenderService();
         MonitorService monitorService = new MonitorService();
@@ -89,6 +90,7 @@ namespace EW_Server.Services_NAudio
             // drained below.
             IsRecording_Log = false;
 
+            lock (recordLock)
             if (bufferedWaveProvider_Record != null)
             {
 
@@ -126,6 +128,7 @@ namespace EW_Server.Services_NAudio
 
             IsRecording_Remote = false;
 
+            lock (recordLock)
             if (bufferedWaveProvider_Record_Remote != null)
             {
 
@@ -203,6 +206,9 @@ namespace EW_Server.Services_NAudio
             if (bufferedWaveProvider_Monitor != null)
                 bufferedWaveProvider_Monitor.AddSamples(waveInEventArgs.Buffer, 0, waveInEventArgs.BytesRecorded);
 
+            // The buffers and encoders are checked and written under the lock that a stop from
+            // another thread takes to drain and close them.
+            lock (recordLock)
             if (IsRecording_Log)
             {
                 // ffmpeg
@@ -311,6 +317,7 @@ namespace EW_Server.Services_NAudio
             }
 
             //Remote
+            lock (recordLock)
             if (IsRecording_Remote)
             {
                 // ffmpeg

@@ -36,6 +36,7 @@ namespace EW_Server.Services_NAudio
                 return 1;
 
             IsRecording_Log = false;
+            lock (writerLock)
             if (writer != null)
             {
                 writer.Dispose();
@@ -52,6 +53,7 @@ namespace EW_Server.Services_NAudio
                 return 1;
 
             IsRecording_Remote = false;
+            lock (writerLock)
             if (writer_remote != null)
             {
                 writer_remote.Dispose();
@@ -76,6 +78,7 @@ namespace EW_Server.Services_NAudio
         int SourceID;
         bool blnIsWriterDisposed = true;
         bool blnIsWriterDisposed_Remote = true;
+        readonly object writerLock = new object();
 
         NAudioGetRenderService getRenderService = new NAudioGetRenderService();
         MonitorService monitorService = new MonitorService();
@@ -98,6 +101,9 @@ namespace EW_Server.Services_NAudio
             if (bufferedWaveProvider != null)
                 bufferedWaveProvider.AddSamples(waveInEventArgs.Buffer, 0, waveInEventArgs.BytesRecorded);
 
+            // The writers are checked and written under the lock that a stop from another thread
+            // takes to dispose them.
+            lock (writerLock)
             if (IsRecording_Log)
             {
                 if (writer == null || blnIsWriterDisposed)
@@ -112,6 +118,7 @@ namespace EW_Server.Services_NAudio
                 writer.Write(waveInEventArgs.Buffer, 0, waveInEventArgs.BytesRecorded);
             }
 
+            lock (writerLock)
             if (IsRecording_Remote)
             {
                 if (writer_remote == null || blnIsWriterDisposed_Remote)
