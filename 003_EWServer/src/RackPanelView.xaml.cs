@@ -191,11 +191,11 @@ namespace EW_Server
                 rightFader.SetBinding(Fader_Vertical.EW_ChannelProperty, faderRightChannelProperty);
                 rightFader.ValueChanged += Fader_ValueChanged;
 
-                // CH2 places its only fader in the left slot; a source that is not split shows it
-                // in the right slot, next to the left fader.
+                // CH2 places its only fader in the left slot; any other mode shows it in the right
+                // slot, next to the left fader.
                 if (Panel.Source.DualMonoMode == DUAL_MONO_MODE.DUAL_MONO_RIGHT)
                     Fader_NAudio_Left.Children.Add(rightFader);
-                else if (Panel.Source.DualMonoMode == DUAL_MONO_MODE.DUAL_MONO_NONE)
+                else
                     Fader_NAudio_Right.Children.Add(rightFader);
             }
 
