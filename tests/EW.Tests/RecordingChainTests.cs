@@ -106,20 +106,25 @@ namespace EW.Tests
         [Fact]
         public void Start_WithoutDevice_FolderAndFileNamed_ErrorLogged_ButtonStaysOff()
         {
+            right[0].ChannelMode_Log = right[0].ChannelMode_Remote = CHANNEL_MODE.MONO_R_TO_STEREO;
             Send(0, RECORD_TYPE.Manual, DUAL_MONO_MODE.DUAL_MONO_NONE, RECORD_ACTION.START);
             Send(100, RECORD_TYPE.Remote, DUAL_MONO_MODE.DUAL_MONO_RIGHT, RECORD_ACTION.START);
+            Send(100, RECORD_TYPE.Log, DUAL_MONO_MODE.DUAL_MONO_RIGHT, RECORD_ACTION.START);
 
             RecorderDetails log = recorders[0].Recorder_Log_A, remote = recorders[0].Recorder_Remote_B;
+            // Set B takes the right source's channel modes.
+            Assert.Equal(CHANNEL_MODE.MONO_R_TO_STEREO, recorders[0].Recorder_Log_B.channel_mode);
+            Assert.Equal(CHANNEL_MODE.MONO_R_TO_STEREO, remote.channel_mode);
             Assert.Matches(@"^~\d\d_\d\d_\d\d_\d{3}\.mp3$", log.strFileName);
             Assert.Matches(@"^~\d\d_\d\d_\d\d_\d{3}\.mp3$", remote.strFileName);
             Assert.Equal(root + "\\Src0\\" + DateTime.Now.ToString("yyyyMMdd_dddd") + "\\" + log.strFileName, log.strFilePath);
             Assert.True(Directory.Exists(DayFolder("Src0")));
             Assert.True(Directory.Exists(DayFolder("Src100")));
             // Set A reports the missing device as such, set B (the right source) as a general error.
-            Assert.Equal("RECORD_DEVICE_NOT_FOUND RECORD_GENERAL_ERROR", string.Join(" ", Events().Select(e => e.Error)));
+            Assert.Equal("RECORD_DEVICE_NOT_FOUND RECORD_GENERAL_ERROR RECORD_GENERAL_ERROR", string.Join(" ", Events().Select(e => e.Error)));
             Assert.All(Events(), e => Assert.Equal(SEVERITY.CRITICAL, e.Severity));
             Assert.False(buttons[0].IsOn_Manual);
-            Assert.False(buttonsRight[0].IsOn_Remote);
+            Assert.False(buttonsRight[0].IsOn_Remote || buttonsRight[0].IsOn_Log);
         }
 
         [Fact]
@@ -127,6 +132,9 @@ namespace EW.Tests
         {
             buttons[0].IsOn_Log = true;
             buttonsRight[0].IsOn_Remote = true;
+            // Recording is on, but no buffer has yet arrived to create the encoder.
+            NAudioCapture capture = Capture("_NAudioCaptures_A"), captureRight = Capture("_NAudioCaptures_B");
+            capture.IsRecording_Log = captureRight.IsRecording_Remote = true;
             Send(0, RECORD_TYPE.Log, DUAL_MONO_MODE.DUAL_MONO_NONE, RECORD_ACTION.STOP);
             Send(100, RECORD_TYPE.Remote, DUAL_MONO_MODE.DUAL_MONO_RIGHT, RECORD_ACTION.STOP);
 
@@ -143,6 +151,14 @@ namespace EW.Tests
         static T Field<T>(object owner, string name)
         {
             return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+        }
+
+        /// <summary>The first capture of a set of the service, its live device a placeholder.</summary>
+        NAudioCapture Capture(string set)
+        {
+            NAudioCapture capture = Field<ObservableCollection<NAudioCapture>>(Field<NAudioRecordService>(control, "recordService_NAudio"), set)[0];
+            capture.Capture = (NAudio.CoreAudioApi.WasapiCapture)FormatterServices.GetUninitializedObject(typeof(NAudio.CoreAudioApi.WasapiCapture));
+            return capture;
         }
 
         [Fact]
@@ -168,6 +184,26 @@ namespace EW.Tests
 
             Assert.False(capture.IsRecording_Log);
             Assert.False(captureRight.IsRecording_Log);
+            Assert.Null(captureRight.Capture);
+        }
+
+        [Fact]
+        public void StopAll_StopsTheRightSourcesRemoteRecordingOnSetB_WritesItsSegmentInfo_AndReleasesTheCapture()
+        {
+            NAudioCapture captureRight = Capture("_NAudioCaptures_B");
+            var encoder = (CaptureProcess)FormatterServices.GetUninitializedObject(typeof(CaptureProcess));
+            encoder.ffmpegIn = new MemoryStream();
+            typeof(NAudioCapture).GetField("captureProcess_Remote", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(captureRight, encoder);
+            captureRight.IsRecording_Remote = true;
+            recorders[0].Recorder_Remote_B.strFolderPath = DayFolder("Src100");
+            recorders[0].Recorder_Remote_B.strFileName = "~10_00_00_000.mp3";
+
+            // As Rack sends it on shutdown.
+            Messenger.Default.Send(new StopAllRecordingMessage(true, false, false));
+
+            Assert.False(captureRight.IsRecording_Remote);
+            Assert.True(File.Exists(Path.Combine(DayFolder("Src100"), "10_00_00_000.dat")));
+            Assert.Null(captureRight.Capture);
         }
 
         [Fact]
@@ -183,8 +219,8 @@ namespace EW.Tests
             Assert.Equal(due.AddMinutes(15), left[0].dtNextRecord);
             RecorderDetails log = recorders[0].Recorder_Log_A;
             Assert.Matches(@"^~\d\d_\d\d_\d\d\.mp3$", log.strFileName);
-            EventReportItem segment = Events().Single(e => e.Event == EVENT.LogRecordStateChanged);
-            Assert.Equal("New Log Segment Started Start", segment.Details);
+            // With no device the new segment does not start: its error is logged, and no start.
+            Assert.Equal(ERROR.RECORD_DEVICE_NOT_FOUND, Events().Single().Error);
 
             // What StopRecording_Log does once a device has recorded the segment.
             new SegmentInfoService().CreateSegmentInfo(log);
@@ -204,6 +240,7 @@ namespace EW.Tests
             right.Add(new Source(101));
             left[0].SourceExists = right[0].SourceExists = right[1].SourceExists = true;
             left[0].ModeSelector = 2;
+            left[0].FaderLock = true;
             recorders.Add(new Recorder());
             buttons.Add(new RecordButtonParam());
             buttonsRight.Add(new RecordButtonParam());
@@ -217,6 +254,7 @@ namespace EW.Tests
             Assert.Same(recorders[0], panels[1].Recorder);
             Assert.Same(panels[0].Meter, panels[1].Meter);
             Assert.Same(buttonsRight[0], panels[1].RecordButtonParam);
+            Assert.Equal(new[] { true, false }, panels.Select(p => p.FaderLock));
         }
 
         [Fact]
@@ -258,6 +296,8 @@ namespace EW.Tests
                 var sendEmailService = new SendEmailService();    // the one Rack.LoadServices creates
                 try
                 {
+                    // The level a loud recorder with a device left before this one, which has none.
+                    typeof(MeterService).GetField("capturedMeterValue_L", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(meterService, 0.5f);
                     meterService.GetLevels(meters, recorders);
                     Assert.True(meters[0].SDAlarmPending_Left);
                     Assert.False(meters[0].SDAlarm_Left);

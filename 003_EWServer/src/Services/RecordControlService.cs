@@ -172,8 +172,8 @@ namespace EW_Server.Services
                 if (obj.Action == RECORD_ACTION.START)
                 {
                     // Passes the raw tag, because StartNewLoggingSegment applies the same
-                    // minus-100 rule itself.
-                    StartNewLoggingSegment(obj.Tag, dualMonoMode, channelMode);
+                    // minus-100 rule itself. A segment that fails to start is not logged.
+                    if (StartNewLoggingSegment(obj.Tag, dualMonoMode, channelMode) != ERROR.NO_ERROR) return;
 
                     SendEventLoggingMessage_RecordStateChanged(intIndex, srcThis.SourceNumberAndName, obj.Record_Type, obj.Action);
                 }
@@ -304,7 +304,7 @@ namespace EW_Server.Services
 
                 StopRecording_Remote(intIndex, DUAL_MONO_MODE.DUAL_MONO_RIGHT, CHANNEL_MODE.MONO_R_TO_STEREO);
 
-                recordService_NAudio.ShutdownRecorder(intIndex);
+                recordService_NAudio.ShutdownRecorder(intIndex + 100);
             }
         }
 
@@ -313,9 +313,9 @@ namespace EW_Server.Services
         /// then starts with restart true, so its file name has whole seconds only. The next segment
         /// time advances from its previous scheduled value, not from now: with a 15-minute
         /// interval, a due time of 10:00 becomes 10:15 even if the message is handled a few seconds
-        /// late, so segment boundaries don't drift.
+        /// late, so segment boundaries don't drift. Returns the result of the new segment's start.
         /// </summary>
-        private void StartNewLoggingSegment(int tag, DUAL_MONO_MODE dualMonoMode, CHANNEL_MODE channelMode)
+        private ERROR StartNewLoggingSegment(int tag, DUAL_MONO_MODE dualMonoMode, CHANNEL_MODE channelMode)
         {
             int intIndex = tag;
 
@@ -331,7 +331,7 @@ namespace EW_Server.Services
             else
                 Sources[intIndex].dtNextRecord = Sources[intIndex].dtNextRecord + TimeSpan.FromMinutes(Sources[intIndex].intRecordInterval);
 
-            StartRecording_Log(intIndex, dualMonoMode, true);
+            return StartRecording_Log(intIndex, dualMonoMode, true);
         }
 
         /// <summary>
@@ -372,7 +372,7 @@ namespace EW_Server.Services
 
                 Recorders[tag].Recorder_Log_B.TimeStamp_Record = DateTime.Now;
                 Recorders[tag].dual_mono_mode = dualMonoMode;
-                Recorders[tag].Recorder_Log_B.channel_mode = Sources[tag].ChannelMode_Log;
+                Recorders[tag].Recorder_Log_B.channel_mode = Sources_Right[tag].ChannelMode_Log;
 
                 // StopRecording_Log writes segment info from the recorder fields set above, so
                 // they must all be filled before Record is called.
@@ -473,7 +473,7 @@ namespace EW_Server.Services
 
                 Recorders[tag].Recorder_Remote_B.TimeStamp_Record = DateTime.Now;
                 Recorders[tag].dual_mono_mode = dualMonoMode;
-                Recorders[tag].Recorder_Remote_B.channel_mode = Sources[tag].ChannelMode_Remote;
+                Recorders[tag].Recorder_Remote_B.channel_mode = Sources_Right[tag].ChannelMode_Remote;
 
                 _output = recordService_NAudio.Record(Recorders[tag], tag, RECORD_TYPE.Remote, false);
             }
@@ -531,7 +531,7 @@ namespace EW_Server.Services
 
         /// <summary>
         /// Replaces every helper service and every collection except Bins. The old
-        /// NAudioRecordService's recordings are stopped (both sets), its set A captures shut
+        /// NAudioRecordService's recordings are stopped (both sets), its captures shut
         /// down, and a fresh one takes over, monitoring the new recorders as the constructor does.
         /// </summary>
         public void UpdateRecordControlService(
@@ -547,6 +547,7 @@ namespace EW_Server.Services
                 recordService_NAudio.Stop_B(Recorders[i], RECORD_TYPE.Log, i);
                 recordService_NAudio.Stop_B(Recorders[i], RECORD_TYPE.Remote, i);
                 recordService_NAudio.ShutdownRecorder(i);
+                recordService_NAudio.ShutdownRecorder(i + 100);
             }
             recordService_NAudio = new NAudioRecordService();
 

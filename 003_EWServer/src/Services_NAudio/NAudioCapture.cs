@@ -39,6 +39,7 @@ namespace EW_Server.Services_NAudio
         private string programFolder = "";
         private string waveFormatTag = "f";
         private double bufferLength = .1;
+        private readonly object recordLock = new object();
 
         NAudioGetRenderService getRenderService = new NAudioGetRenderService();
         MonitorService monitorService = new MonitorService();
@@ -82,13 +83,14 @@ namespace EW_Server.Services_NAudio
         /// </summary>
         public int StopCapture_Log()
         {
-            if (!IsRecording_Log || captureProcess_Log.ffmpegIn == null)
+            if (!IsRecording_Log || captureProcess_Log == null || captureProcess_Log.ffmpegIn == null)
                 return 1;
 
             // Cleared first so the capture callback stops adding samples to the buffer that is
             // drained below.
             IsRecording_Log = false;
 
+            lock (recordLock)
             if (bufferedWaveProvider_Record != null)
             {
 
@@ -121,11 +123,12 @@ namespace EW_Server.Services_NAudio
         /// </summary>
         public int StopCapture_Remote()
         {
-            if (!IsRecording_Remote || captureProcess_Remote.ffmpegIn == null)
+            if (!IsRecording_Remote || captureProcess_Remote == null || captureProcess_Remote.ffmpegIn == null)
                 return 1;
 
             IsRecording_Remote = false;
 
+            lock (recordLock)
             if (bufferedWaveProvider_Record_Remote != null)
             {
 
@@ -203,6 +206,9 @@ namespace EW_Server.Services_NAudio
             if (bufferedWaveProvider_Monitor != null)
                 bufferedWaveProvider_Monitor.AddSamples(waveInEventArgs.Buffer, 0, waveInEventArgs.BytesRecorded);
 
+            // The buffers and encoders are checked and written under the lock that a stop from
+            // another thread takes to drain and close them.
+            lock (recordLock)
             if (IsRecording_Log)
             {
                 // ffmpeg
@@ -259,13 +265,13 @@ namespace EW_Server.Services_NAudio
 
                     string outputD = "";
                     // A BitsPerSample of zero leaves the encoder's default sample format. A value
-                    // of 16 gives "-sample_fmt s16".
+                    // of 16 gives "-sample_fmt s16", and 32 (float) gives "-sample_fmt flt".
                     if (BitsPerSample > 0)
                     {
                         outputD = "-sample_fmt s" + BitsPerSample;
                          
                         if (BitsPerSample == 32)
-                            outputD = "-sample_fmt f32" + BitsPerSample;
+                            outputD = "-sample_fmt flt";
                     }
 
                     // The raw device stream is read from standard input. A 48 kHz stereo float
@@ -311,6 +317,7 @@ namespace EW_Server.Services_NAudio
             }
 
             //Remote
+            lock (recordLock)
             if (IsRecording_Remote)
             {
                 // ffmpeg
