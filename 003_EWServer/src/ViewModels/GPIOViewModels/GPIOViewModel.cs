@@ -1,6 +1,8 @@
 using System;
 using System.Collections.ObjectModel;
+using System.IO;
 using System.Linq;
+using System.Xml.Serialization;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Ioc;
@@ -110,12 +112,15 @@ namespace EW_Server.ViewModels.GPIOViewModels
         {
             GPIO gpio = new GPIO();
 
-            // With a selection, the first selected device is sent instead of the new one, after it
-            // is given the ID a new GPIO got.
+            // With a selection, a copy of the first selected device is sent instead of the new one,
+            // after it is given the ID a new GPIO got; the listed device stays as it is.
             if(SelectedGPIODevices.Count > 0)
             {
                 long tempID = gpio.ID;
-                gpio = SelectedGPIODevices[0]; // copy mode
+                XmlSerializer serializer = new XmlSerializer(typeof(GPIO));
+                StringWriter writer = new StringWriter();
+                serializer.Serialize(writer, SelectedGPIODevices[0]);
+                gpio = (GPIO)serializer.Deserialize(new StringReader(writer.ToString())); // copy mode
                 gpio.ID = tempID;
             }
 
