@@ -299,6 +299,12 @@ namespace EW.Tests
         public void EditingADevice_KeepsItsSource()
         {
             Assert.Equal(1, EditAndSave(new GPIO { GPIOType = GPIO_TYPE.NEXGEN, Name = "Studio B NexGen", SourceID = 1 }).SourceID);
+
+            // With no active source to pick, the device is saved with the source it has.
+            IAppConfigService config = SimpleIoc.Default.GetInstance<IAppConfigService>();
+            config.SetAppConfig(new AppConfig { NumSources = 0 });
+            try { Assert.Equal(1, EditAndSave(new GPIO { GPIOType = GPIO_TYPE.TEXT_FILE, Name = "Studio B drop", SourceID = 1 }).SourceID); }
+            finally { config.SetAppConfig(new AppConfig { NumSources = 2 }); }
         }
 
         [Fact]

@@ -183,9 +183,9 @@ namespace EW_Server.ViewModels.GPIOViewModels
     {
       if(save)
       {
-        // SelectedSource must be set when saving. It is set only when at least one active source
-        // exists.
-        GPIODevice.SourceID = SelectedSource.SourceID;
+        // SelectedSource is set only when at least one active source exists; without one the
+        // device keeps its source ID.
+        if (SelectedSource != null) GPIODevice.SourceID = SelectedSource.SourceID;
 
         //Norrotec device
         if(GPIODevice.GPIOType == GPIO_TYPE.WHEATNET_IP || GPIODevice.GPIOType == GPIO_TYPE.NORROTEC ) GPIODevice.SourceID = -1;
