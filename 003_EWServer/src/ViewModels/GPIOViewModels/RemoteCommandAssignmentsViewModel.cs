@@ -332,6 +332,8 @@ namespace EW_Server.ViewModels.GPIOViewModels
           RemoteCommand_AvailableCommands.Add("Relay " + (i + 1));
         }
       }
+      RaisePropertyChanged(() => Subtitle);
+      RaisePropertyChanged(() => RemoteCommand_AvailableCommands);
 
     }
 

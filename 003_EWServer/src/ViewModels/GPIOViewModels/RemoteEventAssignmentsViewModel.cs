@@ -270,6 +270,8 @@ namespace EW_Server.ViewModels.GPIOViewModels
           RemoteEvent_AvailableEvents.Add("Opto " + (i + 1));
         }
       }
+      RaisePropertyChanged(() => Subtitle);
+      RaisePropertyChanged(() => RemoteEvent_AvailableEvents);
 
     }
 
