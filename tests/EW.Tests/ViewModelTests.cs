@@ -7,13 +7,17 @@ using DAL;
 using DAL.SystemSettings;
 using EW_Server.IOC;
 using EW_Server.Messages;
+using EW_Server.Messages.GPIOMessages;
+using EW_Server.Messages.SystemMessages;
 using EW_Server.ViewModels;
+using EW_Server.ViewModels.GPIOViewModels;
 using EW_Server.ViewModels.Notification;
 using EW_Server.ViewModels.SystemViewModels;
 using GalaSoft.MvvmLight.Ioc;
 using GalaSoft.MvvmLight.Messaging;
 using Model;
 using Xunit;
+using static EW.Enums;
 
 namespace EW.Tests
 {
@@ -108,6 +112,47 @@ namespace EW.Tests
                 .Invoke(vm, new object[] { new SetupWindowSelectedSourceMessage(new Source(0), 0, "Remote") });
 
             Assert.Same(devices, vm.GPIODevices);
+        }
+
+        [Fact]
+        public void GPIOList_AddWithADeviceSelected_OpensTheSetupWithACopy()
+        {
+            var vm = Vm(new GPIOViewModel());
+            GPIO listed = new GPIO { Name = Unique(), GPIOType = GPIO_TYPE.NEXGEN, Port = 52112 };
+            long id = listed.ID;
+            vm.SelectedGPIODevices.Add(listed);
+            var opened = Receive<OpenWindowDialogMessage>();
+
+            vm.AddCommand.Execute(null);
+
+            GPIO sent = (GPIO)Assert.Single(opened).Obj;
+            Assert.NotSame(listed, sent);
+            Assert.NotEqual(id, sent.ID);
+            Assert.Equal(id, listed.ID);
+            Assert.Equal(new object[] { listed.Name, GPIO_TYPE.NEXGEN, 52112 }, new object[] { sent.Name, sent.GPIOType, sent.Port });
+        }
+
+        [Fact]
+        public void AssignmentWindows_ShowTheDevicesNameAndLabels_WhenOpenedAfterTheViewBound()
+        {
+            Rack();
+            if (!SimpleIoc.Default.IsRegistered<IAppConfigService>()) SimpleIoc.Default.Register<IAppConfigService, AppConfigService>();
+            SimpleIoc.Default.GetInstance<IAppConfigService>().SetAppConfig(new AppConfig { NumSources = 0 });
+            GPIO card = new GPIO { Name = Unique(), GPIOType = GPIO_TYPE.NORROTEC };
+            var commands = Vm(new RemoteCommandAssignmentsViewModel());
+            var events = Vm(new RemoteEventAssignmentsViewModel());
+            var raised = new List<string>();
+            commands.PropertyChanged += (s, e) => raised.Add(e.PropertyName);
+            events.PropertyChanged += (s, e) => raised.Add(e.PropertyName);
+
+            Messenger.Default.Send(new RemoteCommandAssignmentsWindowOpenedMessage(0, "", card, true));
+            Messenger.Default.Send(new RemoteEventAssignmentsWindowOpenedMessage(0, "", card, true));
+
+            Assert.Equal("Relay 1", commands.RemoteCommand_AvailableCommands[0]);
+            Assert.Equal("Opto 1", events.RemoteEvent_AvailableEvents[0]);
+            Assert.Equal(2, raised.FindAll(n => n == "Subtitle").Count);
+            Assert.Contains("RemoteCommand_AvailableCommands", raised);
+            Assert.Contains("RemoteEvent_AvailableEvents", raised);
         }
 
         [Fact]
