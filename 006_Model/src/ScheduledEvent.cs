@@ -126,10 +126,9 @@ namespace Model
             this.ScheduleFrequency = _scheduledEvent.ScheduleFrequency;
             this.Status = _scheduledEvent.Status;
             this.RecordType = _scheduledEvent.RecordType;
-            // Days and Hours are shared, not copied, so changing a flag on the copy changes the
-            // source too.
-            this.Days = _scheduledEvent.Days;
-            this.Hours = _scheduledEvent.Hours;
+            // Days and Hours are copied, so changing a flag on the copy leaves the source as it is.
+            this.Days = new ObservableCollection<bool>(_scheduledEvent.Days);
+            this.Hours = new ObservableCollection<bool>(_scheduledEvent.Hours);
         }
 
         /// <summary>

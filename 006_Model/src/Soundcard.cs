@@ -50,6 +50,7 @@ namespace Model
             modelNumber_ASI = soundcard.modelNumber_ASI;
             maxInputs_Line_ASI = soundcard.maxInputs_Line_ASI;
             maxInputs_AES_ASI = soundcard.maxInputs_AES_ASI;
+            maxInputs_MIC_ASI = soundcard.maxInputs_MIC_ASI;
             numTuners_ASI = soundcard.numTuners_ASI;
             numPlayers_ASI = soundcard.numPlayers_ASI;
             adapterIndex_ASI = soundcard.adapterIndex_ASI;

@@ -47,6 +47,25 @@ namespace EW.Tests
         }
 
         [Fact]
+        public void ScheduledEvent_CopyIsIndependentOfTheOriginal()
+        {
+            ScheduledEvent scheduledEvent = new ScheduledEvent(true);
+            ScheduledEvent copy = new ScheduledEvent(scheduledEvent);
+            copy.Days[1] = false;
+            copy.Hours[5] = false;
+
+            Assert.True(scheduledEvent.Days[1]);
+            Assert.True(scheduledEvent.Hours[5]);
+        }
+
+        [Fact]
+        public void Soundcard_CopyKeepsTheInputCounts()
+        {
+            Soundcard copy = new Soundcard(new Soundcard(true) { maxInputs_Line_ASI = 4, maxInputs_AES_ASI = 2, maxInputs_MIC_ASI = 2 });
+            Assert.Equal(new[] { 4, 2, 2 }, new[] { copy.maxInputs_Line_ASI, copy.maxInputs_AES_ASI, copy.maxInputs_MIC_ASI });
+        }
+
+        [Fact]
         public void Source_XmlRoundTripKeepsSettingsAndDropsTheDelayQueues()
         {
             Source source = new Source(101) { LogFileType = 3, LogArchivePath = "/archive", StartDelay = 2000 };
