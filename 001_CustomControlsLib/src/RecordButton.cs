@@ -175,10 +175,7 @@ namespace CustomControlsLib
             RecordButton recordButton = d as RecordButton;
             if (recordButton != null)
             {
-                if (((bool)e.NewValue) == true)
-                {
-                    recordButton.OnEnabledPropertyChanged((bool)e.NewValue);
-                }
+                recordButton.OnEnabledPropertyChanged((bool)e.NewValue);
             }
         }
 

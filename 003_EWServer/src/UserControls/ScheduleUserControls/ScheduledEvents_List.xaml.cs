@@ -86,11 +86,11 @@ namespace EW_Server.UserControls.ScheduleUserControls
 
             if (path_lv.ActualWidth > 600)
             {
-                // 520 is the sum of the fixed columns (70+150+150+100+70). The vertical scrollbar
+                // 540 is the sum of the fixed columns (70+150+150+100+70). The vertical scrollbar
                 // width is reserved so the columns still fit when it shows. For example, a width
-                // of 1000 with a 17 scrollbar gives totalW 463, and Enabled and Playlist each get
-                // 231.5.
-                double totalW = path_lv.ActualWidth - 520 - SystemParameters.VerticalScrollBarWidth;
+                // of 1000 with a 17 scrollbar gives totalW 443, and Enabled and Playlist each get
+                // 221.5.
+                double totalW = path_lv.ActualWidth - 540 - SystemParameters.VerticalScrollBarWidth;
 
                 double colWA = 0.5;
                 double colWB = 0.5;

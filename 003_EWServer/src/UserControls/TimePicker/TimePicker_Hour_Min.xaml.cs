@@ -202,13 +202,15 @@ namespace EW_Server.UserControls.TimePicker
         }
 
         /// <summary>
-        /// Up and Down step the box by one, with bounds 0..59 for both the hour and minute boxes.
+        /// Up and Down step the box by one, with bounds 0..23 for the hour box and 0..59 for the
+        /// minute box.
         /// Empty or non-numeric text fails TryParse and the key is ignored.
         /// </summary>
         private void txt_PreviewKeyDown(object sender, KeyEventArgs e)
         {
             if (e.Key != Key.Down && e.Key != Key.Up) return;
 
+            int max = sender == txtHour ? 23 : 59;
             int val = 0;
             bool conv = System.Int32.TryParse((((System.Windows.Controls.TextBox)sender).Text), out val);
             if (conv)
@@ -229,10 +231,11 @@ namespace EW_Server.UserControls.TimePicker
                 else
                 {
                     // Up
-                    if (val >= 59)
+                    if (val >= max)
                     {
-                        // For example, "75" with Up becomes "59" rather than 76.
-                        val = 59;
+                        // For example, "75" with Up becomes "59" rather than 76, and "23" in the
+                        // hour box stays "23".
+                        val = max;
                         ((TextBox)sender).Text = val.ToString();
                         return;
                     }

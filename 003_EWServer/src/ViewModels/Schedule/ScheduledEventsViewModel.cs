@@ -215,6 +215,7 @@ namespace EW_Server.ViewModels.Schedule
             SourceID = obj.SourceID;
 
             Title = "Scheduled Events - " + obj.SourceNumberAndName;
+            RaisePropertyChanged(() => Title);
         }
 
         /// <summary>
