@@ -348,8 +348,8 @@ namespace EW.Tests
             bins[0].Location = Folder("log0");
             bins[4].Location = Folder("remote0");
             ObservableCollection<Source> sources = Sources(0);
-            Source archiveAndDelete = sources[0], archiveOnly = sources[1];
-            foreach (Source s in new[] { archiveAndDelete, archiveOnly })
+            Source archiveAndDelete = sources[0], archiveOnly = sources[1], copyFails = sources[3];
+            foreach (Source s in new[] { archiveAndDelete, archiveOnly, copyFails })
             {
                 s.LogSaveFor = s.RemoteSaveFor = 2;
                 s.LogArchivePath = s.RemoteArchivePath = Folder("archive");
@@ -357,19 +357,26 @@ namespace EW.Tests
             archiveAndDelete.ArchiveTask_Log = ARCHIVE_TASK.ArchiveAndDelete;
             archiveAndDelete.ArchiveTask_Remote = ARCHIVE_TASK.DeleteOnly;
             archiveOnly.ArchiveTask_Log = ARCHIVE_TASK.ArchiveOnly;
+            copyFails.ArchiveTask_Log = ARCHIVE_TASK.ArchiveAndDelete;   // a file held open elsewhere: not copied, so kept
             sources[2].ArchiveTask_Log = ARCHIVE_TASK.DeleteOnly;     // no archive path: reported, left alone
+            sources[4].ArchiveTask_Log = sources[4].ArchiveTask_Remote = ARCHIVE_TASK.DeleteOnly;
+            sources[4].LogBinNumber = bins.Count;                     // bin numbers past the bins: skipped
+            sources[4].RemoteBinNumber = bins.Count - 4;
             string noPath = DatedFolder(Folder("log0", sources[2].SourceName), "old", 5);
             string oldLog = DatedFolder(Folder("log0", archiveAndDelete.SourceName), "old", 5);
             string newLog = DatedFolder(Folder("log0", archiveAndDelete.SourceName), "new", 0);
             string oldRemote = DatedFolder(Folder("remote0", archiveAndDelete.SourceName), "oldR", 5);
             string keptLog = DatedFolder(Folder("log0", archiveOnly.SourceName), "old", 5);
+            string notCopied = DatedFolder(Folder("log0", copyFails.SourceName), "old", 5);
             var events = Receive<EventLoggingMessage>();
             Registered(new ArchiveDeleteBinFolderService());
 
-            Messenger.Default.Send(new ArchiveDeleteBinFolderMessage(bins, sources));    // SystemTimer's daily tick
+            using (new FileStream(Path.Combine(notCopied, "segment.wav"), FileMode.Open, FileAccess.Read, FileShare.None))
+                Messenger.Default.Send(new ArchiveDeleteBinFolderMessage(bins, sources));    // SystemTimer's daily tick
 
-            Assert.Equal(new[] { false, true, false, true, true }, new[] { oldLog, newLog, oldRemote, keptLog, noPath }.Select(Directory.Exists));
+            Assert.Equal(new[] { false, true, false, true, true, true }, new[] { oldLog, newLog, oldRemote, keptLog, noPath, notCopied }.Select(Directory.Exists));
             Assert.Contains(events, m => m.ReportItem.SourceNumber == 2 && m.ReportItem.Error == ERROR.IO_FILE_NOT_FOUND_ERROR && m.ReportItem.ErrorCode == 10026);
+            Assert.Contains(events, m => m.ReportItem.SourceNumber == 4 && m.ReportItem.ErrorCode == 10025);
             Assert.True(File.Exists(Path.Combine(dir, "archive", archiveAndDelete.SourceName, "old", "segment.wav")));
             Assert.True(File.Exists(Path.Combine(dir, "archive", archiveOnly.SourceName, "old", "segment.wav")));
             Assert.False(Directory.Exists(Path.Combine(dir, "archive", archiveAndDelete.SourceName, "oldR")));
@@ -388,6 +395,10 @@ namespace EW.Tests
             sources[1].ArchiveTask_Remote = ARCHIVE_TASK.ArchiveOnly;
             sources[1].RemoteArchivePath = Folder("archiveR");
             string[] folders = { DatedFolder(Folder("log0", sources[0].SourceName), "a", 3), DatedFolder(Folder("remote0", sources[1].SourceName), "b", 2) };
+            sources[2].ArchiveTask_Log = ARCHIVE_TASK.ArchiveAndDelete;   // an archive path that cannot be made (under a file)
+            File.WriteAllText(Path.Combine(dir, "file"), "");
+            sources[2].LogArchivePath = Path.Combine(dir, "file", "archive");
+            string notArchived = DatedFolder(Folder("log0", sources[2].SourceName), "c", 1);
             Registered(new ArchiveDeleteBinFolderService());
 
             Messenger.Default.Send(new SystemCheckBinDiskSpaceMessage(bins));
@@ -395,11 +406,12 @@ namespace EW.Tests
             Assert.InRange(bins[0].DiskSpace_BytesRemaining, drive.AvailableFreeSpace * 100 / drive.TotalSize - 1, drive.AvailableFreeSpace * 100 / drive.TotalSize + 1);
 
             // A bin that asks for more free space than a drive has: the cleanup deletes folder after
-            // folder, oldest first, until none is left.
+            // folder, oldest first, and stops at one whose archive fails, which it keeps.
             bins[0].MinimumRemainingDiskSpacePercent = 101;
             Messenger.Default.Send(new SystemSafetyCleanupBinFolderMessage(bins, sources));
 
             Assert.All(folders, f => Assert.False(Directory.Exists(f)));
+            Assert.True(Directory.Exists(notArchived));
             Assert.True(File.Exists(Path.Combine(dir, "archiveR", sources[1].SourceName, "b", "segment.wav")));
         }
 

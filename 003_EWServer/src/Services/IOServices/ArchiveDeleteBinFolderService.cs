@@ -101,7 +101,7 @@ namespace EW_Server.Services.IOServices
                     continue;                                                     
                                
                 // ----- Bins 0-3 are reserved for Logs ----
-                if (s.LogBinNumber < 0 || s.LogBinNumber > bins.Count)
+                if (s.LogBinNumber < 0 || s.LogBinNumber >= bins.Count)
                 {
                     SendEventLoggingMessage_Error(Errors.ERROR.IO_FILE_NOT_FOUND_ERROR, s.SourceID, s.SourceName, "Invalid Bin Number: " + s.LogBinNumber, Errors.SEVERITY.ERROR, 10025);
                     continue;
@@ -176,8 +176,7 @@ namespace EW_Server.Services.IOServices
 
                         // KEEP_CAME_FROM_TERMS copies but leaves the original in place. The delete
                         // happens only for the copy-and-delete task and only when copyResult is
-                        // true. copyResult is true whenever CopyDirectory returns without
-                        // throwing.
+                        // true. copyResult is false when any file failed to copy.
                         if (s.ArchiveTask_Log == Enums.ARCHIVE_TASK.ArchiveAndDelete && copyResult)
                         {                           
                             try
@@ -219,7 +218,7 @@ namespace EW_Server.Services.IOServices
                 if(s.ArchiveTask_Remote == Enums.ARCHIVE_TASK.DoNothing)                
                     continue;
                 
-                if (s.RemoteBinNumber < 0 || s.RemoteBinNumber > bins.Count)
+                if (s.RemoteBinNumber < 0 || s.RemoteBinNumber + 4 >= bins.Count)
                 {
                     continue;                    
                 }
@@ -320,6 +319,7 @@ namespace EW_Server.Services.IOServices
         private bool CopyDirectory(DirectoryInfo di_source, string target, int sourceNumber, string sourceName)
         {
             DirectoryInfo di_target = Directory.CreateDirectory(target + @"\" + di_source.Name);
+            bool copied = true;
             string[] files = null;
             FileInfo[] fileInfo = null;
 
@@ -371,11 +371,12 @@ namespace EW_Server.Services.IOServices
                 catch (Exception)
                 {
                     // A failed file is reported and the remaining files are still copied. One
-                    // unreadable file does not abort the folder.
+                    // unreadable file does not abort the folder, but the result is then false.
+                    copied = false;
                     SendEventLoggingMessage_Error(Errors.ERROR.IO_COPY_FOLDER_ERROR, sourceNumber, sourceName, "Archive failed. Copy: " + fi.FullName + " To: " + di_target.FullName + @"\" + fi.Name, Errors.SEVERITY.WARNING, 10036);                    
                 }
             }
-            return true;
+            return copied;
         }
 
         /// <summary>
@@ -502,6 +503,7 @@ namespace EW_Server.Services.IOServices
                         }                        
 
                         // Copy to new location (if need be) before deleting
+                        bool archived = true;
                         foreach (Source s in sources)
                         {
                             try
@@ -513,7 +515,7 @@ namespace EW_Server.Services.IOServices
                                     {                                        
                                         if (s.ArchiveTask_Log == Enums.ARCHIVE_TASK.ArchiveAndDelete || s.ArchiveTask_Log == Enums.ARCHIVE_TASK.ArchiveOnly)
                                         {                                            
-                                            CopyDirectory(oldestDI, s.LogArchivePath + "\\" + s.SourceName, s.SourceID, s.SourceName);
+                                            archived &= CopyDirectory(oldestDI, s.LogArchivePath + "\\" + s.SourceName, s.SourceID, s.SourceName);
 
                                             EventReportItem log = new EventReportItem()
                                             {
@@ -521,7 +523,7 @@ namespace EW_Server.Services.IOServices
                                                 Type = Enums.REPORT_TYPE.REPORT_SYSTEM,
                                                 Event = Enums.EVENT.DIRECTORY_ARCHIVED,
                                                 Details = oldestDI.FullName,
-                                                State = Enums.EVENT_STATE.Successful
+                                                State = archived ? Enums.EVENT_STATE.Successful : Enums.EVENT_STATE.WithErrors
                                             };
                                            eventLoggingMessage = new EventLoggingMessage(log);
                                            Messenger.Default.Send(eventLoggingMessage);
@@ -533,7 +535,7 @@ namespace EW_Server.Services.IOServices
                                     {                                                                                
                                         if (s.ArchiveTask_Remote == Enums.ARCHIVE_TASK.ArchiveAndDelete || s.ArchiveTask_Remote == Enums.ARCHIVE_TASK.ArchiveOnly)
                                         {                                            
-                                            CopyDirectory(oldestDI, s.RemoteArchivePath + "\\" + s.SourceName, s.SourceID, s.SourceName);
+                                            archived &= CopyDirectory(oldestDI, s.RemoteArchivePath + "\\" + s.SourceName, s.SourceID, s.SourceName);
 
                                             EventReportItem log = new EventReportItem()
                                             {
@@ -541,7 +543,7 @@ namespace EW_Server.Services.IOServices
                                                 Type = Enums.REPORT_TYPE.REPORT_SYSTEM,
                                                 Event = Enums.EVENT.DIRECTORY_ARCHIVED,
                                                 Details = oldestDI.FullName,
-                                                State = Enums.EVENT_STATE.Successful
+                                                State = archived ? Enums.EVENT_STATE.Successful : Enums.EVENT_STATE.WithErrors
                                             };
                                             eventLoggingMessage = new EventLoggingMessage(log);
                                             Messenger.Default.Send(eventLoggingMessage);
@@ -553,6 +555,7 @@ namespace EW_Server.Services.IOServices
                             catch (Exception)
                             {
                                 SendEventLoggingMessage_Error(Errors.ERROR.IO_FILE_NOT_FOUND_ERROR, s.SourceID, s.SourceName, "Archive or delete failed.", Errors.SEVERITY.WARNING, 10126);
+                                archived = false;
                                 continue;
                             }
                         }
@@ -560,9 +563,10 @@ namespace EW_Server.Services.IOServices
                         // Delete
                         try
                         {
-                            // Stops when the delete fails. Otherwise the same folder would stay
-                            // the oldest and be picked again on every pass.
-                            if (!DeleteDirectory(oldestDI.FullName, -1, ""))
+                            // Stops when the archive copy or the delete fails, so a folder not
+                            // archived is kept. Otherwise the same folder would stay the oldest and
+                            // be picked again on every pass.
+                            if (!archived || !DeleteDirectory(oldestDI.FullName, -1, ""))
                                 break;
                         }
                         catch
