@@ -203,14 +203,20 @@ namespace EW.Tests
             string pipeName = "ew-pipe-" + Guid.NewGuid().ToString("N");
 
             new NPServerSyn().StartServer(pipeName);
-            byte[] packet = new byte[256];
-            int ack;
-            using (var client = new NamedPipeClientStream(".", pipeName, PipeDirection.InOut))
+            byte[] ListSources(NamedPipeClientStream client)
             {
                 client.Connect(5000);
                 client.Write(new byte[] { 1, 2, 0, 0 }, 0, 4);
-                for (int read = 0; read < packet.Length;)
-                    read += client.Read(packet, read, packet.Length - read);
+                byte[] reply = new byte[256];
+                for (int read = 0, n = 1; read < reply.Length && n > 0; read += n)
+                    n = client.Read(reply, read, reply.Length - read);
+                return reply;
+            }
+            byte[] packet;
+            int ack;
+            using (var client = new NamedPipeClientStream(".", pipeName, PipeDirection.InOut))
+            {
+                packet = ListSources(client);
                 client.Write(new byte[] { 16, 4, 1, (byte)RECORD_TYPE.Remote, (byte)RECORD_ACTION.START, 0 }, 0, 6);
                 ack = client.ReadByte();
             }
@@ -220,6 +226,25 @@ namespace EW.Tests
             Assert.True(received.TryTake(out RecordStateChangedMessage message, 5000));
             Assert.Equal(new object[] { 1, RECORD_TYPE.Remote, RECORD_ACTION.START, true },
                 new object[] { message.Tag, message.Record_Type, message.Action, message.SourceIDOnly });
+
+            // The server waits for the next client once one has gone. Sixteen sources named
+            // "Studio mic 000" and so on need more than the 256-byte reply: the first fifteen are listed.
+            rack = RegisterIOC(new ServerLicense { NumberOfSources = 8 });
+            ObservableCollection<Source> left = Sources(0, true), right = Sources(100, true);
+            foreach (Source s in left.Concat(right))
+                s.SourceName = "Studio mic " + s.SourceID.ToString("000");
+            rack.SetSources(left, right);
+            using (var client = new NamedPipeClientStream(".", pipeName, PipeDirection.InOut))
+            {
+                var listing = System.Threading.Tasks.Task.Run(() => ListSources(client));
+                Assert.True(listing.Wait(5000));
+                packet = listing.Result;
+            }
+
+            Assert.Equal(new byte[] { 101, 0, 0, 14 }, packet.Take(4));
+            Assert.Equal(new byte[] { 7, 14 }, packet.Skip(2 + 14 * 16).Take(2));
+            Assert.Equal("Studio mic 007", System.Text.Encoding.UTF8.GetString(packet, 4 + 14 * 16, 14));
+            Assert.Equal(new byte[] { 254, 255, 0 }, packet.Skip(2 + 15 * 16).Take(3));
         }
 
         [Fact]

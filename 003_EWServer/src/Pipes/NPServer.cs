@@ -88,6 +88,10 @@ namespace EW_Server.Pipes
             }
             catch (Exception)
             {
+                // An early disconnect or a failed read closes this server and waits again, as after
+                // a message.
+                ((NamedPipeServerStream)iar.AsyncState).Close();
+                StartServer(_pipeName);
             }
         }
     }

@@ -51,6 +51,7 @@ namespace EW_Server.Pipes
 
         private void StartServer()
         {
+            bool connected = false;
             try
             {
                 // This constructor creates a two-way pipe, which lets replies be written on the
@@ -58,6 +59,7 @@ namespace EW_Server.Pipes
                 namedPipeServer = new NamedPipeServerStream(PipeName);
 
                 namedPipeServer.WaitForConnection();
+                connected = true;
 
                 //MAKE CONNECTED
                 reportProgressTask = Task.Factory.StartNew(() =>
@@ -141,6 +143,14 @@ namespace EW_Server.Pipes
             catch (Exception)
             {
             }
+            // The client's disconnect (ReadByte gives -1, which fails the buffer's allocation) or a
+            // failed read ends the connection: the pipe is closed and the next client awaited. A
+            // pipe that could not be created or connected is not tried again.
+            if (connected)
+            {
+                ClosePipe();
+                StartServer(PipeName);
+            }
         }
 
         private void ClosePipe()
@@ -178,8 +188,8 @@ namespace EW_Server.Pipes
         /// <summary>
         /// The packet is 101 and 0, then for each source its ID byte, its UTF-8 name length and the
         /// name, then 254 and 255. Unused bytes stay zero. For example, source 3 named "A" gives
-        /// 101 0 3 1 65 254 255 followed by zeros. All entries plus the four framing bytes must fit
-        /// in 256 bytes.
+        /// 101 0 3 1 65 254 255 followed by zeros. The listing stops at the first source whose
+        /// entry would not fit in the 256 bytes with the four framing bytes.
         /// </summary>
         private byte[] SendCommand_AllAvailableSourceDetailsRequest(byte[] buffer)
         {
@@ -199,6 +209,9 @@ namespace EW_Server.Pipes
             int next = 2;
             foreach (Source source in sources)
             {
+                if (next + 2 + UTF8Encoding.UTF8.GetByteCount(source.SourceName) > packet.Length - 2)
+                    break;
+
                 //ADD SOURCE ID
                 packet[next] = (byte)source.SourceID;
                 next++;
