@@ -379,9 +379,19 @@ namespace EW_Server.Classes
                     });
 
 
-            // LoadRackView runs on the UI thread once the task ends, whether or not a loading step
-            // threw. Running there lets it build UI-bound objects and show message boxes.
-            t.ContinueWith((tsk) => LoadRackView(),
+            // LoadRackView runs on the UI thread once the task ends. Running there lets it build
+            // UI-bound objects and show message boxes. When a loading step threw, its error is
+            // shown instead and the program shuts down rather than run on a partial load.
+            t.ContinueWith((tsk) =>
+                    {
+                        if (tsk.IsFaulted)
+                        {
+                            MessageBox.Show(tsk.Exception.InnerException.Message, "Error");
+                            App.Current.Shutdown();
+                        }
+                        else
+                            LoadRackView();
+                    },
                     TaskScheduler.FromCurrentSynchronizationContext());
 
         }
