@@ -84,7 +84,7 @@ namespace DAL
             FileStream fs;
             BinaryReader br;
 
-            fs = new FileStream(strReadFrom, FileMode.Open);
+            fs = new FileStream(strReadFrom, FileMode.Open, FileAccess.Read);
             br = new BinaryReader(fs);
             br.BaseStream.Position = 0;
 

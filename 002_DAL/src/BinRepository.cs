@@ -1,7 +1,9 @@
 namespace DAL
 {
     using System;
+    using System.Collections.Generic;
     using System.Collections.ObjectModel;
+    using System.ComponentModel;
     using System.IO;
     using System.Reflection;
     using System.Runtime.Serialization;
@@ -34,7 +36,7 @@ namespace DAL
 
             if (!File.Exists(completePath)) return tempBins;
 
-            using (Stream stream = File.Open(completePath, FileMode.Open))
+            using (Stream stream = File.OpenRead(completePath))
             {
                 BinaryFormatter formatter = new BinaryFormatter();
                 formatter.Binder = new BinFileBinder();
@@ -93,10 +95,21 @@ namespace DAL
         }
 
         /// <summary>
-        /// Limits the types read from the bin file to the expected assemblies.
+        /// Limits the types read from the .dat files (bins, sources, meters, sound cards) to the
+        /// types those files hold: the models, their collections and enums.
         /// </summary>
-        private sealed class BinFileBinder : SerializationBinder
+        internal sealed class BinFileBinder : SerializationBinder
         {
+            private static readonly List<Type> FileTypes = new List<Type> { typeof(Source), typeof(List<DateTime>), typeof(PropertyChangedEventHandler),
+                typeof(BIN_TYPE), typeof(DUAL_MONO_MODE), typeof(CHANNEL_MODE), typeof(ARCHIVE_TASK) };
+
+            static BinFileBinder()
+            {
+                Type monitor = typeof(ObservableCollection<>).GetNestedType("SimpleMonitor", BindingFlags.NonPublic);
+                foreach (Type item in new[] { typeof(Bin), typeof(Meter), typeof(Soundcard), typeof(Soundcard_Input), typeof(Soundcard_Output) })
+                    FileTypes.AddRange(new[] { item, typeof(ObservableCollection<>).MakeGenericType(item), monitor.MakeGenericType(item), typeof(List<>).MakeGenericType(item) });
+            }
+
             public override Type BindToType(string assemblyName, string typeName)
             {
                 string shortName = new AssemblyName(assemblyName).Name;
@@ -106,7 +119,13 @@ namespace DAL
                     throw new SerializationException("Unexpected type in bin file: " + typeName);
                 }
 
-                return Type.GetType(typeName + ", " + assemblyName);
+                Type type = Type.GetType(typeName + ", " + assemblyName);
+                if (!FileTypes.Contains(type))
+                {
+                    throw new SerializationException("Unexpected type in bin file: " + typeName);
+                }
+
+                return type;
             }
         }
 

@@ -1,11 +1,12 @@
 using System.Collections.ObjectModel;
 using Model;
+using static EW.Errors;
 
 namespace DAL
 {
     public interface IMessagingRepository
     {
-        void SaveSMTPSettings(SMTPConfig smtpConfig);
+        ERROR SaveSMTPSettings(SMTPConfig smtpConfig);
         SMTPConfig GetSMTPSettings();
         /// <summary>
         /// Lets callers check for saved SMTP settings before reading them.
@@ -14,7 +15,7 @@ namespace DAL
         /// <summary>
         /// Recipients can be saved as a whole list or added, edited and deleted one at a time.
         /// </summary>
-        void SaveMessageRecipients(ObservableCollection<MessageRecipient> messageRecipients);
+        ERROR SaveMessageRecipients(ObservableCollection<MessageRecipient> messageRecipients);
         ObservableCollection<MessageRecipient> GetMessageRecipients();
         void AddMessageRecipient(MessageRecipient messageRecipient);
         void DeleteMessageRecipient(MessageRecipient messageRecipient);

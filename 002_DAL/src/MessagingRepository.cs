@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.IO;
 using static EW.Enums;
+using static EW.Errors;
 using Model;
 
 namespace DAL
@@ -27,21 +28,38 @@ namespace DAL
         #region Methods
 
         /// <summary>
-        /// Assumes the server folder already exists. Nothing here creates it, and any failure is
-        /// only written to the console.
+        /// Assumes the server folder already exists. Nothing here creates it. A failure is written
+        /// to the console and returned as IO_SAVE_FILE_ERROR, and the saved file stays as it was.
         /// </summary>
-        public void SaveSMTPSettings(SMTPConfig smtpConfig)
+        public ERROR SaveSMTPSettings(SMTPConfig smtpConfig)
         {
             string commonStoreFolder = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
             string dataFileName = commonStoreFolder + @"\EchoWave\Latitude\Server\" + @"SMTPConfig.dat";
 
             try
             {
+                // Written in memory and then to a new file that replaces the saved one only when
+                // complete, so a failed write leaves the saved file as it was.
+                MemoryStream fs = new MemoryStream();
+                BinaryWriter bwriter = new BinaryWriter(fs);
+
+
+                bwriter.Write(smtpConfig.EnableSSL);
+                // Strings are written length-prefixed, so a null value throws and the catch below
+                // reports it before any file is touched.
+                bwriter.Write(smtpConfig.Password);
+                bwriter.Write(smtpConfig.Port);
+                bwriter.Write(smtpConfig.Sender);
+                bwriter.Write(smtpConfig.SMTPServerName);
+                bwriter.Write(smtpConfig.TestRecipient);
+                bwriter.Write(smtpConfig.Username); 
+                File.WriteAllBytes(dataFileName + ".new", fs.ToArray());
+
                 if (File.Exists(dataFileName))
                 {
                     try
                     {
-                        // If the delete fails, FileMode.Create below still truncates the file.
+                        // If the delete fails, the move below fails too and the save reports it.
                         File.Delete(dataFileName);
                     }
                     catch (Exception exc)
@@ -49,30 +67,18 @@ namespace DAL
                         Console.Write(exc.Message);
                     }
                 }
+                File.Move(dataFileName + ".new", dataFileName);
 
-                FileStream fs = new FileStream(dataFileName, FileMode.Create, FileAccess.ReadWrite);
-                BinaryWriter bwriter = new BinaryWriter(fs);
-
-
-                bwriter.Write(smtpConfig.EnableSSL);
-                // Strings are written length-prefixed, so a null value throws and the catch below
-                // swallows it, which can leave a partly written file.
-                bwriter.Write(smtpConfig.Password);
-                bwriter.Write(smtpConfig.Port);
-                bwriter.Write(smtpConfig.Sender);
-                bwriter.Write(smtpConfig.SMTPServerName);
-                bwriter.Write(smtpConfig.TestRecipient);
-                bwriter.Write(smtpConfig.Username); 
-
-                // Closing the writer flushes it and closes the stream. An exception earlier leaves
-                // the stream open until it is finalized.
+                // Closing the writer closes the memory stream.
                 bwriter.Close();
             }
         
             catch (Exception exc)
             {
                 Console.Write("Exception - " + exc.Message);
+                return ERROR.IO_SAVE_FILE_ERROR;
             }
+            return ERROR.NO_ERROR;
         }
 
         /// <summary>
@@ -94,7 +100,7 @@ namespace DAL
 
             // The stream is opened outside the try, so a locked or unreadable file throws to the
             // caller.
-            fs = new FileStream(dataFileName, FileMode.Open);
+            fs = new FileStream(dataFileName, FileMode.Open, FileAccess.Read);
             breader = new BinaryReader(fs);
 
             breader.BaseStream.Position = 0;
@@ -138,28 +144,19 @@ namespace DAL
 
         /// <summary>
         /// Each record holds fixed fields, then a count, then that many source IDs. Reading depends
-        /// on this exact layout, because the file has no record separators.
+        /// on this exact layout, because the file has no record separators. A failure returns
+        /// IO_SAVE_FILE_ERROR and leaves the saved file as it was.
         /// </summary>
-        public void SaveMessageRecipients(ObservableCollection<MessageRecipient> messageRecipients)
+        public ERROR SaveMessageRecipients(ObservableCollection<MessageRecipient> messageRecipients)
         {
             string commonStoreFolder = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
             string dataFileName = commonStoreFolder + @"\EchoWave\Latitude\Server\" + @"MessageRecipients.dat";
 
             try
             {
-                if (File.Exists(dataFileName))
-                {
-                    try
-                    {
-                        File.Delete(dataFileName);
-                    }
-                    catch (Exception exc)
-                    {
-                        Console.Write(exc.Message);
-                    }
-                }
-
-                FileStream fs = new FileStream(dataFileName, FileMode.Create, FileAccess.ReadWrite);
+                // Written in memory and then to a new file that replaces the saved one only when
+                // complete, so a failed write leaves the saved file as it was.
+                MemoryStream fs = new MemoryStream();
                 BinaryWriter bwriter = new BinaryWriter(fs);
 
                 foreach (MessageRecipient recipient in messageRecipients)
@@ -182,13 +179,29 @@ namespace DAL
                     foreach (int sourceID in recipient.SourceIDs)
                         bwriter.Write(sourceID);
                 }
+                File.WriteAllBytes(dataFileName + ".new", fs.ToArray());
+
+                if (File.Exists(dataFileName))
+                {
+                    try
+                    {
+                        File.Delete(dataFileName);
+                    }
+                    catch (Exception exc)
+                    {
+                        Console.Write(exc.Message);
+                    }
+                }
+                File.Move(dataFileName + ".new", dataFileName);
 
                 bwriter.Close();
             }
             catch (Exception exc)
             {
                 Console.Write("Exception - " + exc.Message);
+                return ERROR.IO_SAVE_FILE_ERROR;
             }
+            return ERROR.NO_ERROR;
         }
 
         /// <summary>
@@ -208,7 +221,7 @@ namespace DAL
             if (!File.Exists(dataFileName))
                 return messageRecipients;
 
-            fs = new FileStream(dataFileName, FileMode.Open);
+            fs = new FileStream(dataFileName, FileMode.Open, FileAccess.Read);
             breader = new BinaryReader(fs);
 
             breader.BaseStream.Position = 0;
@@ -352,7 +365,7 @@ namespace DAL
             }
                 
 
-            fs = new FileStream(dataFileName, FileMode.Open);
+            fs = new FileStream(dataFileName, FileMode.Open, FileAccess.Read);
             breader = new BinaryReader(fs);
 
             breader.BaseStream.Position = 0;

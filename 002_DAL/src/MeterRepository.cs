@@ -63,9 +63,10 @@ namespace DAL
                 return all_meters;
             else
             {
-                using (Stream stream = File.Open(fullPath, FileMode.Open))
+                using (Stream stream = File.OpenRead(fullPath))
                 {
                     var binaryFormatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+                    binaryFormatter.Binder = new BinRepository.BinFileBinder();
                     all_meters = (ObservableCollection<Meter>)binaryFormatter.Deserialize(stream);
                     return all_meters;
                 }

@@ -115,7 +115,7 @@ namespace DAL
             {
                 // This first open only tests that the file can be opened. If it is locked or
                 // inaccessible, the default object is returned instead of throwing.
-                objFilestream = new FileStream(strReadFrom, System.IO.FileMode.Open);
+                objFilestream = new FileStream(strReadFrom, System.IO.FileMode.Open, System.IO.FileAccess.Read);
                 objFilestream.Close();
             }
             catch (Exception)
@@ -123,7 +123,7 @@ namespace DAL
                 return serverinfo;
             }
 
-            objFilestream = new System.IO.FileStream(strReadFrom, System.IO.FileMode.Open);
+            objFilestream = new System.IO.FileStream(strReadFrom, System.IO.FileMode.Open, System.IO.FileAccess.Read);
             objReader = new System.IO.BinaryReader(objFilestream);
 
             // Set Position

@@ -37,9 +37,10 @@ namespace DAL
             if (!File.Exists(strPath))
                 return sources;
 
-            using (Stream stream = File.Open(strPath, FileMode.Open))
+            using (Stream stream = File.OpenRead(strPath))
             {
                 var bformatter = new BinaryFormatter();
+                bformatter.Binder = new BinRepository.BinFileBinder();
                 sources = (ObservableCollection<Soundcard>)bformatter.Deserialize(stream);
                 return sources;
             }

@@ -102,7 +102,7 @@ namespace DAL
             System.IO.FileStream objFilestream;
             System.IO.BinaryReader objReader;
 
-            objFilestream = new System.IO.FileStream(strReadFrom, System.IO.FileMode.Open);
+            objFilestream = new System.IO.FileStream(strReadFrom, System.IO.FileMode.Open, System.IO.FileAccess.Read);
             objReader = new System.IO.BinaryReader(objFilestream);
             SourceInfo srcinfo = new SourceInfo();
 

@@ -53,9 +53,10 @@ namespace DAL
             if (!File.Exists(strPath))
                 return source;
 
-            using (Stream stream = File.Open(strPath, FileMode.Open))
+            using (Stream stream = File.OpenRead(strPath))
             {
                 var bformatter = new BinaryFormatter();
+                bformatter.Binder = new BinRepository.BinFileBinder();
                 source = (Source)bformatter.Deserialize(stream);
                 source.SourceExists = true;
                 return source;

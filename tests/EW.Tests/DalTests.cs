@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using DAL;
 using DAL.SystemSettings;
@@ -55,27 +56,52 @@ namespace EW.Tests
         public void DatFiles_AreReadWhenNoXmlFileExists()
         {
             string sourceDat = Path.Combine(Server, "Source_9.dat"), binsXml = Path.Combine(Server, "Bins.xml"), binsDat = Path.Combine(Server, "Bins.dat");
+            string meters = Path.Combine(CommonData, "CalneVel", "Latitude", "Server", "Meters"), audioDevices = Path.Combine(Server, "AudioDevices");
+            Directory.CreateDirectory(Path.GetDirectoryName(meters));
             BinaryFormatter formatter = new BinaryFormatter();
             using (Stream stream = File.Create(sourceDat))
                 formatter.Serialize(stream, new Source(8) { SourceName = "Old 9" });
             using (Stream stream = File.Create(binsDat))
                 formatter.Serialize(stream, new ObservableCollection<Bin> { new Bin(0, BIN_TYPE.Logger) { Location = TempFolder() } });
-            // Another test's Bins.xml is set aside for the read and put back.
-            bool hadXml = File.Exists(binsXml);
-            if (hadXml) File.Move(binsXml, binsXml + ".dal");
+            using (Stream stream = File.Create(meters + ".dat"))
+                formatter.Serialize(stream, new ObservableCollection<Meter> { new Meter { Index = 0, SDThreshold_Left = -37 } });
+            // Other tests' XML files are set aside for the read and put back.
+            string[] xmlFiles = { binsXml, meters + ".xml", audioDevices + ".xml" };
+            bool[] hadXml = xmlFiles.Select(File.Exists).ToArray();
+            for (int i = 0; i < xmlFiles.Length; i++)
+                if (hadXml[i]) File.Move(xmlFiles[i], xmlFiles[i] + ".dal");
             try
             {
-                Source source = new SourceRepository().GetSources(9, false)[8];
+                Source source;
+                // Another reader holding the file, sharing reads only, leaves it readable.
+                using (File.Open(sourceDat, FileMode.Open, FileAccess.Read, FileShare.Read))
+                    source = new SourceRepository().GetSources(9, false)[8];
                 Assert.Equal("Old 9", source.SourceName);
                 Assert.True(source.SourceExists);
-                Assert.Single(new BinRepository().GetBins());
+                using (File.Open(binsDat, FileMode.Open, FileAccess.Read, FileShare.Read))
+                    Assert.Single(new BinRepository().GetBins());
+                Assert.Equal(-37, new MeterRepository().GetMeters(1)[0].SDThreshold_Left);
+
+                // A .dat file holding any other type is refused before that type is made.
+                foreach (string dat in new[] { sourceDat, binsDat, meters + ".dat", audioDevices + ".dat" })
+                    using (Stream stream = File.Create(dat))
+                        formatter.Serialize(stream, new List<string> { "not a model" });
+                Assert.IsType<SerializationException>(Assert.Throws<AggregateException>(() => new SourceRepository().GetSources(9, false)).InnerException);
+                Assert.Throws<SerializationException>(() => new BinRepository().GetBins());
+                Assert.Throws<SerializationException>(() => new MeterRepository().GetMeters(1));
+                Assert.Throws<SerializationException>(() => new SoundcardRepository().GetSoundcardsSelected(1));
             }
             finally
             {
-                if (hadXml) File.Copy(binsXml + ".dal", binsXml, true);
-                File.Delete(binsXml + ".dal");
+                for (int i = 0; i < xmlFiles.Length; i++)
+                {
+                    if (hadXml[i]) File.Copy(xmlFiles[i] + ".dal", xmlFiles[i], true);
+                    File.Delete(xmlFiles[i] + ".dal");
+                }
                 File.Delete(binsDat);
                 File.Delete(sourceDat);
+                File.Delete(meters + ".dat");
+                File.Delete(audioDevices + ".dat");
             }
         }
 
@@ -153,8 +179,13 @@ namespace EW.Tests
         public void Messaging_SmtpSettingsRecipientsAndMessageItems_SavedAndLoaded()
         {
             IMessagingRepository repository = new MessagingRepository();
-            repository.SaveSMTPSettings(new SMTPConfig { SMTPServerName = "127.0.0.1", Port = 2525, Sender = "server@example.org", Username = "", Password = "", TestRecipient = "test@example.org" });
-            SMTPConfig smtp = repository.GetSMTPSettings();
+            Assert.Equal(ERROR.NO_ERROR, repository.SaveSMTPSettings(new SMTPConfig { SMTPServerName = "127.0.0.1", Port = 2525, Sender = "server@example.org", Username = "", Password = "", TestRecipient = "test@example.org" }));
+            // A save that fails part way (a setting left null) reports it and keeps the saved file.
+            Assert.Equal(ERROR.IO_SAVE_FILE_ERROR, repository.SaveSMTPSettings(new SMTPConfig { SMTPServerName = "smtp.example.org", Password = null }));
+            SMTPConfig smtp;
+            // Another reader holding the file, sharing reads only, leaves it readable.
+            using (File.Open(Path.Combine(Server, "SMTPConfig.dat"), FileMode.Open, FileAccess.Read, FileShare.Read))
+                smtp = repository.GetSMTPSettings();
             Assert.Equal(new object[] { "127.0.0.1", 2525, "server@example.org" }, new object[] { smtp.SMTPServerName, smtp.Port, smtp.Sender });
 
             MessageRecipient recipient = new MessageRecipient { ID = DateTime.Now.Ticks, RecipientName = "DAL", EmailAddress = "dal@example.org", NotifyOn_DiskMessages_Alarm = true, SourceIDs = new List<int> { 1, 101 } };
@@ -163,6 +194,8 @@ namespace EW.Tests
             repository.EditMessageRecipient(recipient);
             MessageRecipient loaded = repository.GetMessageRecipients().Single(r => r.ID == recipient.ID);
             Assert.Equal(new object[] { "dal2@example.org", true, 2, 101 }, new object[] { loaded.EmailAddress, loaded.NotifyOn_DiskMessages_Alarm, loaded.SourceIDs.Count, loaded.SourceIDs[1] });
+            Assert.Equal(ERROR.IO_SAVE_FILE_ERROR, repository.SaveMessageRecipients(new ObservableCollection<MessageRecipient> { new MessageRecipient { RecipientName = null } }));
+            Assert.Contains(repository.GetMessageRecipients(), r => r.ID == recipient.ID);
             repository.DeleteMessageRecipient(recipient);
             Assert.DoesNotContain(repository.GetMessageRecipients(), r => r.ID == recipient.ID);
 
@@ -186,17 +219,25 @@ namespace EW.Tests
             info.SerialNumber = 1234567;
             Assert.Equal(ERROR.NO_ERROR, serverInfo.SaveServerInfo(info));
             Assert.True(serverInfo.ServerInfoFileExists());
-            ServerInfo loadedInfo = serverInfo.GetServerInfo();
+            ServerInfo loadedInfo;
+            // Another reader holding these files, sharing reads only, leaves them readable.
+            using (File.Open(Path.Combine(Server, "Client Services", "ServerInfo.dat"), FileMode.Open, FileAccess.Read, FileShare.Read))
+                loadedInfo = serverInfo.GetServerInfo();
             Assert.Equal(new object[] { "DAL server", 1234567L, new AppConfig().Build }, new object[] { loadedInfo.ServerName, loadedInfo.SerialNumber, loadedInfo.ServerBuild });
 
             ISourceInfoRepository sourceInfo = new SourceInfoRepository();
             Assert.Equal(ERROR.NO_ERROR, sourceInfo.SaveSourceInfo(new List<SourceInfo> { new SourceInfo { SourceID = 2, SourceName = "Source 3", BinType = BIN_TYPE.Remote, BinNumber = 1, IsVisible = true } }));
-            SourceInfo loadedSource = sourceInfo.GetSourceInfo();
+            SourceInfo loadedSource;
+            using (File.Open(Path.Combine(Server, "Client Services", "SourceInfo.dat"), FileMode.Open, FileAccess.Read, FileShare.Read))
+                loadedSource = sourceInfo.GetSourceInfo();
             Assert.Equal(new object[] { 2, "Source 3", BIN_TYPE.Remote, 1, true }, new object[] { loadedSource.SourceID, loadedSource.SourceName, loadedSource.BinType, loadedSource.BinNumber, loadedSource.IsVisible });
 
             IBinInfoRepository binInfo = new BinInfoRepository();
             Assert.Equal(ERROR.NO_ERROR, binInfo.SaveBinInfo(new List<BinInfo> { new BinInfo { ID = 5, Location = "/tmp", ShareName = "Remote 2", Type = BIN_TYPE.Remote, IsVisible = true } }));
-            BinInfo loadedBin = Assert.Single(binInfo.GetBinInfo());
+            List<BinInfo> loadedBins;
+            using (File.Open(Path.Combine(Server, "Client Services", "BinInfo.dat"), FileMode.Open, FileAccess.Read, FileShare.Read))
+                loadedBins = binInfo.GetBinInfo();
+            BinInfo loadedBin = Assert.Single(loadedBins);
             Assert.Equal(new object[] { 5, "/tmp", "Remote 2", BIN_TYPE.Remote, true }, new object[] { loadedBin.ID, loadedBin.Location, loadedBin.ShareName, loadedBin.Type, loadedBin.IsVisible });
 
             // The client security file goes into logger bin 1, and its key into the server info.

@@ -96,9 +96,13 @@ namespace EW_Server.ViewModels.Setup_Email
         private void SaveSMTPConfig()
         {
             IMessagingRepository _messagingRepository = new MessagingRepository();
-            // Order: persist, update the rack service, notify listeners, then confirm. An
-            // exception in one step skips the later steps and the confirmation.
-            _messagingRepository.SaveSMTPSettings(SMTPConfig);
+            // Order: persist, update the rack service, notify listeners, then confirm. A failed
+            // save, or an exception in one step, skips the later steps and the confirmation.
+            if (_messagingRepository.SaveSMTPSettings(SMTPConfig) != EW.Errors.ERROR.NO_ERROR)
+            {
+                MessageBox.Show("SMTP Settings Not Saved", "Error");
+                return;
+            }
 
             IRackService _rackService = SimpleIoc.Default.GetInstance<IRackService>();
             _rackService.SetSMTPConfig(SMTPConfig);
