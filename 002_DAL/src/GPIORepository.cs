@@ -26,19 +26,20 @@ namespace DAL
         {
             ObservableCollection<GPIO> gpioDevices = new ObservableCollection<GPIO>();
 
-            // The collection built above is replaced by the one read from the file.
-            gpioDevices = GetGPIODevices_xml();
+            // The collection built above is replaced by the one read from the file, unless the file
+            // cannot be read.
+            gpioDevices = GetGPIODevices_xml() ?? gpioDevices;
 
             return gpioDevices;
         }
 
         /// <summary>
-        /// Always reports NO_ERROR, whatever the write returned.
+        /// Reports the result of the write.
         /// </summary>
         public ERROR SaveGPIODevices(ObservableCollection<GPIO> gpioDevices)
         {
             ERROR error = ERROR.NO_ERROR;
-            SaveGPIODevices_xml(gpioDevices);
+            error = SaveGPIODevices_xml(gpioDevices);
             return error;
         }
 
@@ -49,11 +50,13 @@ namespace DAL
         {
             ERROR error = ERROR.NO_ERROR;
 
-            ObservableCollection<GPIO> gpioDevices = GetGPIODevices();
+            ObservableCollection<GPIO> gpioDevices = GetGPIODevices_xml();
+            if (gpioDevices == null)
+                return ERROR.IO_OPEN_FILE_ERROR;
 
             gpioDevices.Add(gpioDevice);
 
-            SaveGPIODevices_xml(gpioDevices);
+            error = SaveGPIODevices_xml(gpioDevices);
 
             return error;
         }
@@ -66,7 +69,9 @@ namespace DAL
         {
             ERROR error = ERROR.NO_ERROR;
 
-            ObservableCollection<GPIO> gpioDevices = GetGPIODevices();
+            ObservableCollection<GPIO> gpioDevices = GetGPIODevices_xml();
+            if (gpioDevices == null)
+                return ERROR.IO_OPEN_FILE_ERROR;
 
             // Only the first match is replaced because of the break, so any later duplicates of
             // the ID keep their old values.
@@ -79,7 +84,7 @@ namespace DAL
                 }
             }
 
-            SaveGPIODevices_xml(gpioDevices);
+            error = SaveGPIODevices_xml(gpioDevices);
 
             return error;
         }
@@ -107,18 +112,20 @@ namespace DAL
             }
 
             if (deviceFound)
-                SaveGPIODevices_xml(gpioDevices);
+                error = SaveGPIODevices_xml(gpioDevices);
 
 
             return error;
         }
 
         /// <summary>
-        /// Unlike the other save paths, this one returns the result of the device file write.
+        /// Returns the result of the device file write, as the other save paths do.
         /// </summary>
         public ERROR DeleteGPIODevices(ObservableCollection<GPIO> GPIODevicesToDelete)
         {
-            ObservableCollection<GPIO> gpioDevices = GetGPIODevices();
+            ObservableCollection<GPIO> gpioDevices = GetGPIODevices_xml();
+            if (gpioDevices == null)
+                return ERROR.IO_OPEN_FILE_ERROR;
 
             foreach (GPIO gpioToDelete in GPIODevicesToDelete)
             {
@@ -146,7 +153,7 @@ namespace DAL
         {
             ObservableCollection<RemoteEvent> remoteEvents = new ObservableCollection<RemoteEvent>();
 
-            remoteEvents = GetRemoteEvents_xml();
+            remoteEvents = GetRemoteEvents_xml() ?? remoteEvents;
 
             return remoteEvents;
         }
@@ -159,7 +166,7 @@ namespace DAL
             ObservableCollection<RemoteEvent> remoteEvents = new ObservableCollection<RemoteEvent>();
             ObservableCollection<RemoteEvent> events_of_device = new ObservableCollection<RemoteEvent>();
 
-            remoteEvents = GetRemoteEvents_xml();
+            remoteEvents = GetRemoteEvents_xml() ?? remoteEvents;
 
             for (int i = 0; i < remoteEvents.Count; i++)
             {
@@ -179,6 +186,9 @@ namespace DAL
         public ObservableCollection<RemoteEvent> SaveRemoteEvents(ObservableCollection<RemoteEvent> remoteEvents, long gpio_ID)
         {
             ObservableCollection<RemoteEvent> remoteEventsFile = GetRemoteEvents_xml();
+            // An unreadable file is not written over; the given events are returned as they are.
+            if (remoteEventsFile == null)
+                return remoteEvents;
 
             // Walks backwards so removals do not skip the next entry.
             for (int i = remoteEventsFile.Count - 1; i >= 0; i--)
@@ -204,11 +214,13 @@ namespace DAL
         {
             ERROR error = ERROR.NO_ERROR;
 
-            ObservableCollection<RemoteEvent> remoteEvents = GetRemoteEvents();
+            ObservableCollection<RemoteEvent> remoteEvents = GetRemoteEvents_xml();
+            if (remoteEvents == null)
+                return ERROR.IO_OPEN_FILE_ERROR;
 
             remoteEvents.Add(remoteEvent);
 
-            SaveRemoteEvents_xml(remoteEvents);
+            error = SaveRemoteEvents_xml(remoteEvents);
 
             return error;
         }
@@ -222,7 +234,9 @@ namespace DAL
         {
             ERROR error = ERROR.NO_ERROR;
 
-            ObservableCollection<RemoteEvent> remoteEvents = GetRemoteEvents();
+            ObservableCollection<RemoteEvent> remoteEvents = GetRemoteEvents_xml();
+            if (remoteEvents == null)
+                return ERROR.IO_OPEN_FILE_ERROR;
 
             foreach (RemoteEvent toBeDeleted in remoteEventsToDelete)
             {
@@ -236,7 +250,7 @@ namespace DAL
                 }
             }
 
-            SaveRemoteEvents_xml(remoteEvents);
+            error = SaveRemoteEvents_xml(remoteEvents);
 
             return error;
         }
@@ -246,7 +260,9 @@ namespace DAL
         /// </summary>
         public ERROR DeleteRemoteEventsByGPIODeviceID(long GPIODeviceID)
         {
-            ObservableCollection<RemoteEvent> remoteEvents = GetRemoteEvents();
+            ObservableCollection<RemoteEvent> remoteEvents = GetRemoteEvents_xml();
+            if (remoteEvents == null)
+                return ERROR.IO_OPEN_FILE_ERROR;
 
             for (int j = remoteEvents.Count - 1; j >= 0; j--)
             {
@@ -262,7 +278,7 @@ namespace DAL
         {
             ObservableCollection<RemoteCommand> remotecommands = new ObservableCollection<RemoteCommand>();
 
-            remotecommands = GetRemoteCommands_xml();
+            remotecommands = GetRemoteCommands_xml() ?? remotecommands;
 
             return remotecommands;
         }
@@ -272,7 +288,7 @@ namespace DAL
             ObservableCollection<RemoteCommand> remotecommands = new ObservableCollection<RemoteCommand>();
             ObservableCollection<RemoteCommand> commands_of_device = new ObservableCollection<RemoteCommand>();
 
-            remotecommands = GetRemoteCommands_xml();
+            remotecommands = GetRemoteCommands_xml() ?? remotecommands;
 
             for (int i = 0; i < remotecommands.Count; i++)
             {
@@ -289,6 +305,9 @@ namespace DAL
         public ObservableCollection<RemoteCommand> SaveRemoteCommands(ObservableCollection<RemoteCommand> remoteCommands, long gpio_ID)
         {
             ObservableCollection<RemoteCommand> remoteCommandsFile = GetRemoteCommands_xml();
+            // An unreadable file is not written over; the given commands are returned as they are.
+            if (remoteCommandsFile == null)
+                return remoteCommands;
 
             // Backward walk for the same reason as in SaveRemoteEvents.
             for (int i = remoteCommandsFile.Count - 1; i >= 0; i--)
@@ -314,11 +333,13 @@ namespace DAL
         {
             ERROR error = ERROR.NO_ERROR;
 
-            ObservableCollection<RemoteCommand> remoteCommands = GetRemoteCommands();
+            ObservableCollection<RemoteCommand> remoteCommands = GetRemoteCommands_xml();
+            if (remoteCommands == null)
+                return ERROR.IO_OPEN_FILE_ERROR;
 
             remoteCommands.Add(remoteCommand);
 
-            SaveRemoteCommands_xml(remoteCommands);
+            error = SaveRemoteCommands_xml(remoteCommands);
 
             return error;
         }
@@ -330,7 +351,9 @@ namespace DAL
         {
             ERROR error = ERROR.NO_ERROR;
 
-            ObservableCollection<RemoteCommand> remoteCommands = GetRemoteCommands();
+            ObservableCollection<RemoteCommand> remoteCommands = GetRemoteCommands_xml();
+            if (remoteCommands == null)
+                return ERROR.IO_OPEN_FILE_ERROR;
 
             foreach (RemoteCommand toBeDeleted in remoteCommandsToDelete)
             {
@@ -344,7 +367,7 @@ namespace DAL
                 }
             }
 
-            SaveRemoteCommands_xml(remoteCommands);
+            error = SaveRemoteCommands_xml(remoteCommands);
 
             return error;
         }
@@ -354,7 +377,9 @@ namespace DAL
         /// </summary>
         public ERROR DeleteRemoteCommandsByGPIODeviceID(long GPIODeviceID)
         {
-            ObservableCollection<RemoteCommand> remoteCommands = GetRemoteCommands();
+            ObservableCollection<RemoteCommand> remoteCommands = GetRemoteCommands_xml();
+            if (remoteCommands == null)
+                return ERROR.IO_OPEN_FILE_ERROR;
 
             for (int j = remoteCommands.Count - 1; j >= 0; j--)
             {
@@ -371,8 +396,9 @@ namespace DAL
         #region XML Methods
 
         /// <summary>
-        /// Any load or deserialize failure is written to the console and yields an empty list. A
-        /// caller that then saves will overwrite the unreadable file with that empty list.
+        /// A missing file yields an empty list. Any load or deserialize failure is written to the
+        /// console and yields null, so that a caller that saves does not overwrite the unreadable
+        /// file with an empty list.
         /// </summary>
         private ObservableCollection<GPIO> GetGPIODevices_xml()
         {
@@ -416,7 +442,7 @@ namespace DAL
             catch (Exception exc)
             {
                 Console.WriteLine("Exception: " + exc);
-                return gpioDevices;
+                return null;
             }
         }
 
@@ -475,7 +501,8 @@ namespace DAL
         }
 
         /// <summary>
-        /// Same read rules as GetGPIODevices_xml: a missing or unreadable file gives an empty list.
+        /// Same read rules as GetGPIODevices_xml: a missing file gives an empty list, an unreadable
+        /// one null.
         /// </summary>
         private ObservableCollection<RemoteEvent> GetRemoteEvents_xml()
         {
@@ -514,7 +541,7 @@ namespace DAL
             catch (Exception exc)
             {
                 Console.WriteLine("Exception: " + exc);
-                return remoteEvents;
+                return null;
             }
         }
 
@@ -607,7 +634,7 @@ namespace DAL
             catch (Exception exc)
             {
                 Console.WriteLine("Exception: " + exc);
-                return remoteCommands;
+                return null;
             }
         }
 

@@ -27,7 +27,11 @@ namespace DAL
         {
             scheduledEvents = new ObservableCollection<ScheduledEvent>();
 
+            // A file that cannot be read leaves the field null, which the methods that save check,
+            // and gives the caller an empty list.
             scheduledEvents = GetScheduledEvents_xml();
+            if (scheduledEvents == null)
+                return new ObservableCollection<ScheduledEvent>();
 
             // Check for past Once Only events and mark as Complete if in past...
             foreach (ScheduledEvent se in scheduledEvents)
@@ -44,7 +48,7 @@ namespace DAL
         {
             scheduledEvents = new ObservableCollection<ScheduledEvent>();
 
-            scheduledEvents = GetScheduledEvents_xml();
+            scheduledEvents = GetScheduledEvents_xml() ?? scheduledEvents;
 
             ObservableCollection<ScheduledEvent> retCollection = new ObservableCollection<ScheduledEvent>();
 
@@ -85,12 +89,13 @@ namespace DAL
 
             // GetScheduledEvents(); with no parameters returns **ALL** events, not just the Events at the Index
             ObservableCollection<ScheduledEvent> scheduledEventsList = GetScheduledEvents();
+            if (scheduledEvents == null) return ERROR.IO_OPEN_FILE_ERROR;
             
             scheduledEvent = AdjustDisplayTimes(scheduledEvent);
 
             scheduledEventsList.Add(scheduledEvent);
 
-            SaveScheduledEvents(scheduledEventsList);
+            retVal = SaveScheduledEvents(scheduledEventsList);
 
             return retVal;
         }
@@ -154,6 +159,7 @@ namespace DAL
 
             // GetScheduledEvents(); with no parameters returns **ALL** events, not just the Events at the Index
             ObservableCollection<ScheduledEvent> scheduledEventsList = GetScheduledEvents();
+            if (scheduledEvents == null) return ERROR.IO_OPEN_FILE_ERROR;
 
             // Find row to update:
             for(int i = 0; i < scheduledEventsList.Count; i++)
@@ -174,7 +180,7 @@ namespace DAL
             // Apply the change
             scheduledEventsList[changedIndex] = scheduledEvent;
 
-            SaveScheduledEvents(scheduledEventsList);
+            retVal = SaveScheduledEvents(scheduledEventsList);
 
             return retVal;
         }
@@ -208,6 +214,7 @@ namespace DAL
 
             // GetScheduledEvents(); with no parameters returns **ALL** events, not just the Events at the Index
             ObservableCollection<ScheduledEvent> scheduledEventsList = GetScheduledEvents();
+            if (scheduledEvents == null) return scheduledEventsList;
 
             // Find row(s) to update:
             foreach (ScheduledEvent _se in EventsToDelete)
@@ -244,6 +251,7 @@ namespace DAL
 
             // GetScheduledEvents(); with no parameters returns **ALL** events, not just the Events at the Index
             ObservableCollection<ScheduledEvent> scheduledEventsList = GetScheduledEvents();
+            if (scheduledEvents == null) return scheduledEventsList;
 
             // Find row(s) to update:
             foreach (ScheduledEvent _se in EventsToMark)
@@ -315,7 +323,7 @@ namespace DAL
                 catch (Exception ex)
                 {
                     System.Console.WriteLine("Exception: " + ex);
-                    return all_events;
+                    return null;
 
                 }
             }

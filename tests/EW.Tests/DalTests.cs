@@ -127,6 +127,32 @@ namespace EW.Tests
             Assert.Equal("SLIOEVENT:3", Assert.Single(repository.GetRemoteEventsByGPIODeviceID(device.ID)).EventReceived);
             Assert.Equal("SLIOEVENT:2", Assert.Single(repository.GetRemoteCommandsByGPIODeviceID(device.ID)).CommandToSend);
 
+            // A device or event file that cannot be read is kept, not written over; a failed write
+            // (the file made immutable) is reported.
+            string devices = Path.Combine(Server, "GPIODevices.xml"), events = Path.Combine(Server, "RemoteEvents.xml");
+            string storedDevices = File.ReadAllText(devices), storedEvents = File.ReadAllText(events);
+            try
+            {
+                File.WriteAllText(devices, storedDevices.Substring(0, storedDevices.Length / 2));
+                File.WriteAllText(events, storedEvents.Substring(0, storedEvents.Length / 2));
+                Assert.Equal(ERROR.IO_OPEN_FILE_ERROR, repository.SaveNewGPIODevice(new GPIO()));
+                Assert.Equal(ERROR.IO_OPEN_FILE_ERROR, repository.SaveRemoteEvent(new RemoteEvent(device)));
+                Assert.Equal(storedDevices.Substring(0, storedDevices.Length / 2), File.ReadAllText(devices));
+                Assert.Equal(storedEvents.Substring(0, storedEvents.Length / 2), File.ReadAllText(events));
+            }
+            finally
+            {
+                File.WriteAllText(devices, storedDevices);
+                File.WriteAllText(events, storedEvents);
+            }
+            System.Diagnostics.Process.Start("chattr", "+i " + devices).WaitForExit();
+            try
+            {
+                Assert.Equal(ERROR.IO_SAVE_FILE_ERROR, repository.SaveGPIODevices(repository.GetGPIODevices()));
+                Assert.Equal(ERROR.IO_SAVE_FILE_ERROR, repository.UpdateExistingGPIODevice(device));
+            }
+            finally { System.Diagnostics.Process.Start("chattr", "-i " + devices).WaitForExit(); }
+
             Assert.Equal(ERROR.NO_ERROR, repository.DeleteGPIODevices(new ObservableCollection<GPIO> { device }));
             Assert.Equal(ERROR.NO_ERROR, repository.DeleteRemoteCommandsByGPIODeviceID(device.ID));
             Assert.DoesNotContain(repository.GetGPIODevices(), g => g.ID == device.ID);
@@ -144,6 +170,24 @@ namespace EW.Tests
             scheduledEvent.Name = "DAL test, changed";
             Assert.Equal(ERROR.NO_ERROR, repository.UpdateScheduledEvent(scheduledEvent));
             Assert.Equal("DAL test, changed", Assert.Single(repository.GetScheduledEvents(77)).Name);
+
+            // A failed write (the file made immutable) is reported; a file that cannot be read is
+            // kept, not written over.
+            string file = Path.Combine(CommonData, "CalneVel", "Latitude", "Server", "ScheduledEvents.xml"), stored = File.ReadAllText(file);
+            System.Diagnostics.Process.Start("chattr", "+i " + file).WaitForExit();
+            try
+            {
+                Assert.Equal(ERROR.IO_SAVE_FILE_ERROR, repository.SaveScheduledEvent(new ScheduledEvent(true) { ID = 1, SourceID = 77 }));
+                Assert.Equal(ERROR.IO_SAVE_FILE_ERROR, repository.UpdateScheduledEvent(scheduledEvent));
+            }
+            finally { System.Diagnostics.Process.Start("chattr", "-i " + file).WaitForExit(); }
+            try
+            {
+                File.WriteAllText(file, stored.Substring(0, stored.Length / 2));
+                Assert.Equal(ERROR.IO_OPEN_FILE_ERROR, repository.SaveScheduledEvent(new ScheduledEvent(true) { ID = 1, SourceID = 77 }));
+                Assert.Equal(stored.Substring(0, stored.Length / 2), File.ReadAllText(file));
+            }
+            finally { File.WriteAllText(file, stored); }
 
             Assert.Equal(ERROR.IO_FILE_NOT_FOUND_ERROR, repository.UpdateScheduledEvent(new ScheduledEvent(true) { ID = -1 }));
             Assert.Empty(repository.DeleteScheduledEvents(new List<ScheduledEvent> { scheduledEvent }, 77));
