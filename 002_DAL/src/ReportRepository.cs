@@ -43,6 +43,9 @@ namespace DAL
 
             MySqlCommand cmd = new MySqlCommand();
             MySqlDataReader dataReader;
+            // Longer text is cut to its column's size, as the server refuses the whole insert for one
+            // value too long.
+            Func<string, int, string> fit = (text, size) => (text ?? "").Length > size ? text.Substring(0, size) : text ?? "";
 
             for (int i = 0; i < ReportItems.Count; i++)
             {
@@ -52,11 +55,11 @@ namespace DAL
 
                     cmd.Parameters.AddWithValue("@TimeStamp" + n, ReportItems[i].TimeStamp.ToString("yyyy-MM-dd HH:mm:ss.fff"));
                     cmd.Parameters.AddWithValue("@Type" + n, ReportItems[i].Type.ToString());
-                    cmd.Parameters.AddWithValue("@Title" + n, ReportItems[i].Title ?? "");
-                    cmd.Parameters.AddWithValue("@Message" + n, ReportItems[i].Message ?? "");
-                    cmd.Parameters.AddWithValue("@Details" + n, ReportItems[i].Details ?? "");
+                    cmd.Parameters.AddWithValue("@Title" + n, fit(ReportItems[i].Title, 45));
+                    cmd.Parameters.AddWithValue("@Message" + n, fit(ReportItems[i].Message, 256));
+                    cmd.Parameters.AddWithValue("@Details" + n, fit(ReportItems[i].Details, 256));
                     cmd.Parameters.AddWithValue("@SourceNumber" + n, ReportItems[i].SourceNumber.ToString());
-                    cmd.Parameters.AddWithValue("@SourceName" + n, ReportItems[i].SourceName ?? "");
+                    cmd.Parameters.AddWithValue("@SourceName" + n, fit(ReportItems[i].SourceName, 64));
                     cmd.Parameters.AddWithValue("@Error" + n, ((int)ReportItems[i].Error).ToString());
                     cmd.Parameters.AddWithValue("@ErrorCode" + n, ReportItems[i].ErrorCode.ToString());
                     cmd.Parameters.AddWithValue("@Event" + n, ((int)ReportItems[i].Event).ToString());
@@ -261,6 +264,10 @@ namespace DAL
 
             StringBuilder commandString = new StringBuilder("SElECT * FROM event_log");
 
+            // As in GetReportItems, all local errors and events are every row of event_log.
+            if (reportType != REPORT_TYPE.REPORT_ALL && reportType != REPORT_TYPE.REPORT_ALL_LOCAL)
+                commandString.Append(" WHERE `Type` = @type");
+
             connection = new MySqlConnection(connectionString);
 
             try
@@ -284,6 +291,8 @@ namespace DAL
                     Connection = connection,
                     CommandText = commandString.ToString()
                 };
+                if (reportType != REPORT_TYPE.REPORT_ALL && reportType != REPORT_TYPE.REPORT_ALL_LOCAL)
+                    cmd.Parameters.AddWithValue("@type", reportType.ToString());
 
                 dataReader = cmd.ExecuteReader();
 
@@ -293,6 +302,9 @@ namespace DAL
                     {
                         ID = (long)dataReader["ID"],
                         Message = (string)dataReader["Message"],
+                        Details = (string)dataReader["Details"],
+                        Error = (ERROR)Enum.Parse(typeof(ERROR), (string)dataReader["Error"]),
+                        Event = (EVENT)Enum.Parse(typeof(EVENT), (string)dataReader["Event"]),
                         Severity = (SEVERITY)Enum.Parse(typeof(SEVERITY), (string)dataReader["Severity"]),
                         SourceName = (string)dataReader["SourceName"],
                         SourceNumber = (int)dataReader["SourceNumber"],

@@ -112,9 +112,8 @@ namespace DAL.MySQL
 
             Execute(connection, query);
 
-            // The grant targets the localhost account, while CreateDefaultUser created the server
-            // user at '%'.
-            query = new StringBuilder("GRANT SELECT, INSERT, UPDATE ON EW_ServerDB." + tableName + " TO 'ew-srv-serveruser'@'localhost'");
+            // The grant targets the account CreateDefaultUser created, the server user at '%'.
+            query = new StringBuilder("GRANT SELECT, INSERT, UPDATE ON EW_ServerDB." + tableName + " TO 'ew-srv-serveruser'@'%'");
 
             Execute(connection, query);            
         }

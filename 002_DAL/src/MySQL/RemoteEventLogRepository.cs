@@ -52,6 +52,10 @@ namespace DAL.MySQL
                 return false;
             }
 
+            // The sizes of the text columns in the INSERT's order, 0 for the others. Longer text is
+            // cut to its column, as the server refuses the whole insert for one value too long.
+            int[] sizes = { 0, 0, 48, 256, 256, 64, 512, 0, 64, 16, 8, 16, 64 };
+
             // Build up the insert sql string
             for (int i = 0; i < RemoteEventReportItems.Count; i++)
             {
@@ -87,7 +91,8 @@ namespace DAL.MySQL
                     string name = "@p" + i + "_" + j;
                     query.Append(j == 0 ? name : ", " + name);
                     // Null strings are stored as empty strings, never as NULL.
-                    parameters.Add(new MySqlParameter(name, values[j] ?? string.Empty));
+                    string value = values[j] ?? string.Empty;
+                    parameters.Add(new MySqlParameter(name, sizes[j] > 0 && value.Length > sizes[j] ? value.Substring(0, sizes[j]) : value));
                 }
                 query.Append(")");
 
@@ -196,6 +201,10 @@ namespace DAL.MySQL
                     ReadValue = reader["Event"];
                     if (ReadValue != null)
                         remoteEventReportItem.Event = (string)ReadValue;
+
+                    ReadValue = reader["Message"];
+                    if (ReadValue != null)
+                        remoteEventReportItem.Message = (string)ReadValue;
 
                     remoteEventReportItem.Source = (int)(reader["Source"]);
 
